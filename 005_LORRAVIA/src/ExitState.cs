@@ -1,0 +1,12 @@
+using Serilog;
+using LORRAVIA.Serialization;
+using RFCJson;
+using System.Runtime.CompilerServices;
+
+namespace LORRAVIA
+{
+    /// <summary>
+    /// NotSet is the default value of this enum.
+    /// </summary>
+    public enum ExitState { NotSet, NotRun, Cancelled, Error, Completed, InvalidInput }
+}

@@ -1,0 +1,4 @@
+using Serilog;
+namespace LORRAVIA
+{
+}

@@ -1,0 +1,5 @@
+using LORRAVIA.Serialization;
+
+namespace LORRAVIA
+{
+}

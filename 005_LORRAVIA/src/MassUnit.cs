@@ -1,0 +1,11 @@
+namespace LORRAVIA {
+    /// <summary>
+    /// Members are stored by position, so insert new units only at the end.
+    /// </summary>
+    public enum MassUnit {
+        KG,
+        TON,
+        POUND,
+        KPOUND
+    }
+}

@@ -1,0 +1,9 @@
+namespace LORRAVIA
+{
+    /// <summary>
+    /// Declared with no members.
+    /// </summary>
+    internal class MessageBox
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace LORRAVIA {
+    /// <summary>
+    /// Raised once a batch of collection changes is complete.
+    /// </summary>
+    public delegate void NotifyCollectionFinalized(object sender);
+}

@@ -1,0 +1,5 @@
+using GeneralLib;
+
+namespace LORRAVIA
+{
+}

@@ -1,0 +1,150 @@
+using System;
+using System.Xml;
+using System.IO;
+using System.Collections.Specialized;
+using System.Windows.Forms;
+
+namespace UpdateWizard
+{
+	/// <summary>
+	/// This class implements an update for Preferred Roaming Lists
+	/// </summary>
+	public class UpdatePRL : UpdateBase
+	{
+        private static string url_base = "http://www.calritra.example/support/ace/current/";
+        private string pathXML;
+        private string pathPRL;
+        private string tempPRLdef;
+        private StringDictionary updateSet = new StringDictionary();
+
+        /// <summary>
+        /// Constructs the update
+        /// </summary>
+        /// <param name="pathXML">location of prl_mdn.xml and prl_actv.xml, such as "ace/sys/db/prl/xml"</param>
+        /// <param name="pathPRL">location of prli*.prl files, such as "./ace/sys/db/prl"</param>
+        public UpdatePRL(string pathXML, string pathPRL)
+		{
+            this.pathXML = pathXML;
+            this.pathPRL = pathPRL;
+		}
+
+        public override string Description
+        {
+            get {
+                return "Preferred Roaming Lists";
+            }
+        }
+
+        public override int UpdateWeight
+        {
+            get {
+                return 2;
+            }
+        }
+
+        /// <summary>
+		/// Checks for PRL updates
+		/// </summary>
+        /// <param name="status">label used to display download progress</param>
+        /// <param name="progress">progress bar, not used</param>
+        /// <param name="msg">output string to be displayed, if no error occured</param>
+        /// <returns>true if an update is available, false otherwise</returns>
+        public override bool CheckUpdate(Label status, ProgressBar progress, ref string msg)
+        {
+            status.Text = "Downloading PRL definition...";
+            tempPRLdef = DownloadFile( url_base + "XSL//prldef.xml" );
+
+            // Load local prl_mdn.xml and process version
+            XmlDocument xDocLocal = new XmlDocument();
+            xDocLocal.Load(pathXML);
+            string versionMajor = xDocLocal.SelectSingleNode("/body/version/@major").InnerText;
+            string versionMinor = xDocLocal.SelectSingleNode("/body/version/@minor").InnerText;
+
+            // Load downloaded PRL definition and process version
+            xDocLocal.Load(tempPRLdef);
+            string versionMajor2 = xDocLocal.SelectSingleNode("/body/version/@major").InnerText;
+            string versionMinor2 = xDocLocal.SelectSingleNode("/body/version/@minor").InnerText;
+
+            if (String.Compare(versionMajor2, versionMajor) != 0)
+            {
+                throw new Exception("Updated PRLs are not supported.\nPlease upgrade this application.");
+            }
+
+            if (String.Compare(versionMinor2, versionMinor) > 0)
+            {
+                updateSet.Add(tempPRLdef, pathXML);
+                UpdateBase.Log.Write(msg = "PRLs (" + versionMinor + " to " + versionMinor2 + ")");
+                return true;
+            }
+
+            File.Delete(tempPRLdef);
+            tempPRLdef = null;
+            UpdateBase.Log.Write(msg = "PRLs " + versionMinor + " are up-to-date");
+            return false;
+        }
+
+        /// <summary>
+        /// Update PRL files
+        /// </summary>
+        /// <param name="status">label used to downloaded PRL files name</param>
+        /// <param name="progress">progress bar that trace download progress</param>
+        /// <param name="msg">output string to be displayed, if no error occured</param>
+        /// <returns>false if there was nothing to update, true if success</returns>
+        public override bool ApplyUpdate(Label status, ProgressBar progress, ref string msg)
+        {
+            if (tempPRLdef == null)
+            {
+                msg = "PRLs are already up-to-date";
+                return false;
+            }
+
+            // Load PRLdef tempFile and prl file list
+            XmlDocument xDocLocal = new XmlDocument();
+            xDocLocal.Load(tempPRLdef);
+
+            XmlNodeList prlDef = xDocLocal.SelectNodes("//prlFile");
+            for (int i = 0; i < prlDef.Count; i++)
+            {
+                string prlFile = prlDef[i].InnerText;
+                if (!IsInFolder(prlFile))
+                {
+                    throw new Exception("Invalid PRL file name in definition: " + prlFile);
+                }
+                status.Text = "Downloading " + prlFile + "...";
+                progress.Value = 1000000 + i * 900 / prlDef.Count;
+                if (!updateSet.ContainsValue(pathPRL + @"\" + prlFile))
+                {
+                    string tempPRL = DownloadFile(url_base + "prl/" + prlFile );
+                    if (tempPRL != null)
+                    {
+                        updateSet.Add(tempPRL, pathPRL + @"\" + prlFile);
+                    }
+                }
+            }
+
+            int p = 0;
+            foreach (string tmp in updateSet.Keys)
+            {
+                string fn = updateSet[tmp];
+                UpdateBase.Log.Write(status.Text = "Installing " + fn.Split('\\')[fn.Split('\\').Length - 1] + "...");
+                progress.Value =  1000900 + p++ * 100 / updateSet.Count;
+                if (File.Exists(fn))
+                {
+                    File.Delete(fn);
+                }
+                File.Move( tmp, fn );
+            }
+
+            UpdateBase.Log.Write(msg = "PRLs updated");
+            return true;
+        }
+
+        private bool IsInFolder(string name)
+        {
+            string baseDir = Path.GetFullPath(pathPRL + @"\");
+            string full = Path.GetFullPath(pathPRL + @"\" + name);
+            return full.Length > baseDir.Length
+                && full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
+        }
+	}
+}
