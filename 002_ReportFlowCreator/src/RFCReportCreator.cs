@@ -63,8 +63,7 @@ namespace ReportFlowCreator
         public bool UseHeaderSuffix { get; set; }
 
         /// <summary>
-        /// bRead picks load or save; the return value is only set true by a successful save, so
-        /// loading always returns false.
+        /// bRead picks load or save; the return value is true after a successful save or load.
         /// </summary>
         public bool FileIO(bool bRead, String fileName)
         {
@@ -132,8 +131,9 @@ namespace ReportFlowCreator
                     // This is the case when the file is empty...
                     if( xContentRoot != null || xDocV0 != null)
                     {
-                        // When only the plain XDocument loaded, xContentRoot is still null here.
-                        fromXML(xContentRoot, xDoc);
+                        // When only the plain XDocument loaded, its root element holds the content.
+                        fromXML(xContentRoot ?? new XObjectElement(xDocV0.Root), xDoc);
+                        bPassed = true;
                     }
                 }
             }

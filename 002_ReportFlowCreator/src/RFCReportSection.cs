@@ -166,7 +166,7 @@ namespace ReportFlowCreator
                         this.column_percent_widths = new List<int>();
                     }
                     // A width entry without a value reads as -1.
-                    int width = item.Item("width", -1);
+                    int width = int.TryParse(item.Value, out int value) ? value : -1;
                     this.column_percent_widths.Add(width);
                 }
             }
