@@ -78,9 +78,9 @@ namespace LORRAVIA
         // These subscriptions hold this node alive for as long as the project lives;
         // DisconnectListeners removes them.
         stagedProject.PreviewStageCollectionChange += OnPreviewStagesChange;
-        stagedProject.Stages.CollectionChanged += OnStagesChanged;
+        (stagedProject.Stages as INotifyCollectionChanged).CollectionChanged += OnStagesChanged;
 
-        _nodeGrouping = new ReferencedStageDictionary<GroupModel>(stagedProject);
+        _nodeGrouping = new ReferencedStageDictionary<GroupModel>(stagedProject, null);
       }
     }
     #endregion
@@ -117,7 +117,7 @@ namespace LORRAVIA
     {
       // Throws NullReferenceException when the node has no staged project.
       _stagedProject.PreviewStageCollectionChange -= OnPreviewStagesChange;
-      _stagedProject.Stages.CollectionChanged -= OnStagesChanged;
+      (_stagedProject.Stages as INotifyCollectionChanged).CollectionChanged -= OnStagesChanged;
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ namespace LORRAVIA
       // handlers.
       DisconnectListeners();
       _stagedProject.PreviewStageCollectionChange += OnPreviewStagesChange;
-      _stagedProject.Stages.CollectionChanged += OnStagesChanged;
+      (_stagedProject.Stages as INotifyCollectionChanged).CollectionChanged += OnStagesChanged;
     }
 
     public void RelinkStagedProject(IStagedProject stagedProject) 
@@ -139,10 +139,10 @@ namespace LORRAVIA
         // Handlers are moved from the old project to the new one; the grouping dictionary keeps
         // its original project.
         _stagedProject.PreviewStageCollectionChange -= OnPreviewStagesChange;
-        _stagedProject.Stages.CollectionChanged -= OnStagesChanged;
+        (_stagedProject.Stages as INotifyCollectionChanged).CollectionChanged -= OnStagesChanged;
         _stagedProject = stagedProject;
         _stagedProject.PreviewStageCollectionChange += OnPreviewStagesChange;
-        _stagedProject.Stages.CollectionChanged += OnStagesChanged;
+        (_stagedProject.Stages as INotifyCollectionChanged).CollectionChanged += OnStagesChanged;
       }
     }
 

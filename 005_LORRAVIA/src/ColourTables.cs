@@ -167,23 +167,23 @@ namespace LORRAVIA
         /// </summary>
         public ColourTable(XObjectElement xml_element)
         {
-            _isCustomColourTable = xml_element.Item<bool>("_isCustomColourTable", _isCustomColourTable);
-            _name                = xml_element.Item<string>("_name", _name);
-            _colourSource        = (ColourTableSource)xml_element.Item<int>("_colourSource", (int)_colourSource);
-            _interpolation       = (InterpolationType)xml_element.Item<int>("_interpolation", (int)_interpolation);
-            _suggestedIntervalCount      = xml_element.Item<int>("_suggestedIntervalCount", _suggestedIntervalCount);
-            _modeSelected        = (ContourRange.Mode)xml_element.Item<int>("_modeSelected", (int)_modeSelected);
+            _isCustomColourTable = xml_element.Item("_isCustomColourTable", _isCustomColourTable);
+            _name                = xml_element.Item("_name", _name);
+            _colourSource        = (ColourTableSource)xml_element.Item("_colourSource", (int)_colourSource);
+            _interpolation       = (InterpolationType)xml_element.Item("_interpolation", (int)_interpolation);
+            _suggestedIntervalCount      = xml_element.Item("_suggestedIntervalCount", _suggestedIntervalCount);
+            _modeSelected        = (ContourRange.Mode)xml_element.Item("_modeSelected", (int)_modeSelected);
             _table = new ObservableCollection<Color>();
             _selectedCustomColours = new ObservableCollection<Color>();
 
             // The min, max and custom colours live in a child element; the scalar settings sit on
             // the parent.
             var customColourTable = xml_element.ObjectElement("color_list");
-            _minColour                      = customColourTable.Item<Color>("_minColour", _minColour);
-            _maxColour                      = customColourTable.Item<Color>("_maxColour", _maxColour);
+            _minColour                      = customColourTable.Item("_minColour", _minColour);
+            _maxColour                      = customColourTable.Item("_maxColour", _maxColour);
             // _builtinTable is never read back, so a loaded table reports the first BuiltInTable
             // member.
-            _customColourTableIndex         = xml_element.Item<int>("_customColourTableIndex", _customColourTableIndex);
+            _customColourTableIndex         = xml_element.Item("_customColourTableIndex", _customColourTableIndex);
 
             //Only add colours upto the number of intervals.
             addToTable(customColourTable, _selectedCustomColours);
@@ -821,7 +821,7 @@ namespace LORRAVIA
                 for (int i = 0; i < customColourTable.Elements().Count() - 2; i++)
                 {
                     colour =
-                        customColourTable.Item<Color>( "_customColour" + i, colour);
+                        customColourTable.Item( "_customColour" + i, colour);
                     table.Add(colour);
                 }
             }

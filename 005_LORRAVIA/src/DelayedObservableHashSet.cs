@@ -5,13 +5,6 @@ using System.Windows.Threading;
 
 namespace LORRAVIA
 {
-  public delegate void NotifyCollectionFinalized(IFinalizableCollection sender);
-
-  public interface IFinalizableCollection
-  {
-    event NotifyCollectionFinalized CollectionFinalized;
-  }
-
   /// <summary>
   /// This class serves as a replacement for an ObservableCollection instance, implementing its
   /// own hashset storage for fast item retrieval and thus policing against duplicate items.

@@ -1,6 +1,6 @@
 using Serilog;
 using LORRAVIA.Serialization;
-using RFCJson;
+using LORRAVIAJson;
 using System.Runtime.CompilerServices;
 
 namespace LORRAVIA

@@ -6,14 +6,6 @@ using System.Collections.Specialized;
 namespace LORRAVIA
 {
     /// <summary>
-    /// A finalizable collection that can tell us when it is done being changed
-    /// </summary>
-    public interface IFinalizableCollection
-    {
-        event NotifyCollectionFinalized CollectionFinalized;
-    }
-
-    /// <summary>
     /// An extension of a hashset that logs changes and can inform us when it has completed a round of changes.
     /// </summary>
     /// <typeparam name="T"></typeparam>

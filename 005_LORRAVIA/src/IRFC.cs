@@ -3,7 +3,6 @@ using System.Windows.Media;
 using System;
 using System.ComponentModel;
 using GeneralLib;
-using GeneralLib.Databasing;
 using System.Collections.Specialized;
 using System.Collections.ObjectModel;
 
@@ -224,7 +223,7 @@ namespace LORRAVIA
     /// </summary>
     public interface IAsyncAction
     {
-        RFCBackgroundWorker Worker { get; set; }
+        LORRAVIABackgroundWorker Worker { get; set; }
     }
 
     /// <summary>
@@ -366,12 +365,12 @@ namespace LORRAVIA
 
     public interface IRFCProperty
     {
-        RFCPropertyTree buildTree(IStagedProject proj);
+        LORRAVIAPropertyTree buildTree(IStagedProject proj);
     }
 
     public interface IRFCPropertyTypeBuilder
     {
-        RFCPropertyTree getTreeForType(Type type);
+        LORRAVIAPropertyTree getTreeForType(Type type);
     }
 
     public interface IRFC2DComparable

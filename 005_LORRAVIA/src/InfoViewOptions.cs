@@ -1,4 +1,4 @@
-using InfoFile;
+using static LORRAVIA.InfoFile;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

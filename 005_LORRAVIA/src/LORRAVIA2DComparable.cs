@@ -15,7 +15,7 @@ namespace LORRAVIA
   /// so that correct clone/copy assign semantics remain intact.
   /// </summary>
   /// 
-  public abstract class LORRAVIA2DComparable : IRFC2DComparable
+  public abstract class LORRAVIA2DComparable : IRFC2DComparable, ICloneable
   {
     [LORRAVIAJson.SerializableAttribute]
     protected double _x;

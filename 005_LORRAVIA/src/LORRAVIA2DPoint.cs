@@ -14,7 +14,7 @@ namespace LORRAVIA
         /// <summary>
         /// An event that fires whenever one of the point's values is changed
         /// </summary>
-        public LORRAVIASenderEventHandler PointGeometryChanged;
+        public RFCSenderEventHandler PointGeometryChanged;
 
         /// <summary>
         /// The point's x value

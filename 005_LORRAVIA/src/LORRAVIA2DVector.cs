@@ -14,7 +14,7 @@ namespace LORRAVIA
         /// <summary>
         /// Event fired when vector geometry/values are modified
         /// </summary>
-        public LORRAVIASenderEventHandler VectorGeometryChanged;
+        public RFCSenderEventHandler VectorGeometryChanged;
 
         /// <summary>
         /// Constructor that initializes a vector to (0,0)

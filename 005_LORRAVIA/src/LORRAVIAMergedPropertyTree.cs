@@ -54,7 +54,7 @@ namespace LORRAVIA
         /// </summary>
         public LORRAVIAMergedPropertyTree(LORRAVIAPropertyTree existingTree, IRFCProperty property, IList<MergeTreeHelper> properties) : base("DummyRootNode")
         {
-            SetFilter(eLORRAVIAPropertyTreeFilters.DIALOG);
+            SetFilter(eRFCPropertyTreeFilters.DIALOG);
             AddSubTreeToRoot(existingTree);
             FilterMergedTree(this, property, properties);
         }
@@ -188,7 +188,7 @@ namespace LORRAVIA
                         RFCIDNode idNode = currentNode as RFCIDNode;
 
                         //set value only if it's not DISPLAY_ONLY and not forced to null in our MergedPropertyTree.
-                        if (idNode.filter != (int)eLORRAVIAPropertyTreeFilters.DISPLAY_ONLY && idNode.forceNull == false)
+                        if (idNode.filter != (int)eRFCPropertyTreeFilters.DISPLAY_ONLY && idNode.forceNull == false)
                         {
                             PropertyInfo info = concreteType.GetProperty(idNode.nodeValue); //dont worry about multiple entries
                             if (info != null)
@@ -257,7 +257,7 @@ namespace LORRAVIA
                     }
                     if (setGroupFilter)
                     {
-                        currentNode.filter = (int)eLORRAVIAPropertyTreeFilters.DISPLAY_ONLY;
+                        currentNode.filter = (int)eRFCPropertyTreeFilters.DISPLAY_ONLY;
                     }
                     parentGroup &= setGroupFilter;
                 } //end if currentNode is branch
@@ -278,7 +278,7 @@ namespace LORRAVIA
                                 // Properties not shared by all objects are shown read-only.
                                 if (!properties.Any(x => x.propertyID == dAttribute.propertyID))
                                 {
-                                    currentNode.filter = (int)eLORRAVIAPropertyTreeFilters.DISPLAY_ONLY;
+                                    currentNode.filter = (int)eRFCPropertyTreeFilters.DISPLAY_ONLY;
                                 }
                                 else  // Clear the values that are null in the merged set
                                 {

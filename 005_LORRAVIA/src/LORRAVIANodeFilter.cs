@@ -10,10 +10,10 @@ namespace LORRAVIA
         /// <summary>
         /// ORs the flags together, so the filter matches any of them.
         /// </summary>
-        public LORRAVIAPropertyFilter(params eLORRAVIAPropertyTreeFilters[] filters)
+        public LORRAVIAPropertyFilter(params eRFCPropertyTreeFilters[] filters)
         {
             filter = 0;
-            foreach (eLORRAVIAPropertyTreeFilters f in filters)
+            foreach (eRFCPropertyTreeFilters f in filters)
             {
                 filter |= (byte)f;
             }
@@ -26,10 +26,10 @@ namespace LORRAVIA
         /// Starts from all bits set and toggles each flag off. A flag passed twice is toggled back
         /// on.
         /// </summary>
-        public LORRAVIAPropertyNotFilter(params eLORRAVIAPropertyTreeFilters[] filters)
+        public LORRAVIAPropertyNotFilter(params eRFCPropertyTreeFilters[] filters)
         {
             filter = 0xFF;
-            foreach (eLORRAVIAPropertyTreeFilters f in filters)
+            foreach (eRFCPropertyTreeFilters f in filters)
             {
                 filter ^= (byte)f;
             }

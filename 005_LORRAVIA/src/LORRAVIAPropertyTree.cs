@@ -41,28 +41,28 @@ namespace LORRAVIA
         {
             rootNode = new RFCIDNode(rootNodeValue, 0, nextNodeID++, -1, 0);
             currentNode = rootNode;
-            treeFilter = (byte)eLORRAVIAPropertyTreeFilters.NONE;
+            treeFilter = (byte)eRFCPropertyTreeFilters.NONE;
         }
 
         public LORRAVIAPropertyTree(IRFCProperty rootNodeValue)
         {
             rootNode = new LORRAVIAPropertyNode(rootNodeValue, 0, nextNodeID++, -1, (byte)0);
             currentNode = rootNode;
-            treeFilter = (byte)eLORRAVIAPropertyTreeFilters.NONE;
+            treeFilter = (byte)eRFCPropertyTreeFilters.NONE;
         }
 
         public LORRAVIAPropertyTree(IRFCProperty rootNodeValue, String variableName)
         {
             rootNode = new LORRAVIAPropertyNode(rootNodeValue, variableName, 0, nextNodeID++, -1, (byte)0);
             currentNode = rootNode;
-            treeFilter = (byte)eLORRAVIAPropertyTreeFilters.NONE;
+            treeFilter = (byte)eRFCPropertyTreeFilters.NONE;
         }
 
         public LORRAVIAPropertyTree(LORRAVIATreeNode newRootNode)
         {
             rootNode = newRootNode;
             currentNode = rootNode;
-            treeFilter = (byte)eLORRAVIAPropertyTreeFilters.NONE;
+            treeFilter = (byte)eRFCPropertyTreeFilters.NONE;
         }
 
 
@@ -90,12 +90,12 @@ namespace LORRAVIA
             return AddNodeToRoot(newNode);
         }
 
-        public int AddNodeToRoot(String newNodeValue, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodeToRoot(String newNodeValue, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodeToRoot(newNodeValue, (byte)filter);
         }
 
-        public int AddNodeToRoot(IRFCProperty newNodeValue, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodeToRoot(IRFCProperty newNodeValue, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodeToRoot(newNodeValue, (byte)filter);
         }
@@ -148,12 +148,12 @@ namespace LORRAVIA
             return -1;
         }
 
-        public int AddNodeAsChild(int parentID, String newNodeValue, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodeAsChild(int parentID, String newNodeValue, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodeAsChild(parentID, newNodeValue, (byte)filter);
         }
 
-        public int AddNodeAsChild(int parentID, IRFCProperty newNodeValue, String variableName, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodeAsChild(int parentID, IRFCProperty newNodeValue, String variableName, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodeAsChild(parentID, newNodeValue, variableName, (byte)filter);
         }
@@ -211,7 +211,7 @@ namespace LORRAVIA
             }
         }
 
-        public void SetFilter(eLORRAVIAPropertyTreeFilters newFilter)
+        public void SetFilter(eRFCPropertyTreeFilters newFilter)
         {
             treeFilter = (byte)newFilter;
         }

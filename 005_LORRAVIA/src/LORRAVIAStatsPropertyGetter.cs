@@ -13,7 +13,7 @@ namespace LORRAVIA
             {
                 var tree = Property.buildTree(project);
                 // NONE here keeps the filter from hiding any node, so every node is visited.
-                tree.SetFilter(eLORRAVIAPropertyTreeFilters.NONE);
+                tree.SetFilter(eRFCPropertyTreeFilters.NONE);
                 tree.SetRootNodeAsCurrent();
                 return GetAllStatsFromSubTree(Property, tree, project);
             }

@@ -52,7 +52,7 @@ namespace LORRAVIA
         /// Clears every bit that is set in mask and keeps the rest, e.g. 0b1111 with mask 0b0101
         /// gives 0b1010.
         /// </summary>
-        public static uint MaskBits(uint buf, uint mask)
+        public static uint MaskBits(this uint buf, uint mask)
         {
             return buf & ~mask;
         }

@@ -19,8 +19,8 @@ namespace LORRAVIA
     /// <summary>
     /// Public delegate fields rather than events, so any holder can invoke or overwrite them.
     /// </summary>
-    public LORRAVIASenderEventHandler GeometryChanged;
-    public LORRAVIASenderEventHandler PolylineReset;
+    public RFCSenderEventHandler GeometryChanged;
+    public RFCSenderEventHandler PolylineReset;
 
 
     /// <summary>

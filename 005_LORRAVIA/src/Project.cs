@@ -73,7 +73,7 @@ namespace LORRAVIA
 
         protected virtual Units.UnitSystem getDefaultUnitSystem()
         {
-            return Units.UnitSystem.LORRAVIA_METRIC_KPA;
+            return Units.UnitSystem.RFC_METRIC_KPA;
         }
 
         public string Location

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Collections.ObjectModel;
-using Extensions.String;
 using LORRAVIA;
 using System.Windows.Documents;
 using Serilog;
@@ -104,7 +103,7 @@ namespace LORRAVIA
             return toret;
         }
 
-        private bool do_action(UndoableAction action, RFCBackgroundWorker bw = null)
+        private bool do_action(UndoableAction action, LORRAVIABackgroundWorker bw = null)
         {
             // RecursiveDoAction could trigger new event registeration somehow,
             // eg, new children in view model caused the addition of new column in the TO
@@ -116,7 +115,7 @@ namespace LORRAVIA
             // Only a successful action is pushed, through the GUI thread when a worker is given.
             if (success)
             {
-                RFCBackgroundWorker.RunOnGUIIfPossible(() =>
+                LORRAVIABackgroundWorker.RunOnGUIIfPossible(() =>
                     {
                         AddUndoableAction(action);
                     }, bw);
@@ -146,7 +145,7 @@ namespace LORRAVIA
             la.SetupLongAction(title_, is_finite, can_cancel, hdl);
             DoWorkEventHandler dowork = (sender, e) =>
             {
-                RFCBackgroundWorker bw = sender as RFCBackgroundWorker;
+                LORRAVIABackgroundWorker bw = sender as LORRAVIABackgroundWorker;
                 if (bw == null)
                 {
                     return;
@@ -174,7 +173,7 @@ namespace LORRAVIA
                 // only if cancellation was requested.
                 if (ak.ExitState == ExitState.NotSet)
                 {
-                    ak.ExitState = ak.Success ? ExitState.Success :
+                    ak.ExitState = ak.Success ? ExitState.Completed :
                         (bw.CancellationPending ? ExitState.Cancelled : ExitState.Error);
                 }
 
@@ -212,7 +211,7 @@ namespace LORRAVIA
         }
 
         private bool RecursiveDoAction(UndoableAction action,
-            RFCBackgroundWorker bw = null)
+            LORRAVIABackgroundWorker bw = null)
         {
             if (action == null)
             {
@@ -222,7 +221,7 @@ namespace LORRAVIA
 
             // Automatic pre-actions are added once per action, so a redo does not add them twice;
             // DoPreActions runs on every do.
-            RFCBackgroundWorker.RunOnGUIIfPossible(() =>
+            LORRAVIABackgroundWorker.RunOnGUIIfPossible(() =>
             {
                 if (!action.AddedAutomaticPreActions)
                 {
@@ -248,7 +247,7 @@ namespace LORRAVIA
             }
             else
             {
-                RFCBackgroundWorker.RunOnGUIIfPossible(doact, bw);
+                LORRAVIABackgroundWorker.RunOnGUIIfPossible(doact, bw);
             }
             // On failure the pre-actions are undone in reverse and no post-actions run.
             if (!success)
@@ -262,7 +261,7 @@ namespace LORRAVIA
 
             #region AddPostActions
 
-            RFCBackgroundWorker.RunOnGUIIfPossible(() =>
+            LORRAVIABackgroundWorker.RunOnGUIIfPossible(() =>
             {
                 if (!action.AddedAutomaticPostActions)
                 {
@@ -431,13 +430,13 @@ namespace LORRAVIA
         /// reverse. Only this action's Undo result is returned.
         /// </summary>
         private bool RecursiveUndoAction(UndoableAction action,
-            RFCBackgroundWorker bw = null)
+            LORRAVIABackgroundWorker bw = null)
         {
             if (action == null)
             {
                 return false;
             }
-            RFCBackgroundWorker.RunOnGUIIfPossible(() =>
+            LORRAVIABackgroundWorker.RunOnGUIIfPossible(() =>
             {
                 this._container.DoPreActions(action);
             }, bw);
@@ -446,11 +445,11 @@ namespace LORRAVIA
                 RecursiveUndoAction(action.PostActions[i], bw);
             }
             bool success = false;
-            RFCBackgroundWorker.RunOnGUIIfPossible(() =>
+            LORRAVIABackgroundWorker.RunOnGUIIfPossible(() =>
             {
                 success = action.Undo();
             }, bw);
-            RFCBackgroundWorker.RunOnGUIIfPossible(() =>
+            LORRAVIABackgroundWorker.RunOnGUIIfPossible(() =>
             {
                 this._container.DoPostActions(action);
             }, bw);

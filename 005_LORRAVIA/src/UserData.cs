@@ -1,5 +1,4 @@
 using Alphaleonis.Win32.Filesystem;
-using muParserNET;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -143,7 +142,7 @@ namespace LORRAVIA
     /// <summary>
     /// UserDataSet represents the set equations the user can use to simplify their modeling, keyed by name.
     /// </summary>
-    public class UserDataSet : RFCKeyedCollection<string, UserDataEntry>
+    public class UserDataSet : LORRAVIAKeyedCollection<string, UserDataEntry>
     {
         /// <summary>
         /// Entries are keyed by Name, so two entries with the same name cannot both be added.
@@ -222,7 +221,7 @@ namespace LORRAVIA
                 xUserDataDetails.Add(new XObjectElement("DataPointsCount", typeof(int), this.UserData.Count));
 
                 string dummyOut;
-                XObjectElement xUserDataListElement = new XObjectElement("DataEntries", typeof(RFCKeyedCollection<string, UserDataEntry>));
+                XObjectElement xUserDataListElement = new XObjectElement("DataEntries", typeof(LORRAVIAKeyedCollection<string, UserDataEntry>));
                 foreach (var entry in this.UserData)
                 {
                     xUserDataListElement.Add(entry.toXML(new XObjectElement("UserDataEntry", entry.GetType()), xDoc));

@@ -16,6 +16,7 @@ namespace LORRAVIA
         DATATIP = 0x4,                  // used for showing properties in the 3D view data tip when selecting objects in the 3D view
         DEFAULTS = 0x8,                 // used to filter out "defaults"
         MERGED = 0x10,                  // used tp filter out un merged properties
-        PROPERTY_TABLE = 0x20           // used for showing properties in the RFProperty Table
+        PROPERTY_TABLE = 0x20,          // used for showing properties in the RFProperty Table
+        DISPLAY_ONLY = 0x40             // set by LORRAVIAMergedPropertyTree on nodes that are shown but not merged back
     }
 }

@@ -17,6 +17,12 @@ namespace Alphaleonis.Win32.Filesystem
         public static void WriteAllText(string path, string contents, Encoding encoding) => System.IO.File.WriteAllText(path, contents, encoding);
     }
 
+    public static class Directory
+    {
+        public static bool Exists(string path) => System.IO.Directory.Exists(path);
+        public static DirectoryInfo CreateDirectory(string path) => System.IO.Directory.CreateDirectory(path);
+    }
+
     public static class Path
     {
         public static readonly char DirectorySeparatorChar = System.IO.Path.DirectorySeparatorChar;

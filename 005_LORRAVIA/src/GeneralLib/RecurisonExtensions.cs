@@ -170,4 +170,64 @@ namespace GeneralLib
             _isStop = true;
         }
     }
+    /// <summary>
+    /// Two-argument form of Bounce: holds either the next pair of arguments or the final result.
+    /// </summary>
+    public struct Bounce<T1, T2, TResult>
+    {
+        private bool _isStop;
+        private T1 _param1;
+        private T2 _param2;
+        private TResult _result;
+
+        public bool HasResult => _isStop;
+
+        public bool Recurse => !_isStop;
+
+        public T1 Param1
+        {
+            get
+            {
+                if (HasResult)
+                    throw new InvalidOperationException("Attempting to get parameter from a stopping bounce.");
+
+                return _param1;
+            }
+        }
+
+        public T2 Param2
+        {
+            get
+            {
+                if (HasResult)
+                    throw new InvalidOperationException("Attempting to get parameter from a stopping bounce.");
+
+                return _param2;
+            }
+        }
+
+        public TResult Result
+        {
+            get
+            {
+                if (Recurse)
+                    throw new InvalidOperationException("Attempting to get result from a recursive bounce.");
+
+                return _result;
+            }
+        }
+
+        public Bounce(T1 param1, T2 param2) : this()
+        {
+            _param1 = param1;
+            _param2 = param2;
+            _isStop = false;
+        }
+
+        public Bounce(TResult result) : this()
+        {
+            _result = result;
+            _isStop = true;
+        }
+    }
 }

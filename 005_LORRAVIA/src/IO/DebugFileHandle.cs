@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-using RFCJson;
+using LORRAVIAJson;
 
 namespace LORRAVIA.IO
 {

@@ -1,4 +1,4 @@
-using RFCJson;
+using LORRAVIAJson;
 using System;
 using System.IO;
 using System.Threading.Tasks;

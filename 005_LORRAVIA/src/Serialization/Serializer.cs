@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 using System.IO;
 using MessagePack;
-using RFCJson;
-using RFCJson.Resolvers;
+using LORRAVIAJson;
+using LORRAVIAJson.Resolvers;
 using System.Runtime.CompilerServices;
 
 namespace LORRAVIA.Serialization
