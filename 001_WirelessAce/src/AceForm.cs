@@ -139,6 +139,7 @@ namespace WirelessAce
     public AceForm()
     {
       InitializeComponent();
+      menuItem8.MenuItems.Add(1, new MenuItem("Check for Updates...", new EventHandler(menuItemCheckUpdates_Click)));
 
       settings = new AlvaLio.SettingManagerClass();
 
@@ -204,8 +205,8 @@ namespace WirelessAce
       axWebBrowser.StatusTextChange += new AxSHDocVw.DWebBrowserEvents2_StatusTextChangeEventHandler(WebBrowser_StatusTextChange);
       axWebBrowser.DocumentComplete += new AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEventHandler(WebBrowser_DocumentComplete);
 
-      // pathEXE always ends with a backslash, so file names are appended directly.
-      pathEXE = Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf('\\')) + "\\";
+      // pathEXE always ends with the directory separator, so file names are appended directly.
+      pathEXE = Path.GetDirectoryName(Application.ExecutablePath) + Path.DirectorySeparatorChar;
 
       // load the HTML resource containing embedded scripts
       axWebBrowser.Navigate(pathEXE + "wirelessace.htm");
@@ -1092,8 +1093,8 @@ namespace WirelessAce
       UpdateWizard.FormUpdateWizard updateUI = new UpdateWizard.FormUpdateWizard();
 
       // add components to the set
-      updateUI.UpdatePRL(pathEXE + @"\XSL\prldef.xml", pathEXE + @"\prl");
-      updateUI.UpdateXML(pathEXE + @"\XSL\modemdef.xml", @"http://updates.example/WebAce/modemdef", @"Modem definitions");
+      updateUI.UpdatePRL(pathEXE + @"XSL\prldef.xml", pathEXE + @"prl");
+      updateUI.UpdateXML(pathEXE + @"XSL\modemdef.xml", @"http://updates.example/WebAce/modemdef", @"Modem definitions");
 
       // show the dialog
       updateUI.ShowDialog(this);

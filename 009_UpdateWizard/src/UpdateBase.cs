@@ -16,6 +16,15 @@ namespace UpdateWizard
         /// </summary>
         public static SingleLog Log = new SingleLog(Application.StartupPath + @"\update.Log");
 
+        /// <summary>
+        /// The update server's base address: the "UpdateServer" setting of the program's config file,
+        /// else the coded address
+        /// </summary>
+        public static string ServerBase(string coded)
+        {
+            return System.Configuration.ConfigurationManager.AppSettings["UpdateServer"] ?? coded;
+        }
+
         public UpdateBase()
 		{
 		}

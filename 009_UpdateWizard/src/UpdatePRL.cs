@@ -11,11 +11,11 @@ namespace UpdateWizard
 	/// </summary>
 	public class UpdatePRL : UpdateBase
 	{
-        private static string url_base = "http://www.calritra.example/support/ace/current/";
+        private static string url_base = ServerBase("http://www.calritra.example/support/") + "ace/current/";
         private string pathXML;
         private string pathPRL;
         private string tempPRLdef;
-        private StringDictionary updateSet = new StringDictionary();
+        private System.Collections.Generic.Dictionary<string, string> updateSet = new System.Collections.Generic.Dictionary<string, string>();
 
         /// <summary>
         /// Constructs the update
@@ -52,7 +52,7 @@ namespace UpdateWizard
         public override bool CheckUpdate(Label status, ProgressBar progress, ref string msg)
         {
             status.Text = "Downloading PRL definition...";
-            tempPRLdef = DownloadFile( url_base + "XSL//prldef.xml" );
+            tempPRLdef = DownloadFile( url_base + "XSL/prldef.xml" );
 
             // Load local prl_mdn.xml and process version
             XmlDocument xDocLocal = new XmlDocument();

@@ -12,7 +12,7 @@ namespace UpdateWizard
     /// </summary>
     public class UpdateXML : UpdateBase
 	{
-        private static string url_base = "http://www.calritra.example/support/ace/current/config/";
+        private static string url_base = ServerBase("http://www.calritra.example/support/") + "ace/current/config/";
         private string path;
         private string ns;
         private string tempFile;
@@ -30,7 +30,7 @@ namespace UpdateWizard
 		{
             this.path = path;
             this.ns = ns;
-            this.description = ServerXMLMap.ServerFileName(ns).Replace(".xml", ".xsl");
+            this.description = description;
         }
 
         public override string Description
@@ -81,7 +81,7 @@ namespace UpdateWizard
             }
 
             // Retrieve the local version
-            XmlNode xnLocal = xDocLocal.SelectSingleNode(@"/*[local-name()='_x007B_" + ns + @"_x007D_VersionInfo']");
+            XmlNode xnLocal = xDocLocal.SelectSingleNode(@"/*[local-name()='" + XmlConvert.EncodeLocalName("{" + ns + "}VersionInfo") + @"']");
             if (xnLocal == null)
             {
                 string existingNamespace = xDocLocal.DocumentElement.NamespaceURI;
@@ -90,7 +90,7 @@ namespace UpdateWizard
             }
 
             // Check The Customer against the local and online
-            XmlNode xnOnline = xDocOnline.SelectSingleNode(@"/*[local-name()='_x007B_" + ns + @"_x007D_VersionInfo']");
+            XmlNode xnOnline = xDocOnline.SelectSingleNode(@"/*[local-name()='" + XmlConvert.EncodeLocalName("{" + ns + "}VersionInfo") + @"']");
             if (xnOnline == null)
             {
                 string existingNamespace = xDocOnline.DocumentElement.NamespaceURI;
@@ -107,15 +107,17 @@ namespace UpdateWizard
             // See what the local version is
             xnLocal = xnLocal.Attributes["Major"];
             xnOnline = xnOnline.Attributes["Major"];
-            string versionLocal = xnLocal.Value + "." + xnOnline.Value;
+            string versionLocal = xnLocal.Value + ".";
+            string versionOnline = xnOnline.Value + ".";
 
             // See what the online version is
-            xnOnline = xDocOnline.SelectSingleNode(@"/*[local-name()='_x007B_" + ns + @"_x007D_VersionInfo']/@Minor");
-            xnLocal = xDocLocal.SelectSingleNode(@"/*[local-name()='_x007B_" + ns + @"_x007D_VersionInfo']/@Minor");
-            string versionOnline = xnLocal.Value + "." + xnOnline.Value;
+            xnOnline = xDocOnline.SelectSingleNode(@"/*[local-name()='" + XmlConvert.EncodeLocalName("{" + ns + "}VersionInfo") + @"']/@Minor");
+            xnLocal = xDocLocal.SelectSingleNode(@"/*[local-name()='" + XmlConvert.EncodeLocalName("{" + ns + "}VersionInfo") + @"']/@Minor");
+            versionLocal += xnLocal.Value;
+            versionOnline += xnOnline.Value;
 
             // Version has increased, load the pair of XSL files and check for FIELD DELETIONS
-            if (xnOnline.Value != versionLocal)
+            if (versionOnline != versionLocal)
             {
                 if (Description == "App Configuration")
                 {

@@ -1,0 +1,69 @@
+namespace WirelessAce
+{
+  using System;
+  using System.Drawing;
+  using System.Windows.Forms;
+
+  /// <summary>
+  /// Asks for the modem's current password and a new one (typed twice).
+  /// </summary>
+  public class ChangePasswordForm : Form
+  {
+    private TextBox textBoxPassword = new TextBox();
+    private TextBox textBoxNewPassword = new TextBox();
+    private TextBox textBoxConfirm = new TextBox();
+    private Button buttonOK = new Button();
+    private Button buttonCancel = new Button();
+
+    public ChangePasswordForm(string[] modemSpec)
+    {
+      Text = "Change Password - " + modemSpec[1];
+      FormBorderStyle = FormBorderStyle.FixedDialog;
+      StartPosition = FormStartPosition.CenterParent;
+      ClientSize = new Size(320, 136);
+      MaximizeBox = MinimizeBox = false;
+      AddRow("Current password:", textBoxPassword, 12);
+      AddRow("New password:", textBoxNewPassword, 40);
+      AddRow("Confirm:", textBoxConfirm, 68);
+      textBoxPassword.Text = modemSpec[2];
+      buttonOK.Text = "OK";
+      buttonOK.Location = new Point(152, 100);
+      buttonOK.Click += new EventHandler(buttonOK_Click);
+      buttonCancel.Text = "Cancel";
+      buttonCancel.DialogResult = DialogResult.Cancel;
+      buttonCancel.Location = new Point(236, 100);
+      Controls.AddRange(new Control[] { buttonOK, buttonCancel });
+      AcceptButton = buttonOK;
+      CancelButton = buttonCancel;
+    }
+
+    private void AddRow(string label, TextBox box, int y)
+    {
+      Controls.Add(new Label() { Text = label, Location = new Point(8, y + 3), Size = new Size(112, 20) });
+      box.PasswordChar = '*';
+      box.Location = new Point(124, y);
+      box.Size = new Size(184, 20);
+      Controls.Add(box);
+    }
+
+    private void buttonOK_Click(object sender, EventArgs e)
+    {
+      if (textBoxNewPassword.Text.Length == 0 || textBoxNewPassword.Text != textBoxConfirm.Text)
+      {
+        MessageBox.Show(this, "The new password is empty or does not match its confirmation.", "Change Password", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        return;
+      }
+      DialogResult = DialogResult.OK;
+    }
+
+    public string GetPassword()
+    {
+      return textBoxPassword.Text;
+    }
+
+    public string GetNewPassword()
+    {
+      return textBoxNewPassword.Text;
+    }
+  }
+}
