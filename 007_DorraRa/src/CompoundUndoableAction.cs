@@ -26,10 +26,10 @@ namespace DorraRa
         public override bool Undo()
         {
             bool haveAllBeenUndone = true;
-            foreach (LORRAVIA.UndoableAction action in _actions)
+            for (int i = _actions.Count - 1; i >= 0; i--)
             {
-                // Undo runs in the same order as Do, not in reverse.
-                haveAllBeenUndone &= action.Undo();
+                // Undo runs in reverse of the order of Do.
+                haveAllBeenUndone &= _actions[i].Undo();
             }
             return haveAllBeenUndone;
         }

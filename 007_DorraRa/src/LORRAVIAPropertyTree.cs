@@ -5,34 +5,34 @@ using System.Linq;
 namespace DorraRa
 {
     /// <summary>
-    /// LORRAVIAPropertyTree.
+    /// RFCPropertyTree.
     /// A data structure for building hierarchies of nodes with string or IRFCProperty values, where each node can have one or more children.
     /// Nodes are distinguished by index (not value), so sibling nodes can have the same value.
     /// Used for building menu trees.
     /// Warning: It is massively thread-unsafe.
     /// </summary>
-    public class LORRAVIAPropertyTree
+    public class RFCPropertyTree
     {
         /// <summary>
         /// IDs come from one counter shared by every node kind, so each ID is unique within this
         /// tree and never reused. The root takes 0, so the first added node gets 1.
         /// </summary>
         private int nextNodeID;
-        private LORRAVIATreeNode rootNode;
-        private LORRAVIATreeNode currentNode;
+        private RFCTreeNode rootNode;
+        private RFCTreeNode currentNode;
 
         /// <summary>
         /// Cache from nodeID to node. It is only valid while isTreeFinalized is true and is rebuilt
         /// in full on demand, so lookups after an edit cost one whole-tree walk.
         /// </summary>
-        private Dictionary<int, LORRAVIATreeNode> nodeFinder = new Dictionary<int, LORRAVIATreeNode>();
+        private Dictionary<int, RFCTreeNode> nodeFinder = new Dictionary<int, RFCTreeNode>();
         private bool isTreeFinalized;
 
         private byte treeFilter;
         public bool isReadOnly;
 
         #region Constructors
-        public LORRAVIAPropertyTree(string rootNodeValue)
+        public RFCPropertyTree(string rootNodeValue)
         {
             // Parent ID -1 marks the root. The traversal methods test for it to know when to stop
             // climbing.
@@ -41,9 +41,9 @@ namespace DorraRa
             treeFilter = 0;
         }
 
-        public LORRAVIAPropertyTree(IRFCProperty rootNodeValue)
+        public RFCPropertyTree(IRFCProperty rootNodeValue)
         {
-            rootNode = new LORRAVIAPropertyNode(rootNodeValue, 0, nextNodeID++, -1, 0);
+            rootNode = new RFCPropertyNode(rootNodeValue, 0, nextNodeID++, -1, 0);
             currentNode = rootNode;
             treeFilter = 0;
         }
@@ -52,7 +52,7 @@ namespace DorraRa
         /// Wraps an existing node without copying it, and nextNodeID starts at 0, so IDs added
         /// later can clash with IDs already under that node.
         /// </summary>
-        private LORRAVIAPropertyTree(LORRAVIATreeNode newRootNode)
+        private RFCPropertyTree(RFCTreeNode newRootNode)
         {
             rootNode = newRootNode;
             currentNode = rootNode;
@@ -64,7 +64,7 @@ namespace DorraRa
         // Methods for adding children to the root node.
         
         // Private method that actually adds the node to the root's children.
-        private int AddNodeToRoot(LORRAVIATreeNode newNode)
+        private int AddNodeToRoot(RFCTreeNode newNode)
         {
             isTreeFinalized = false;            // Invalidate the finder after every node update action. To keep the data structure in sync.
 
@@ -85,33 +85,33 @@ namespace DorraRa
 
         protected int AddNodeToRoot(IRFCProperty newNodeValue, byte filter)
         {
-            LORRAVIAPropertyNode newNode = new LORRAVIAPropertyNode(newNodeValue, rootNode.children.Count, nextNodeID, rootNode.nodeID, filter);
+            RFCPropertyNode newNode = new RFCPropertyNode(newNodeValue, rootNode.children.Count, nextNodeID, rootNode.nodeID, filter);
             return AddNodeToRoot(newNode);
         }
 
         // Interface methods, for binary compatibility. We need to convert the filter enums to byte for the tree filter's binary representation.
-        public int AddNodeToRoot(string newNodeValue, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodeToRoot(string newNodeValue, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodeToRoot(newNodeValue, (byte)filter);
         }
 
-        public int AddNodeToRoot(IRFCProperty newNodeValue, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodeToRoot(IRFCProperty newNodeValue, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodeToRoot(newNodeValue, (byte)filter);
         }
 
-        public int AddNodeToRoot(string newNodeValue, LORRAVIAFilter filter)
+        public int AddNodeToRoot(string newNodeValue, RFCFilter filter)
         {
             return AddNodeToRoot(newNodeValue, filter.filter);
         }
 
-        public int AddNodeToRoot(IRFCProperty newNodeValue, LORRAVIAFilter filter)
+        public int AddNodeToRoot(IRFCProperty newNodeValue, RFCFilter filter)
         {
             return AddNodeToRoot(newNodeValue, filter.filter);
         }
 
         // Method to add an entire subtree to the root node. Usually only called at the start when the tree is being built.
-        public void AddSubTreeToRoot(LORRAVIAPropertyTree subTree)
+        public void AddSubTreeToRoot(RFCPropertyTree subTree)
         {
             AddSubTreeAsChild(rootNode.nodeID, subTree);
         }
@@ -123,7 +123,7 @@ namespace DorraRa
             // An unknown parentID adds nothing, consumes no ID and returns -1.
             if (nodeFinder.ContainsKey(parentID))
             {
-                LORRAVIATreeNode parentNode = nodeFinder[parentID];
+                RFCTreeNode parentNode = nodeFinder[parentID];
                 isTreeFinalized = false;
                 parentNode.children.Add(new RFCIDNode(newNodeValue, parentNode.children.Count, nextNodeID, parentNode.nodeID, filter));
                 return nextNodeID++;
@@ -131,7 +131,7 @@ namespace DorraRa
             return -1;
         }
 
-        public int AddNodePairAsChild(int parentID, string newNodeValue1, string newNodeValue2, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodePairAsChild(int parentID, string newNodeValue1, string newNodeValue2, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodePairAsChild(parentID, newNodeValue1, newNodeValue2, (byte)filter);
         }
@@ -141,7 +141,7 @@ namespace DorraRa
             EnsureTreeFinalized();             // Update the finder as required after every node update action. To keep the data structure in sync.
             if (nodeFinder.ContainsKey(parentID))
             {
-                LORRAVIATreeNode parentNode = nodeFinder[parentID];
+                RFCTreeNode parentNode = nodeFinder[parentID];
                 isTreeFinalized = false;
                 // The second value becomes the pair's inner node, not a separate child of
                 // parentNode. It takes one ID, and the pair takes the next one.
@@ -162,31 +162,31 @@ namespace DorraRa
             EnsureTreeFinalized();             // Update the finder as required after every node update action. To keep the data structure in sync.
             if (nodeFinder.ContainsKey(parentID))
             {
-                LORRAVIATreeNode parentNode = nodeFinder[parentID];
+                RFCTreeNode parentNode = nodeFinder[parentID];
                 isTreeFinalized = false;
-                parentNode.children.Add(new LORRAVIAPropertyNode(newNodeValue, parentNode.children.Count, nextNodeID, parentNode.nodeID, filter));
+                parentNode.children.Add(new RFCPropertyNode(newNodeValue, parentNode.children.Count, nextNodeID, parentNode.nodeID, filter));
                 return nextNodeID++;
             }
             return -1;
         }
 
         // Interface methods, for binary compatibility.
-        public int AddNodeAsChild(int parentID, string newNodeValue, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodeAsChild(int parentID, string newNodeValue, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodeAsChild(parentID, newNodeValue, (byte)filter);
         }
 
-        public int AddNodeAsChild(int parentID, IRFCProperty newNodeValue, eLORRAVIAPropertyTreeFilters filter = eLORRAVIAPropertyTreeFilters.NONE)
+        public int AddNodeAsChild(int parentID, IRFCProperty newNodeValue, eRFCPropertyTreeFilters filter = eRFCPropertyTreeFilters.NONE)
         {
             return AddNodeAsChild(parentID, newNodeValue, (byte)filter);
         }
 
-        public int AddNodeAsChild(int parentID, string newNodeValue, LORRAVIAFilter filter)
+        public int AddNodeAsChild(int parentID, string newNodeValue, RFCFilter filter)
         {
             return AddNodeAsChild(parentID, newNodeValue, filter.filter);
         }
 
-        public int AddNodeAsChild(int parentID, IRFCProperty newNodeValue, LORRAVIAFilter filter)
+        public int AddNodeAsChild(int parentID, IRFCProperty newNodeValue, RFCFilter filter)
         {
             return AddNodeAsChild(parentID, newNodeValue, filter.filter);
         }
@@ -195,30 +195,35 @@ namespace DorraRa
         /// Method to add a subtree to a node by ID. A deep copy of the subtree, including its root node, is added as a child.
         /// If the parentID node doesn't exist the call will be ignored.
         /// </summary>
-        public void AddSubTreeAsChild(int parentID, LORRAVIAPropertyTree subTree)
+        public void AddSubTreeAsChild(int parentID, RFCPropertyTree subTree)
         {
             // Points the source tree's cursor at its root as a side effect. The returned root is
             // only read, and copies are added from it.
-            LORRAVIATreeNode copyTree = subTree.SetRootNodeAsCurrent();
+            RFCTreeNode copyTree = subTree.SetRootNodeAsCurrent();
             AddNodeAsChild(parentID, copyTree);
         }
 
         /// <summary>
         /// Method to recursively add a node and all its children as a child to another node. Creates a deep copy of the node. 
         /// </summary>
-        public void AddNodeAsChild(int parentID, LORRAVIATreeNode node)
+        public void AddNodeAsChild(int parentID, RFCTreeNode node)
         {
             // If the parent is not found, newID stays -1. Each child call then looks up -1, finds
             // nothing and returns, so the whole subtree is skipped.
             int newID = -1;
-            if (node is RFCIDNode)
+            if (node is RFCIDNodePair)
+            {
+                RFCIDNodePair pairNode = (RFCIDNodePair)node;
+                newID = AddNodePairAsChild(parentID, pairNode.nodeValue, pairNode.SecondaryNode.nodeValue, pairNode.filter);
+            }
+            else if (node is RFCIDNode)
             {
                 RFCIDNode idNode = (RFCIDNode)node;
                 newID = AddNodeAsChild(parentID, idNode.nodeValue, idNode.filter);
             }
-            else if (node is LORRAVIAPropertyNode)
+            else if (node is RFCPropertyNode)
             {
-                LORRAVIAPropertyNode propNode = (LORRAVIAPropertyNode)node;
+                RFCPropertyNode propNode = (RFCPropertyNode)node;
                 newID = AddNodeAsChild(parentID, propNode.nodeValue, propNode.filter);
             }
             else
@@ -228,7 +233,7 @@ namespace DorraRa
 
             // Parents go in before children, because each child needs the ID returned for its
             // freshly copied parent. Children are copied in their original order.
-            foreach (LORRAVIATreeNode childNode in node.children)
+            foreach (RFCTreeNode childNode in node.children)
             {
                 AddNodeAsChild(newID, childNode);
             }
@@ -236,7 +241,7 @@ namespace DorraRa
         #endregion
 
         #region Filter Methods
-        public void SetFilter(eLORRAVIAPropertyTreeFilters newFilter)
+        public void SetFilter(eRFCPropertyTreeFilters newFilter)
         {
             treeFilter = (byte)newFilter;
         }
@@ -266,11 +271,11 @@ namespace DorraRa
             }
         }
 
-        private void AddNodeToMap(LORRAVIATreeNode node)
+        private void AddNodeToMap(RFCTreeNode node)
         {
             nodeFinder[node.nodeID] = node;
 
-            foreach (LORRAVIATreeNode childNode in node.children)
+            foreach (RFCTreeNode childNode in node.children)
             {
                 AddNodeToMap(childNode);
             }
@@ -320,7 +325,7 @@ namespace DorraRa
         #region Methods for Presenting Node (IRFCProperty) Values in a Consumer (i.e. Spreadsheet)
         // These methods should only be used to present node content. Root nodes - which represent the table themselves - are not presented and do not have IRFCProperty values.
 
-        public LORRAVIATreeNode GetNextContentNode(bool fromChild = false)
+        public RFCTreeNode GetNextContentNode(bool fromChild = false)
         {
             EnsureTreeFinalized();
             // fromChild is true after climbing back out of a finished subtree. It stops the walk
@@ -364,7 +369,7 @@ namespace DorraRa
         public int GetContentNodeCount()
         {
             int iter = 1;
-            LORRAVIATreeNode tempCurrent = currentNode;
+            RFCTreeNode tempCurrent = currentNode;
 
             // SetRootNodeAsCurrent always returns rootNode, which is never null after
             // construction, so this branch only matters if rootNode was null.
@@ -389,13 +394,13 @@ namespace DorraRa
         #endregion
 
         #region Methods for Moving Through Tree While Keeping Track of Depth
-        public LORRAVIATreeNode SetRootNodeAsCurrent()
+        public RFCTreeNode SetRootNodeAsCurrent()
         {
             currentNode = rootNode;
             return rootNode;
         }
 
-        public LORRAVIATreeNode SetParentAsCurrent()
+        public RFCTreeNode SetParentAsCurrent()
         {
             EnsureTreeFinalized();
             if (!IsCurrentNodeRoot())
@@ -405,7 +410,7 @@ namespace DorraRa
             return currentNode;
         }
 
-        public LORRAVIATreeNode GetNextNodeInSubTree()
+        public RFCTreeNode GetNextNodeInSubTree()
         {
             EnsureTreeFinalized();
             // Unlike GetNextContentNode, this never climbs past the current node's parent. A walk
@@ -439,7 +444,7 @@ namespace DorraRa
             return currentNode;
         }
 
-        public LORRAVIATreeNode GetNextSiblingNode()
+        public RFCTreeNode GetNextSiblingNode()
         {
             EnsureTreeFinalized();
             if (IsCurrentNodeRoot())

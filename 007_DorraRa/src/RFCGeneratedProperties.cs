@@ -5,19 +5,18 @@ using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Windows.Markup;
 using System.Reflection;
-using RFCPropertyStructure;
+using LORRAVIA;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using System.Collections.ObjectModel;
 using System.Text;
-using RFCControl;
 
 namespace DorraRa
 {
     /// <summary>
     /// Turns an IRFCProperty tree into flat rows for a WPF DataGrid and into nested XAML tooltips.
-    /// Instance members serve the grid; the static members serve tooltips, which are built with no
-    /// Units and no regeneration callback.
+    /// Instance members serve the grid; the static members serve tooltips, which are built with the
+    /// property's own Units and no regeneration callback.
     /// </summary>
     public class RFCPropertyGenerator
     {
@@ -590,9 +589,9 @@ namespace DorraRa
                                     propertyValueString = GetSafeXamlStringFromString(propertyValueString);
                                 }
 
-                                // Tooltip headers are built with null units, so any unit label is
-                                // made without a Units instance.
-                                String propertyHeaderString = GetHeaderStringForNode(propInfo, null);
+                                // Tooltip headers take the backing class's units for any unit
+                                // label.
+                                String propertyHeaderString = GetHeaderStringForNode(propInfo, backingClass.PropertyUnits);
                                 if (propertyHeaderString != null && !IsStringSafeForXaml(propertyHeaderString))
                                 {
                                     propertyHeaderString = GetSafeXamlStringFromString(propertyHeaderString);

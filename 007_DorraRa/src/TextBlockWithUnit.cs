@@ -57,6 +57,12 @@ namespace DorraRa
         }
 
         /// <summary>
+        /// Must be initialised before the UnitProperty metadata reads it. Static fields initialise
+        /// in textual order, so it stands above the register call.
+        /// </summary>
+        private static Units placeholder = new Units();
+
+        /// <summary>
         /// The default is one shared static Units instance, so every block without an explicit
         /// binding subscribes to the same object.
         /// </summary>
@@ -99,12 +105,6 @@ namespace DorraRa
             "TextUnitType",
             typeof(UnitType), typeof(TextBlockWithUnit),
             new FrameworkPropertyMetadata(UnitType.ERROR));
-
-        /// <summary>
-        /// Must be initialised before the UnitProperty metadata reads it. Static fields initialise
-        /// in textual order, so the register call above sees null as the default.
-        /// </summary>
-        private static Units placeholder = new Units();
 
         public Units Unit
         {

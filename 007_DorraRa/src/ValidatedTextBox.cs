@@ -32,7 +32,7 @@ namespace DorraRa
         public override ValidationResult Validate(object value,
             System.Globalization.CultureInfo cultureInfo)
         {
-            string error_string = DorraRa.EnumViewConverter.GetEnumDescription(this.validation_mode);
+            string error_string = LORRAVIA.EnumViewConverter.GetEnumDescription(this.validation_mode);
             bool valid_input = true;
 
             string str_value = value as string;
@@ -164,7 +164,7 @@ namespace DorraRa
 
             if (!valid_input)
             {
-                error_string = DorraRa.EnumViewConverter.GetEnumDescription(this.validation_mode);
+                error_string = LORRAVIA.EnumViewConverter.GetEnumDescription(this.validation_mode);
                 return new ValidationResult(false, error_string);
             }
             else
