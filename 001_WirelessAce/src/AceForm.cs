@@ -206,7 +206,7 @@ namespace WirelessAce
       axWebBrowser.DocumentComplete += new AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEventHandler(WebBrowser_DocumentComplete);
 
       // pathEXE always ends with the directory separator, so file names are appended directly.
-      pathEXE = Path.GetDirectoryName(Application.ExecutablePath) + Path.DirectorySeparatorChar;
+      pathEXE = Path.GetDirectoryName(typeof(AceForm).Assembly.Location) + Path.DirectorySeparatorChar;
 
       // load the HTML resource containing embedded scripts
       axWebBrowser.Navigate(pathEXE + "wirelessace.htm");

@@ -9,9 +9,14 @@ namespace WirelessAce
     private delegate void ResponseHandler(string request, string response, string error);
 
     /// <summary>
+    /// The modem spec the accessor was opened from.
+    /// </summary>
+    private string accessorModem = "";
+
+    /// <summary>
     /// Runs on a pool thread (DispatchModemRequest): sends the request to the accessor, first opening it
-    /// from the last modem with the current user when there is none, then shows the result on the form's
-    /// thread.
+    /// from the last modem with the current user when there is none or another modem was chosen, then shows
+    /// the result on the form's thread.
     /// </summary>
     private void ProcessModemRequest(object state)
     {
@@ -22,12 +27,16 @@ namespace WirelessAce
       try
       {
         AlvaLio.IModemAccessor current = accessor;
-        if (current == null)
+        string[] modem = storage.LastModem;
+        if (current == null || accessorModem != string.Join("\n", modem))
         {
-          string[] modem = storage.LastModem;
           if (modem[0].Length == 0)
           {
             throw new Exception("No modem connected: use Modem / Connect first.");
+          }
+          if (current != null)
+          {
+            current.Shutdown();
           }
           current = settings.CreateAccessor(modem[0], modem[1], username, modem[2]);
           ((AlvaLio._IModemAccessorEvents_Event)current).Progress2 += delegate(object sender, string msg)
@@ -35,6 +44,7 @@ namespace WirelessAce
             BeginInvoke(new AlvaLio._IModemAccessorEvents_Progress2EventHandler(ModemAccessor_Progress2), sender, msg);
           };
           accessor = current;
+          accessorModem = string.Join("\n", modem);
         }
         response = current.Request(request);
       }

@@ -32,7 +32,7 @@ namespace AlvaLio
             Set(1020, "Keep Alive Interval", "15");
             Set(16385, "Phone Number", address);
             Set(16386, "Firmware Version", "1.0");
-            Set(PrlVersionId, "PRL Version", "10000");
+            Set(PrlVersionId, "PRL Version", "9000");
             Set(20001, "Serial Number", (address.GetHashCode() & 0x7fffffff).ToString());
         }
 
