@@ -13,7 +13,7 @@ namespace Ebay_last_minute
         /// deserialized instance without copying each field.
         /// </summary>
         private Config me;
-        public Config() { UserName = null; pass = null; me = this;}
+        public Config() { UserName = null; pass = null; me = this; startd = DateTime.Today; }
         private String UserName;
         private int[] pass;
         private string homePage;

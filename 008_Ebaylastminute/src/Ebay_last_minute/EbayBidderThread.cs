@@ -121,9 +121,9 @@ namespace Ebay_last_minute
 			Thread t=new Thread(new ThreadStart(makesource));
 			t.Start();
 
-			// The bid is armed only after the first fetch has finished, polling once a second. If
-			// the container goes offline first, it gives up.
-			if (item.blm && current_time_left!=new System.TimeSpan(0))
+			// The bid is armed only after the first fetch has finished, polling once a second, and
+			// only while the auction runs. If the container goes offline first, it gives up.
+			if (item.blm)
 			{
 				bool id_ok=true;
 				while (!refreshdone) 
@@ -135,7 +135,7 @@ namespace Ebay_last_minute
 						break;
 					}
 				}
-				if (id_ok) bid_last_min(item.maxamount);
+				if (id_ok && source!=null && current_time_left!=new System.TimeSpan(0)) bid_last_min(item.maxamount);
 			}
 		}
 		#endregion
@@ -523,6 +523,8 @@ namespace Ebay_last_minute
                     HttpWebResponse response=(HttpWebResponse)req.GetResponse();
                     StreamReader sr =new StreamReader(response.GetResponseStream());
                     source=sr.ReadToEnd();
+                    // Closing hands the connection back; the open ones would stall every later fetch.
+                    response.Close();
                     // Validation and adding to the monitor list happen only while ready is false,
                     // that is, on the first load or after refreshToList.
                     if (!this.ready) 
@@ -542,6 +544,7 @@ namespace Ebay_last_minute
                                 // contains this item ID, then fetched again.
                                 if (i.Key.ToString().IndexOf(item_ID)!=-1) URL=i.Key.ToString();
                             }
+                            ready=false;
                             makesource();
                             return;
                         }
@@ -562,6 +565,7 @@ namespace Ebay_last_minute
                                 this.kill();
                                 return;
                             }
+                            ready=false;
                             makesource();
                             return;
                         }
@@ -692,9 +696,10 @@ namespace Ebay_last_minute
 
         private void createReceipt()
         {
-            // The receipt path must stay inside .\rec\ under the current directory, or nothing is
-            // written. The directory must already exist.
-            string receiptDir=Path.GetFullPath(@".\rec\");
+            // The receipt path must stay inside rec/ under the current directory, or nothing is
+            // written. The directory is made when missing.
+            string receiptDir=Path.GetFullPath("rec")+Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(receiptDir);
             string receiptPath=Path.GetFullPath(Path.Combine(receiptDir, itemId+".html"));
             if (!receiptPath.StartsWith(receiptDir, StringComparison.OrdinalIgnoreCase)) return;
             System.IO.StreamWriter sw=new StreamWriter(receiptPath);
