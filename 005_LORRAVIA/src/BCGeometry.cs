@@ -1615,7 +1615,8 @@ namespace LORRAVIA
         /// <returns></returns>
         public static bool GetSimplifiedPolyline(in LORRAVIA2DPolyline polyline, List<LORRAVIA2DPoint> pts)
         {
-            int n = polyline.GetNumVertices();
+            // GetNumVertices counts a polygon's closure point, which GetVertex does not hold.
+            int n = polyline.GetNumVertices() - (polyline.IsPolygon ? 1 : 0);
             int i;
 
             // Fewer than three vertices: an open polyline is copied as it is, while a polygon is
@@ -1668,10 +1669,10 @@ namespace LORRAVIA
                 LORRAVIA2DPoint next = i < num_points ?
                     polyline.GetVertex(i + 1) : polyline.GetVertex(0);
 
-                // A vertex is dropped when it lies on the segment between its neighbors, with an
-                // automatic tolerance since 0 is not NaN. The neighbors are compared with !=,
-                // whose meaning depends on LORRAVIA2DPoint's operator.
-                if ((prev != next) && CheckPointOnLine(cur, prev, next, out _, 0))
+                // A vertex is dropped when it lies on the segment between its neighbors, with the
+                // automatic tolerance (NaN). The neighbors are compared with !=, whose meaning
+                // depends on LORRAVIA2DPoint's operator.
+                if ((prev != next) && CheckPointOnLine(cur, prev, next, out _, double.NaN))
                 {
                     isVertex[i] = false;
                 }
@@ -1886,11 +1887,10 @@ namespace LORRAVIA
             {
                 angle = ConvertToRadians(angle);
             }
-            // The point's coordinates are changed in place; whether that reaches the caller's
-            // object depends on LORRAVIA2DPoint's -= operator.
-            pt -= center;
-            double pt_x = pt.X * Math.Cos(angle) - pt.Y * Math.Sin(angle);
-            double pt_y = pt.X * Math.Sin(angle) + pt.Y * Math.Cos(angle);
+            // The caller's point is changed in place; the - operator makes a new point.
+            LORRAVIA2DPoint rel = pt - center;
+            double pt_x = rel.X * Math.Cos(angle) - rel.Y * Math.Sin(angle);
+            double pt_y = rel.X * Math.Sin(angle) + rel.Y * Math.Cos(angle);
 
             pt.Set(pt_x + center.X, pt_y + center.Y);
         }

@@ -122,8 +122,8 @@ namespace LORRAVIA
 
     public double GetArea()
     {
-      // Area comes from the stored points without a closure point.
-      BCGeometry.PolygonArea(_points, out double area);
+      // PolygonArea needs the closure point, which Points appends to a polygon.
+      BCGeometry.PolygonArea(Points, out double area);
       return area;
     }
 
@@ -134,6 +134,8 @@ namespace LORRAVIA
       {
         return false;
       }
+      // Points holds a polygon's closure point, so every index below GetNumVertices exists.
+      var points = Points;
       for (int i = 0; i < GetPolylineUpperBound(); i++)
       {
         // Starts at i + 2 so the segment next to segment i, which shares a vertex with it, is
@@ -146,8 +148,8 @@ namespace LORRAVIA
           if (jIndex == 0 && !IsPolygon) break;
 
           if (BCGeometry.CanLinesIntersect(
-            _points[i], _points[i + 1],
-            _points[j], _points[jIndex],
+            points[i], points[i + 1],
+            points[j], points[jIndex],
             out double tSegI, out double tSegJ))
           {
             // Only parameters strictly between 0 and 1 count, so segments meeting at their end

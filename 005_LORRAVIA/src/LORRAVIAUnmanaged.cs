@@ -808,7 +808,7 @@ namespace LORRAVIA
                     else
                     {
                         // If the target block is later, start from the cur block.
-                        for (long i = blk - _curBlock; i > -1 && MoveNext(); --i)
+                        for (long i = blk - _curBlock; i > 0 && MoveNext(); --i)
                             continue;
                     }
                 }

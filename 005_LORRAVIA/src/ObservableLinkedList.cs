@@ -91,7 +91,7 @@ namespace LORRAVIA
             oldIteratorProvider.Iterator.Value = newIteratorProvider.Iterator.Value;
             newIteratorProvider.Iterator.Value = temp;
 
-            CollectionChanged?.Invoke(this, new NotifyNonIndexedCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, newLocation, oldLocation));
+            CollectionChanged?.Invoke(this, new NotifyNonIndexedCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, temp, newLocation, oldLocation));
         }
 
         public override void Set(INonIndexedCollectionIteratorProvider iteratorProvider, T value)

@@ -101,7 +101,7 @@ namespace LORRAVIA
             
             if (null != InternalReader)
             {   // It loaded ok, start reading...
-                loadRootObject();
+                loadRootObject(ref log);
                 if (null != _shRoot)
                 {   // Load sh stuff
                     try
@@ -216,9 +216,9 @@ namespace LORRAVIA
 
         /// <summary>
         /// Returns null, and leaves no root, when the file does not start with the expected root
-        /// object.
+        /// object; log then holds the reason.
         /// </summary>
-        protected SerialHierarchicalObjectElement loadRootObject()
+        protected SerialHierarchicalObjectElement loadRootObject(ref string log)
         {
             try
             {
@@ -226,7 +226,7 @@ namespace LORRAVIA
             }
             catch (Exception exc)
             {
-                var msg = exc.Message;
+                log = exc.Message;
                 _shRoot = null;
             }
             return _shRoot;

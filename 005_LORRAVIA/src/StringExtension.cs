@@ -22,9 +22,8 @@ namespace LORRAVIA
 
         public static string RemovePrecedingSpace(this String str)
         {
-            // A string of fewer than two characters gives an empty string, including one that is
-            // not a space, such as "a". Only one leading space is removed.
-            if (string.IsNullOrEmpty(str) || str.Length < 2) {
+            // Null or empty input gives an empty string. Only one leading space is removed.
+            if (string.IsNullOrEmpty(str)) {
                 return string.Empty;
             }
 

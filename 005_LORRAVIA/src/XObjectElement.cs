@@ -279,39 +279,6 @@ namespace LORRAVIA {
         }
 
         /// <summary>
-        /// Stored as a child element with A, R, G and B byte children. The stored value is used
-        /// only when A exists; any missing component falls back to that component of the default.
-        /// </summary>
-        public Color Item(string name, Color default_val)
-        {
-            if (is_reading)
-            {
-                var e = ObjectElement(name);
-                if (e == null)
-                {
-                    return default_val;
-                }
-
-                if (e.HasItem("A"))
-                {
-                    return Color.FromArgb(e.Item("A", default_val.A),
-                        e.Item("R", default_val.R),
-                        e.Item("G", default_val.G),
-                        e.Item("B", default_val.B)
-                    );
-                }
-                return default_val;
-            }
-            var o_element = new XObjectElement(name, default_val.GetType());
-            o_element.Item("A", default_val.A);
-            o_element.Item("R", default_val.R);
-            o_element.Item("G", default_val.G);
-            o_element.Item("B", default_val.B);
-            Add(o_element);
-            return default_val;
-        }
-
-        /// <summary>
         /// Stored as a child with X and Y. The stored value is used only when X exists; a missing Y
         /// falls back to the default's Y.
         /// </summary>
@@ -362,6 +329,42 @@ namespace LORRAVIA {
         public string StringItem(string name, string default_val)
         {
             return Item(name, default_val);
+        }
+
+        // Declared after the other Item overloads: from another assembly Mono finds the called
+        // overload by name in declaration order and fails at one whose signature needs
+        // PresentationCore (Color), which Mono lacks.
+        /// <summary>
+        /// Stored as a child element with A, R, G and B byte children. The stored value is used
+        /// only when A exists; any missing component falls back to that component of the default.
+        /// </summary>
+        public Color Item(string name, Color default_val)
+        {
+            if (is_reading)
+            {
+                var e = ObjectElement(name);
+                if (e == null)
+                {
+                    return default_val;
+                }
+
+                if (e.HasItem("A"))
+                {
+                    return Color.FromArgb(e.Item("A", default_val.A),
+                        e.Item("R", default_val.R),
+                        e.Item("G", default_val.G),
+                        e.Item("B", default_val.B)
+                    );
+                }
+                return default_val;
+            }
+            var o_element = new XObjectElement(name, default_val.GetType());
+            o_element.Item("A", default_val.A);
+            o_element.Item("R", default_val.R);
+            o_element.Item("G", default_val.G);
+            o_element.Item("B", default_val.B);
+            Add(o_element);
+            return default_val;
         }
 
         public bool IsReading => is_reading;

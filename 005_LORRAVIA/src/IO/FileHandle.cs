@@ -79,10 +79,10 @@ namespace LORRAVIA.IO
                 public readonly MemoryStream Stream;
 
                 /// <summary>
-                /// Counts Position as the last written index, so Position 0 reports 1 byte;
-                /// InternalBuffer.Write sets Position to count-1 to match.
+                /// Position is the number of bytes written, as the serializers leave it;
+                /// InternalBuffer.Write sets Position to count to match.
                 /// </summary>
-                public int InUse => (int)Stream.Position + 1;
+                public int InUse => (int)Stream.Position;
                 public bool IsUsable => Capacity > 0;
                 /// <summary>
                 /// True only right after Reset: full length and nothing consumed.
@@ -241,7 +241,7 @@ namespace LORRAVIA.IO
             try
             {
                 nbytesRead = await 
-                    FileIO.ReadFileAsync(_filepath, _buffer.Stream)
+                    FileIO.ReadFileAsync(_filepath, _buffer.Stream, false)
                 .ConfigureAwait(false);
             }
             catch(Exception e)
@@ -251,7 +251,7 @@ namespace LORRAVIA.IO
             }
 
             // Trims the stream to the bytes actually read so the deserializer stops at the end of
-            // the file.
+            // the file; the position stays at 0 (advanceStream false), where the deserializer starts.
             _buffer.Stream.SetLength(nbytesRead);
 
             return await _tryDeserializeTask(Serializer.DeserializeJsonAsync<T>(_buffer.Stream, opts));
@@ -265,7 +265,7 @@ namespace LORRAVIA.IO
             try
             {
                 nbytesRead = await 
-                    FileIO.ReadFileAsync(_filepath, _buffer.Stream).ConfigureAwait(false);
+                    FileIO.ReadFileAsync(_filepath, _buffer.Stream, false).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -289,8 +289,8 @@ namespace LORRAVIA.IO
             // the dedicated thread.
             var fsTask =
                 (datalen < _dedicatedThreadThreshold) ?
-                FileIO.WriteFileAsync(_filepath, _buffer.Array, 0, datalen) :
-                FileIO.WriteFileAsync_DedicatedThread(_filepath, _buffer.Array, 0, datalen);
+                FileIO.WriteFileAsync(_filepath, _buffer.Array, 0, datalen, _ioType) :
+                FileIO.WriteFileAsync_DedicatedThread(_filepath, _buffer.Array, 0, datalen, _ioType);
             try
             {
                 await fsTask.ConfigureAwait(false);

@@ -12,9 +12,9 @@ namespace LORRAVIA.IO
         {
             public readonly int Capacity;
             /// <summary>
-            /// Mirrors InUse, so it is one more than the stream Position.
+            /// Mirrors InUse, the stream Position.
             /// </summary>
-            public int Length => _buffer.InUse; //Position+1
+            public int Length => _buffer.InUse;
 
             /// <summary>
             /// A copy of the struct; the array and stream are shared with the handle, but a later
@@ -35,7 +35,7 @@ namespace LORRAVIA.IO
 
                 //In the wild, destOffset is always 0.
                 Buffer.BlockCopy(src, srcOffset, _buffer.Array, destOffset, count);
-                _buffer.Stream.Position = count-1;
+                _buffer.Stream.Position = count;
             }
             public void Write(byte byte_, int destOffset)
             {
@@ -44,7 +44,7 @@ namespace LORRAVIA.IO
 
                 //Avoid unncessary property getting.
                 if (destOffset + 1 > Length)
-                    _buffer.Stream.Position = destOffset;
+                    _buffer.Stream.Position = destOffset + 1;
 
                 _buffer.Array[destOffset] = byte_;
             }

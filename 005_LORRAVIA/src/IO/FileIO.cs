@@ -10,18 +10,21 @@ namespace LORRAVIA.IO
         /// <summary>
         /// Task.Run moves the synchronous parts of opening and writing the file onto a pool thread.
         /// </summary>
-        public static Task WriteFileAsync_DedicatedThread(string filepath, byte[] buffer, int offset = 0, int maxcount = int.MaxValue)
+        public static Task WriteFileAsync_DedicatedThread(string filepath, byte[] buffer, int offset = 0, int maxcount = int.MaxValue, IOType? ioType = null)
         {
-            return Task.Run(async () => { await WriteFileAsync(filepath, buffer, offset, maxcount); });
+            return Task.Run(async () => { await WriteFileAsync(filepath, buffer, offset, maxcount, ioType); });
         }
-        public static async Task WriteFileAsync(string filepath, byte[] buffer, int offset = 0, int maxcount = int.MaxValue)
+        /// <summary>
+        /// The file is opened with ioType (a FileHandle passes its own), by default overwritten or created.
+        /// </summary>
+        public static async Task WriteFileAsync(string filepath, byte[] buffer, int offset = 0, int maxcount = int.MaxValue, IOType? ioType = null)
         {
             // At most maxcount bytes, and never past the end of the buffer; a negative result
             // makes WriteAsync throw.
             int count = Math.Min(buffer.Length - offset, maxcount);
             // FileMode.Create truncates an existing file, so the new content fully replaces the
             // old.
-            using (FileStream fs = IOType.OverwriteOrCreateNew.Open(filepath))
+            using (FileStream fs = (ioType ?? IOType.OverwriteOrCreateNew).Open(filepath))
             {
                 await fs.WriteAsync(buffer, offset, count).Continue();
                 await fs.FlushAsync().Continue();
