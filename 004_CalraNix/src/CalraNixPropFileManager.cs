@@ -36,7 +36,7 @@ namespace CalraNix
                 {
                     return null;
                 }
-                if (xdoc != null)
+                if (xElement != null)
                 {
                     // The units and materials are filled in by fromXML on a fresh instance, not
                     // merged into an existing project.

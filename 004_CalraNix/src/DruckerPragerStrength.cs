@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using RFC = RFCSupportLibrary;
+using RFC = LORRAVIA;
 
 namespace CalraNix
 {
@@ -39,35 +39,35 @@ namespace CalraNix
             _dilationParameter = 0;
         }
 
-        [DorraRa.DisplayProperty("Set Residual to Peak", "SetResidualToPeak")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("Set Residual to Peak", "SetResidualToPeak")]
+        [LORRAVIA.ResettingProperty]
         public bool SetResidualToPeak { get { return _SetResToPeak; } set { base.SetHelper<bool>(ref _SetResToPeak, value, "SetResidualToPeak"); } }
 
-        [DorraRa.DisplayProperty("Peak Tensile Strength", "[0,inf)", 3, "TensileStrength")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("Peak Tensile Strength", "[0,inf)", 3, "TensileStrength")]
+        [LORRAVIA.ResettingProperty]
         public double TensileStrength { get { return _tensileStrength; } set { base.SetHelper<double>(ref _tensileStrength, value, "TensileStrength"); } }
 
-        [DorraRa.DisplayProperty("Peak q Parameter", "[0,inf)", 0, "QParameter")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("Peak q Parameter", "[0,inf)", 0, "QParameter")]
+        [LORRAVIA.ResettingProperty]
         public double QParameter { get { return _qParameter; } set { base.SetHelper<double>(ref _qParameter, value, "QParameter"); } }
 
-        [DorraRa.DisplayProperty("Peak k Parameter", "[0,inf)", 3, "KParamter")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("Peak k Parameter", "[0,inf)", 3, "KParamter")]
+        [LORRAVIA.ResettingProperty]
         public double KParamter { get { return _kParameter; } set { base.SetHelper<double>(ref _kParameter, value, "KParamter"); } }
 
         /// <summary>
         /// The allowed range is bounded by the residual q value, so dilation cannot exceed it.
         /// </summary>
-        [DorraRa.DisplayProperty("Dilation Parameter", "[0,QParameterResidual]", 0, "DilationParameter")]
+        [LORRAVIA.DisplayProperty("Dilation Parameter", "[0,QParameterResidual]", 0, "DilationParameter")]
         public double DilationParameter { get { return _dilationParameter; } set { base.SetHelper<double>(ref _dilationParameter, value, "DilationParameter"); } }
 
-        [DorraRa.DisplayProperty("Residual q Parameter", "[0,inf)", 0, "QParameterResidual")]
+        [LORRAVIA.DisplayProperty("Residual q Parameter", "[0,inf)", 0, "QParameterResidual")]
         public double QParameterResidual { get { if (SetResidualToPeak) { _qParameterResidual = _qParameter; } return _qParameterResidual; } set { base.SetHelper<double>(ref _qParameterResidual, value, "QParameterResidual"); } }
 
-        [DorraRa.DisplayProperty("Residual k Parameter", "[0,inf)", 3, "KParameterResidual")]
+        [LORRAVIA.DisplayProperty("Residual k Parameter", "[0,inf)", 3, "KParameterResidual")]
         public double KParameterResidual { get { if (SetResidualToPeak) { _kParameterResidual = _kParameter; } return _kParameterResidual; } set { base.SetHelper<double>(ref _kParameterResidual, value, "KParameterResidual"); } }
 
-        [DorraRa.DisplayProperty("Residual Tensile Strength", "[0,inf)", 3, "TensileStrengthResidual")]
+        [LORRAVIA.DisplayProperty("Residual Tensile Strength", "[0,inf)", 3, "TensileStrengthResidual")]
         public double TensileStrengthResidual { get { if (SetResidualToPeak) { _tensileStrengthResidual = _tensileStrength; } return _tensileStrengthResidual; } set { base.SetHelper<double>(ref _tensileStrengthResidual, value, "TensileStrengthResidual"); } }
 
         /// <summary>

@@ -1,8 +1,6 @@
-using RFCCore;
 using DorraRa;
 using System;
 using LORRAVIA;
-using RFCApplication;
 namespace CalraNix
 {
 
@@ -381,7 +379,7 @@ namespace CalraNix
                 if (ComputeModulus)
                 {
                     tree.AddNodeAsChild(ghbModulus, "ElasticMethod"); // define the method
-                    if (ElasticMethod == ElasticModuliMethod.HoekBrownDeformationModulus)
+                    if (ElasticMethod == GeneralizedHoekBrownStrength.GSIParameters.RockMassElasticModulusMethod.GENERALIZED_HOEK_DIEDERICHS)
                     {
                         tree.AddNodeAsChild(ghbModulus, "UsingMR");
                         if (UsingMR)

@@ -81,7 +81,8 @@ namespace CalraNix
         [DescriptionWithFileLabelAttribute("CySoil", "CySoil"), Browsable(false)] CySoil = 15,
         [DescriptionWithFileLabelAttribute("Double Yield", "DoubleYield"), Browsable(false)] DoubleYield = 16,
         [DescriptionWithFileLabelAttribute("Power Curve", "PowerCurve")] PowerCurve = 17,
-        [DescriptionWithFileLabelAttribute("Barton Bandis", "BartonBandis")] BartonBandis = 18
+        [DescriptionWithFileLabelAttribute("Barton Bandis", "BartonBandis")] BartonBandis = 18,
+        [DescriptionWithFileLabelAttribute("None", "None"), Browsable(false)] None = 19
     }
 
     public enum MaterialTypes
@@ -95,7 +96,8 @@ namespace CalraNix
         [DescriptionWithFileLabelAttribute("General", "General")] General = 0,
         [DescriptionWithFileLabelAttribute("Tunnels", "Tunnels")] Tunnels = 1,
         [DescriptionWithFileLabelAttribute("Slopes", "Slopes")] Slopes = 2,
-        [DescriptionWithFileLabelAttribute("Custom", "Custom")] Custom = 3
+        [DescriptionWithFileLabelAttribute("Custom", "Custom")] Custom = 3,
+        [DescriptionWithFileLabelAttribute("None", "None"), Browsable(false)] None = 4
     }
 
     public enum UnloadingStiffnessType

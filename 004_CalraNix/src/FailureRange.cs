@@ -42,7 +42,7 @@ namespace CalraNix
 
 		private double _sigma3Max = 7500;
 
-		[DorraRa.DisplayPropertyAttribute("Sigma3Max", 3, "Sigma3Max")]
+		[LORRAVIA.DisplayPropertyAttribute("Sigma3Max", 3, "Sigma3Max")]
 		public double Sigma3Max
 		{
 			get { return _sigma3Max; }
@@ -54,7 +54,7 @@ namespace CalraNix
 
 		private double _unitWeight = 26;
 
-		[DorraRa.DisplayPropertyAttribute("Unit Weight", 2, "UnitWeight")]
+		[LORRAVIA.DisplayPropertyAttribute("Unit Weight", 2, "UnitWeight")]
 		public double UnitWeight
 		{
 			get { return _unitWeight; }
@@ -70,7 +70,7 @@ namespace CalraNix
 
 		private double _tunnelDepth = 50;
 
-		[DorraRa.DisplayPropertyAttribute("Tunnel Depth", 4, "TunnelDepth")]
+		[LORRAVIA.DisplayPropertyAttribute("Tunnel Depth", 4, "TunnelDepth")]
 		public double TunnelDepth
 		{
 			get { return _tunnelDepth; }
@@ -86,7 +86,7 @@ namespace CalraNix
 
 		private double _slopeHeight = 50;
 
-		[DorraRa.DisplayPropertyAttribute("Slope Height", 4, "SlopeHeight")]
+		[LORRAVIA.DisplayPropertyAttribute("Slope Height", 4, "SlopeHeight")]
 		public double SlopeHeight
 		{
 			get { return _slopeHeight; }
@@ -101,44 +101,44 @@ namespace CalraNix
 		}
 
 		/// <summary>
-		/// Unit-based defaults apply only to non-Hoek-Brown materials. Generalized Hoek-Brown keeps
-		/// 7500, 26 and 50. SI and SIMPa change only Sigma3Max.
+		/// Unit-based defaults and the Custom application apply only to non-Hoek-Brown materials.
+		/// Generalized Hoek-Brown keeps General, 7500, 26 and 50. Metric MPa changes only Sigma3Max.
 		/// </summary>
 		public FailureRange(MaterialModel _material)
 		{
 			materialModel = _material;
 			if (_material.MaterialStrengthType != MaterialStrengthType.GeneralizedHoekBrown)
 			{
+				_selectedApplication = RangeApplication.Custom;
 				switch (_material.PropertyUnits.Unit_System)
 				{
-					case DorraRa.Units.UnitSystem.English:
+					case DorraRa.Units.UnitSystem.RFC_IMPERIAL_KSF:
 						{
 							_sigma3Max = 10;
 							_slopeHeight = 50;
 							_tunnelDepth = 50;
 							break;
 						}
-					case DorraRa.Units.UnitSystem.EnglishFTSUS:
+					case DorraRa.Units.UnitSystem.RFC_IMPERIAL_TONS:
 						{
 							_sigma3Max = 10;
 							_slopeHeight = 150;
 							_tunnelDepth = 150;
 							break;
 						}
-					case DorraRa.Units.UnitSystem.SI:
-					case DorraRa.Units.UnitSystem.SIMPa:
+					case DorraRa.Units.UnitSystem.RFC_METRIC_MPA:
 						{
 							_sigma3Max = 100;
 							break;
 						}
-					case DorraRa.Units.UnitSystem.SIKPa:
+					case DorraRa.Units.UnitSystem.RFC_METRIC_KPA:
 						{
 							_sigma3Max = 200;
 							_slopeHeight = 150;
 							_tunnelDepth = 150;
 							break;
 						}
-					case DorraRa.Units.UnitSystem.SIN:
+					case DorraRa.Units.UnitSystem.RFC_METRIC_TONNES:
 						{
 							_sigma3Max = 2000;
 							_slopeHeight = 150;
@@ -213,7 +213,7 @@ namespace CalraNix
 					// slope fit, which uses 0.72 and -0.91.
 					returnValue = c0 * 0.470 * Math.Pow(c0 / (InitStress * Depth), -0.94);
 				}
-				else if (materialModel.MaterialStrengthType == MaterialStrengthType.MohrCoulomb)
+				else if (materialModel.MaterialStrengthType == MaterialStrengthType.MohrColoumb)
 				{
 					double C = (materialModel.Strength as MohrCoulombStrength).Cohesion;
 					double F = (materialModel.Strength as MohrCoulombStrength).FrictionAngle;
@@ -247,7 +247,7 @@ namespace CalraNix
 					double c0 = ucs * ((mb + 4.0 * s - a * (mb - 8 * s)) * Math.Pow(mb / 4.0 + s, a - 1.0)) / (2.0 * (1.0 + a) * (2.0 + a));
 					returnValue = c0 * 0.72 * Math.Pow((c0 / (InitStress * Depth)), -0.91);
 				}
-				else if (materialModel.MaterialStrengthType == MaterialStrengthType.MohrCoulomb)
+				else if (materialModel.MaterialStrengthType == MaterialStrengthType.MohrColoumb)
 				{
 					double C = (materialModel.Strength as MohrCoulombStrength).Cohesion;
 					double F = (materialModel.Strength as MohrCoulombStrength).FrictionAngle;

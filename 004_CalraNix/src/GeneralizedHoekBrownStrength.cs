@@ -40,35 +40,35 @@ namespace CalraNix
 
         bool _usingGSi = true;
 
-        [DorraRa.DisplayProperty("Define by", "UsingGSI_MI_D_Calc")]
-        [DorraRa.ComboProperty(typeof(eDefineType))]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("Define by", "UsingGSI_MI_D_Calc")]
+        [LORRAVIA.ComboProperty(typeof(eDefineType))]
+        [LORRAVIA.ResettingProperty]
         public bool UsingGSI_MI_D_Calc { get => _usingGSi; set { using (new DorraRa.SuppressionHelper(this)) { _usingGSi = value; if (_usingGSi) { materialModel.OnGSICommandNoView(); } OnPropertyChanged("UsingGSI_MI_D_Calc"); } } }
 
-        [DorraRa.DisplayProperty("GSI", "(0,inf)", 0, "GSIVAL")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("GSI", "(0,inf)", 0, "GSIVAL")]
+        [LORRAVIA.ResettingProperty]
         public double GSIVAL { get => GsiParameters.GSI; set { using (new DorraRa.SuppressionHelper(this)) { GsiParameters.GSI = value; OnPropertyChanged("GSIVAL"); materialModel.OnGSICommandNoView(); } } }
         public System.Windows.Input.ICommand GSIPickerCommand { get => materialModel.CommandProvider.GSIPickerCommand; }
 
-        [DorraRa.DisplayProperty("GSI Residual", "(0,inf)", 0, "GSIRESVAL")]
+        [LORRAVIA.DisplayProperty("GSI Residual", "(0,inf)", 0, "GSIRESVAL")]
         public double GSIRESVAL { get => GsiParameters.GSIResidual; set { using (new DorraRa.SuppressionHelper(this)) { GsiParameters.GSIResidual = value; OnPropertyChanged("GSIRESVAL"); materialModel.OnGSICommandNoView(); } } }
         public System.Windows.Input.ICommand GSIRESPickerCommand { get => materialModel.CommandProvider.GSIRESPickerCommand; }
 
-        [DorraRa.DisplayProperty("mi", "(0,inf)", 0, "MIVAL")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("mi", "(0,inf)", 0, "MIVAL")]
+        [LORRAVIA.ResettingProperty]
         public double MIVAL { get => GsiParameters.IntactRockConstantMI; set { using (new DorraRa.SuppressionHelper(this)) { GsiParameters.IntactRockConstantMI = value; OnPropertyChanged("MIVAL"); materialModel.OnGSICommandNoView(); } } }
         public System.Windows.Input.ICommand MIPickerCommand { get => materialModel.CommandProvider.MIPickerCommand; }
 
-        [DorraRa.DisplayProperty("mi Residual", "(0,inf)", 0, "MIRESVAL")]
+        [LORRAVIA.DisplayProperty("mi Residual", "(0,inf)", 0, "MIRESVAL")]
         public double MIRESVAL { get => GsiParameters.IntactRockConstantMIResidual; set { using (new DorraRa.SuppressionHelper(this)) { GsiParameters.IntactRockConstantMIResidual = value; OnPropertyChanged("MIRESVAL"); materialModel.OnGSICommandNoView(); } } }
         public System.Windows.Input.ICommand MIRESPickerCommand { get => materialModel.CommandProvider.MIRESPickerCommand; }
 
-        [DorraRa.DisplayProperty("D", "[0,1]", 0, "DVAL")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("D", "[0,1]", 0, "DVAL")]
+        [LORRAVIA.ResettingProperty]
         public double DVAL { get => GsiParameters.DisturbanceFactorD; set { using (new DorraRa.SuppressionHelper(this)) { GsiParameters.DisturbanceFactorD = value; OnPropertyChanged("DVAL"); materialModel.OnGSICommandNoView(); } } }
         public System.Windows.Input.ICommand DPickerCommand { get => materialModel.CommandProvider.DPickerCommand; }
 
-        [DorraRa.DisplayProperty("D Residual", "[0,1]", 0, "DRESVAL")]
+        [LORRAVIA.DisplayProperty("D Residual", "[0,1]", 0, "DRESVAL")]
         public double DRESVAL { get => GsiParameters.DisturbanceFactorDResidual; set { using (new DorraRa.SuppressionHelper(this)) { GsiParameters.DisturbanceFactorDResidual = value; OnPropertyChanged("DRESVAL"); materialModel.OnGSICommandNoView(); } } }
         public System.Windows.Input.ICommand DRESPickerCommand { get => materialModel.CommandProvider.DRESPickerCommand; }
 
@@ -133,8 +133,8 @@ namespace CalraNix
             MI = mb / Math.Exp((GSI - 100) / (28 - 14 * D));
         }
 
-        [DorraRa.DisplayProperty("Set Residual to Peak", "setResidualToPeak")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("Set Residual to Peak", "setResidualToPeak")]
+        [LORRAVIA.ResettingProperty]
         public bool setResidualToPeak
         {
             get { return GsiParameters.UsePeakForResidual; }
@@ -144,8 +144,8 @@ namespace CalraNix
             set { GsiParameters.UsePeakForResidual = value; OnPropertyChanged("GSIRESVAL"); OnPropertyChanged("DRESVAL"); OnPropertyChanged("MIRESVAL"); }
         }
 
-        [DorraRa.DisplayProperty("Set Residual to Peak", "mbsaSetResidualToPeak")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("Set Residual to Peak", "mbsaSetResidualToPeak")]
+        [LORRAVIA.ResettingProperty]
         public bool mbsaSetResidualToPeak
         {
             get { return _mbsaSetResToPeak; }
@@ -154,27 +154,27 @@ namespace CalraNix
 
         bool _mbsaSetResToPeak = true;
 
-        [DorraRa.DisplayProperty("UCS of intact rock (intact)", "(0,inf)", 3, "IntactCompressiveStrength")]
+        [LORRAVIA.DisplayProperty("UCS of intact rock (intact)", "(0,inf)", 3, "IntactCompressiveStrength")]
         public double IntactCompressiveStrength { get { return _intactCompressiveStrength; } set { if (_intactCompressiveStrength != value) { _intactCompressiveStrength = value; OnPropertyChanged("IntactCompressiveStrength"); } } }
         public System.Windows.Input.ICommand IcsCommand { get => materialModel.CommandProvider.ICSPickerCommand; }
 
-        [DorraRa.DisplayProperty("mb Parameter", "[0,inf)", 0, "MbParameter")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("mb Parameter", "[0,inf)", 0, "MbParameter")]
+        [LORRAVIA.ResettingProperty]
         public double MbParameter { get { return _mbParameter; } set { if (_mbParameter != value) { _mbParameter = value; OnPropertyChanged("MbParameter"); } } }
 
-        [DorraRa.DisplayProperty("s Parameter", "[0,inf)", 0, "SParameter")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("s Parameter", "[0,inf)", 0, "SParameter")]
+        [LORRAVIA.ResettingProperty]
         public double SParameter { get { return _sParameter; } set { if (_sParameter != value) { _sParameter = value; OnPropertyChanged("SParameter"); } } }
 
         /// <summary>
         /// The range text names MbParameterResidual as the upper bound. The setter itself does not
         /// enforce it.
         /// </summary>
-        [DorraRa.DisplayProperty("Dilation Parameter", "[0,MbParameterResidual]", 0, "DilationParameter")]
+        [LORRAVIA.DisplayProperty("Dilation Parameter", "[0,MbParameterResidual]", 0, "DilationParameter")]
         public double DilationParameter { get { return _dilationParameter; } set { if (value != _dilationParameter) { _dilationParameter = value; OnPropertyChanged("DilationParameter"); } } }
 
-        [DorraRa.DisplayProperty("a Parameter", "[0,1]", 0, "AParameter")]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("a Parameter", "[0,1]", 0, "AParameter")]
+        [LORRAVIA.ResettingProperty]
         public double AParameter { get { return _aParameter; } set { if (value != _aParameter) { _aParameter = value; OnPropertyChanged("AParameter"); } } }
 
         /// <summary>
@@ -182,18 +182,18 @@ namespace CalraNix
         /// residual is kept untouched. Clearing the flag brings back the last residual value the
         /// user entered.
         /// </summary>
-        [DorraRa.DisplayProperty("Residual mb Parameter", "[0,inf)", 0, "MbParameterResidual")]
+        [LORRAVIA.DisplayProperty("Residual mb Parameter", "[0,inf)", 0, "MbParameterResidual")]
         public double MbParameterResidual { get { if (mbsaSetResidualToPeak) return _mbParameter; return _mbParameterResidual; } set { if (value != _mbParameterResidual) { _mbParameterResidual = value; OnPropertyChanged("MbParameterResidual"); } } }
 
-        [DorraRa.DisplayProperty("Residual s Parameter", "[0,inf)", 0, "SParameterResidual")]
+        [LORRAVIA.DisplayProperty("Residual s Parameter", "[0,inf)", 0, "SParameterResidual")]
         public double SParameterResidual { get { if (mbsaSetResidualToPeak) return _sParameter; return _sParameterResidual; } set { if (value != _sParameterResidual) { _sParameterResidual = value; OnPropertyChanged("SParameterResidual"); } } }
 
-        [DorraRa.DisplayProperty("Residual a Parameter", "[0,1]", 0, "AParameterResidual")]
+        [LORRAVIA.DisplayProperty("Residual a Parameter", "[0,1]", 0, "AParameterResidual")]
         public double AParameterResidual { get { if (mbsaSetResidualToPeak) return _aParameter; return _aParameterResdidual; } set { if (value != _aParameterResdidual) { _aParameterResdidual = value; OnPropertyChanged("AParameterResidual"); } } }
 
-        [DorraRa.DisplayProperty("Tensile Cutoff Type", "TensionCutoff")]
-        [DorraRa.ComboProperty(typeof(TensionCutoffOption))]
-        [DorraRa.ResettingProperty]
+        [LORRAVIA.DisplayProperty("Tensile Cutoff Type", "TensionCutoff")]
+        [LORRAVIA.ComboProperty(typeof(TensionCutoffOption))]
+        [LORRAVIA.ResettingProperty]
         public TensionCutoffOption TensionCutoff { get { return _TensionCutoff; } set { if (value != _TensionCutoff) { _TensionCutoff = value; OnPropertyChanged("TensionCutoff"); } } }
 
         /// <summary>
@@ -202,10 +202,10 @@ namespace CalraNix
         /// </summary>
         public double TensionCutoffValue { get { return _TensionCutoffValue; } set { if (_TensionCutoffValue != value) { _TensionCutoffValue = value; OnPropertyChanged("TensionCutoffValue"); } } }
 
-        [DorraRa.DisplayProperty("Hoek-Martin mi", "[0,inf)", 0, "TensionCutoffMi")]
+        [LORRAVIA.DisplayProperty("Hoek-Martin mi", "[0,inf)", 0, "TensionCutoffMi")]
         public double TensionCutoffMi { get { return TensionCutoffValue; } set { TensionCutoffValue = value; } }
 
-        [DorraRa.DisplayProperty("Tensile Cutoff", "[0,inf)", 3, "TensionCutoffUD")]
+        [LORRAVIA.DisplayProperty("Tensile Cutoff", "[0,inf)", 3, "TensionCutoffUD")]
         public double TensionCutoffUD { get { return TensionCutoffValue; } set { TensionCutoffValue = value; } }
 
         /// <summary>
@@ -697,7 +697,7 @@ namespace CalraNix
 
                 // Convert to MPa
                 DorraRa.Units unitsMPA = new DorraRa.Units();
-                unitsMPA.Unit_System = DorraRa.Units.UnitSystem.MetricMPa;
+                unitsMPA.Unit_System = DorraRa.Units.UnitSystem.RFC_METRIC_MPA;
 
                 double ics_MPa = DorraRa.Units.SpecialConversions(ICS, units, unitsMPA, DorraRa.UnitType.PRESSURE);
                 double Ei_MPa = DorraRa.Units.SpecialConversions(Ei, units, unitsMPA, DorraRa.UnitType.PRESSURE);

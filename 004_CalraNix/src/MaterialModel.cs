@@ -9,9 +9,7 @@ using System.Windows.Media;
 
 namespace CalraNix
 {
-    public delegate void Calibrated();
-
-    public class MaterialModel : Property, ILockableProperty, IModelWithCommandProvider<IMaterialModelCommands>
+    public class MaterialModel : Property, ILockableProperty, IModelWithCommandProvider<IMaterialModelCommands>, IRFCProperty
     {
         public event Calibrated HasBeenCalibrated;
 
@@ -379,9 +377,10 @@ namespace CalraNix
                         else
                         {
                             cuRangeApplications = _otherwiseAvailableApplications;
-                            // General is not offered here, so an empty application is set to
-                            // Custom to keep a valid selection.
-                            if (FailureEnvelopeRange.SelectedApplication == RangeApplication.None)
+                            Stiffness.StrengthType = value;
+                            // General is not offered here, so an empty (None) or General application is
+                            // set to Custom to keep a valid selection.
+                            if (!cuRangeApplications.Contains(FailureEnvelopeRange.SelectedApplication))
                             {
                                 FailureEnvelopeRange.SelectedApplication = RangeApplication.Custom;
                             }
@@ -562,7 +561,7 @@ namespace CalraNix
                 result[0] = props.LoadingData.ModulusNumber;
                 result[1] = props.LoadingData.ModulusExp;
                 result[2] = props.LoadingData.UnloadingModulusNumber;
-                result[3] = props.LoadingData.PoissonsratioType == PoissonsRatioTypes.Closed ? 1 : 0;
+                result[3] = props.LoadingData.PoissonsratioType == DuncanChangHyperbolicStiffnessData.PoissonsRatioType.Constant ? 1 : 0;
                 result[4] = props.LoadingData.PoissonsRatio;
                 result[5] = props.LoadingData.BulkmodulusNumber;
                 result[6] = props.LoadingData.BulkmodulusExp;
@@ -878,16 +877,16 @@ namespace CalraNix
                 }
 
                 // Compute m_b
-                double m_b = GSIOperations.computeMB(mi, GSI, D);
-                double m_b_r = GSIOperations.computeMB(mi_r, GSI_r, D_r);
+                double m_b = BelnoRel.GSI.GSIOperations.computeMB(mi, GSI, D);
+                double m_b_r = BelnoRel.GSI.GSIOperations.computeMB(mi_r, GSI_r, D_r);
 
                 // Compute s
-                double s = GSIOperations.computeS(mi, GSI, D);
-                double s_r = GSIOperations.computeS(mi_r, GSI_r, D_r);
+                double s = BelnoRel.GSI.GSIOperations.computeS(mi, GSI, D);
+                double s_r = BelnoRel.GSI.GSIOperations.computeS(mi_r, GSI_r, D_r);
 
                 // Compute a
-                double a = GSIOperations.computeA(mi, GSI, D);
-                double a_r = GSIOperations.computeA(mi_r, GSI_r, D_r);
+                double a = BelnoRel.GSI.GSIOperations.computeA(mi, GSI, D);
+                double a_r = BelnoRel.GSI.GSIOperations.computeA(mi_r, GSI_r, D_r);
 
                 // Compute ERM
                 double ERM = ghbStrength.GsiParameters.computeERM(ghbStrength.GsiParameters.ERMMethod, GSI, D,

@@ -1,7 +1,6 @@
 using LORRAVIA;
 using DorraRa;
 using System;
-using RFCApplication;
 
 namespace CalraNix
 {
@@ -362,7 +361,7 @@ namespace CalraNix
                 if (ComputeModulus)
                 {
                     tree.AddNodeAsChild(loadNode, "ElasticMethod"); // define the method
-                    if (ElasticMethod == ElasticModuliMethod.HoekBrownDeformationModulus)
+                    if (ElasticMethod == GeneralizedHoekBrownStrength.GSIParameters.RockMassElasticModulusMethod.GENERALIZED_HOEK_DIEDERICHS)
                     {
                         tree.AddNodeAsChild(loadNode, "UsingMR");
                         if (UsingMR)

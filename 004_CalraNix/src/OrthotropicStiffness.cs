@@ -174,7 +174,7 @@ namespace CalraNix
                 {
                     ctree.AddNodeAsChild(loadingTrunk, "ElasticMethod");
 
-                    if (ElasticMethod == GHBElasticMethodType.GSI_MI_D)
+                    if (ElasticMethod == GeneralizedHoekBrownStrength.GSIParameters.RockMassElasticModulusMethod.GENERALIZED_HOEK_DIEDERICHS)
                     {
                         ctree.AddNodeAsChild(loadingTrunk, "UsingMR");
                         if (UsingMR == true)

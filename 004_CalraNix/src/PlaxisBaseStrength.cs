@@ -2,6 +2,7 @@ namespace CalraNix
 {
     using LORRAVIA;
     using DorraRa;
+    using Units = DorraRa.Units;
     using static LORRAVIA.XObjectUtilities;
 
     /// <summary>

@@ -149,7 +149,7 @@ namespace CalraNix
             theTree.AddNodeToRoot("InitialConsolidationCondition", eRFCPropertyTreeFilters.eEditable);
             // Only one of OcrStress or InitialMeanStress is editable, chosen by the consolidation
             // condition. Any value other than OCR shows InitialMeanStress.
-            if (InitialConsolidationCondition == eSoftSoilInitialConsolidationCondition.OCR)
+            if (InitialConsolidationCondition == ePlaxisInitialConsolidationCondition.OVER_CONSOLIDATION_RATIO)
             {
                 theTree.AddNodeToRoot("OcrStress", eRFCPropertyTreeFilters.eEditable);
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using RFC = RFCSupportLibrary;
+using RFC = LORRAVIA;
 
 namespace CalraNix
 {
@@ -86,10 +86,10 @@ namespace CalraNix
         /// Shown as dimensionless within (0,0.5). The 0 is the display precision, where PLimit uses
         /// 3.
         /// </summary>
-        [DorraRa.DisplayProperty("Poisson's Ratio", "(0,0.5)", 0, "PoissonsRatio")]
+        [LORRAVIA.DisplayProperty("Poisson's Ratio", "(0,0.5)", 0, "PoissonsRatio")]
         public double PoissonsRatio { get { return _poissonsRatio; } set { base.SetHelper<double>(ref _poissonsRatio, value, "PoissonsRatio"); } }
 
-        [DorraRa.DisplayProperty("P Limit", "[0,inf)", 3, "PLimit")]
+        [LORRAVIA.DisplayProperty("P Limit", "[0,inf)", 3, "PLimit")]
         public double PLimit { get { return _pLimit; } set { base.SetHelper<double>(ref _pLimit, value, "PLimit"); } }
 
         /// <summary>

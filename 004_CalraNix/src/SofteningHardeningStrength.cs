@@ -441,7 +441,7 @@ namespace CalraNix
         [SubDialogProperty]
         public Tuple<DorraRa.SuppressablePreviewableObservableCollection<FrictionAnglePoint>, DorraRa.SuppressablePreviewableObservableCollection<CohesionPoint>> ConeHardeningPoints
         {
-            get { return new Tuple<SuppressablePreviewableObservableCollection<FrictionAnglePoint>, SuppressablePreviewableObservableCollection<CohesionPoint>>(FrictionAnglePoints, CohesionPoints); }
+            get { return new Tuple<DorraRa.SuppressablePreviewableObservableCollection<FrictionAnglePoint>, DorraRa.SuppressablePreviewableObservableCollection<CohesionPoint>>(FrictionAnglePoints, CohesionPoints); }
             set
             {
                 FrictionAnglePoints = value.Item1;
@@ -457,7 +457,7 @@ namespace CalraNix
                 // restoreDefaults adds.
                 if (_frictionAnglePoints == null)
                 {
-                    _frictionAnglePoints = new SuppressablePreviewableObservableCollection<FrictionAnglePoint>();
+                    _frictionAnglePoints = new DorraRa.SuppressablePreviewableObservableCollection<FrictionAnglePoint>();
                     for (int i = 0; i < 5; ++i)
                         _frictionAnglePoints.Add(new FrictionAnglePoint());
                 }
@@ -474,7 +474,7 @@ namespace CalraNix
             {
                 if (_cohesionPoints == null)
                 {
-                    _cohesionPoints = new SuppressablePreviewableObservableCollection<CohesionPoint>();
+                    _cohesionPoints = new DorraRa.SuppressablePreviewableObservableCollection<CohesionPoint>();
                     for (int i = 0; i < 5; ++i)
                         _cohesionPoints.Add(new CohesionPoint());
                 }
@@ -493,7 +493,7 @@ namespace CalraNix
             {
                 if (_meanStressPoints == null)
                 {
-                    _meanStressPoints = new SuppressablePreviewableObservableCollection<MeanStressPoint>();
+                    _meanStressPoints = new DorraRa.SuppressablePreviewableObservableCollection<MeanStressPoint>();
                     for (int i = 0; i < 5; ++i)
                         _meanStressPoints.Add(new MeanStressPoint());
                 }

@@ -187,7 +187,7 @@ namespace CalraNix
 		private RangeApplication _selectedApplication;
 
 		private double _cohesion = 2.0;
-		[DorraRa.DisplayProperty("Cohesion", "(0,inf)", 3, "CohesionVal")]
+		[LORRAVIA.DisplayProperty("Cohesion", "(0,inf)", 3, "CohesionVal")]
 		public double CohesionVal
 		{
 			get { return _cohesion; }
@@ -205,7 +205,7 @@ namespace CalraNix
 		/// -1 lies outside the displayed (0,inf) range.
 		/// </summary>
 		private double _frictionAngle = -1.0;
-		[DorraRa.DisplayProperty("Friction Angle", "(0,inf)", 18, "FrictionAngle")]
+		[LORRAVIA.DisplayProperty("Friction Angle", "(0,inf)", 18, "FrictionAngle")]
 		public double FrictionAngle
 		{
 			get { return _frictionAngle; }
@@ -220,7 +220,7 @@ namespace CalraNix
 		}
 
 		private double _tensileStrength = 1.0;
-		[DorraRa.DisplayProperty("Tensile Strength", "(-inf,0)", 3, "TensileStrength")]
+		[LORRAVIA.DisplayProperty("Tensile Strength", "(-inf,0)", 3, "TensileStrength")]
 		public double TensileStrength
 		{
 			get { return _tensileStrength; }
@@ -234,7 +234,7 @@ namespace CalraNix
 		}
 
 		private double _uniaxialCompStrength = -1.0;
-		[DorraRa.DisplayProperty("Uniaxial Compressive Strength", "(0,inf)", 3, "UniaxialCompStrength")]
+		[LORRAVIA.DisplayProperty("Uniaxial Compressive Strength", "(0,inf)", 3, "UniaxialCompStrength")]
 		public double UniaxialCompStrength
 		{
 			get { return _uniaxialCompStrength; }
@@ -249,7 +249,7 @@ namespace CalraNix
 		}
 
 		private double _globalStrength = -1.0;
-		[DorraRa.DisplayProperty("Global Strength", "(0,inf)", 3, "GlobalStrength")]
+		[LORRAVIA.DisplayProperty("Global Strength", "(0,inf)", 3, "GlobalStrength")]
 		public double GlobalStrength
 		{
 			get { return _globalStrength; }
@@ -264,7 +264,7 @@ namespace CalraNix
 		}
 
 		private double _deformModulus = -1.0;
-		[DorraRa.DisplayProperty("Deformation Modulus", "(0,inf)", 3, "DeformModulus")]
+		[LORRAVIA.DisplayProperty("Deformation Modulus", "(0,inf)", 3, "DeformModulus")]
 
 		public double DeformModulus
 		{

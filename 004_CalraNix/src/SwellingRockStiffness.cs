@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using RFC = RFCSupportLibrary;
+using RFC = LORRAVIA;
 
 namespace CalraNix
 {
@@ -103,15 +103,15 @@ namespace CalraNix
         /// Moduli are pressures in project units with three displayed decimals. Poisson's ratios
         /// are dimensionless and kept inside (0,0.5).
         /// </summary>
-        [DorraRa.DisplayProperty("Elastic Modulus Tangential to Bedding Plane", "[0,inf)", 3, "ElasticModTangential")]
+        [LORRAVIA.DisplayProperty("Elastic Modulus Tangential to Bedding Plane", "[0,inf)", 3, "ElasticModTangential")]
         public double ElasticModTangential { get { return _elasticModTangential; } set { base.SetHelper<double>(ref _elasticModTangential, value, "ElasticModTangential"); } }
-        [DorraRa.DisplayProperty("Elastic Modulus Normal to Bedding Plane", "[0,inf)", 3, "ElasticModNormal")]
+        [LORRAVIA.DisplayProperty("Elastic Modulus Normal to Bedding Plane", "[0,inf)", 3, "ElasticModNormal")]
         public double ElasticModNormal { get { return _elasticModNormal; } set { base.SetHelper<double>(ref _elasticModNormal, value, "ElasticModNormal"); } }
-        [DorraRa.DisplayProperty("Poisson's Ratio out of Bedding Planes", "(0,0.5)", 0, "PoissonsRatioOutBedding")]
+        [LORRAVIA.DisplayProperty("Poisson's Ratio out of Bedding Planes", "(0,0.5)", 0, "PoissonsRatioOutBedding")]
         public double PoissonsRatioOutBedding { get { return _poissonsRatioOutBedding; } set { base.SetHelper<double>(ref _poissonsRatioOutBedding, value, "PoissonsRatioOutBedding"); } }
-        [DorraRa.DisplayProperty("Poisson's Ratio within Bedding Planes", "(0,0.5)", 0, "PoissonsRatioInBedding")]
+        [LORRAVIA.DisplayProperty("Poisson's Ratio within Bedding Planes", "(0,0.5)", 0, "PoissonsRatioInBedding")]
         public double PoissonsRatioInBedding { get { return _poissonsRatioInBedding; } set { base.SetHelper<double>(ref _poissonsRatioInBedding, value, "PoissonsRatioInBedding"); } }
-        [DorraRa.DisplayProperty("Shear Modulus", "[0,inf)", 3, "ShearModulus")]
+        [LORRAVIA.DisplayProperty("Shear Modulus", "[0,inf)", 3, "ShearModulus")]
         public double ShearModulus { get { return _shearModulus; } set { base.SetHelper<double>(ref _shearModulus, value, "ShearModulus"); } }
 
         /// <summary>

@@ -44,6 +44,14 @@ namespace LORRAVIA
             rangeString = propertyRangeString;
         }
 
+        public eProperty_DisplayDigits displayDigits { get; }
+
+        public DisplayPropertyAttribute(string propertyName, string propertyRangeString, eProperty_DisplayDigits digits, [CallerMemberName] string propertyID = null)
+            : this(propertyName, propertyRangeString, 0, propertyID)
+        {
+            displayDigits = digits;
+        }
+
     }
 
     [AttributeUsage(AttributeTargets.Property)]

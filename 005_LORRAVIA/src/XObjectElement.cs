@@ -265,16 +265,21 @@ namespace LORRAVIA {
 
         /// <summary>
         /// Enums are stored as the label from EnumViewConverter, not as a number, so changing a
-        /// label affects files that were already written.
+        /// label affects files that were already written. double, int, bool and string go to
+        /// their own overloads.
         /// </summary>
-        public T Item<T>(string name, T defaultValue) where T : Enum
+        public T Item<T>(string name, T defaultValue)
         {
+            if (typeof(T) == typeof(double)) return (T)(object)Item(name, (double)(object)defaultValue);
+            if (typeof(T) == typeof(int)) return (T)(object)Item(name, (int)(object)defaultValue);
+            if (typeof(T) == typeof(bool)) return (T)(object)Item(name, (bool)(object)defaultValue);
+            if (typeof(T) == typeof(string)) return (T)(object)Item(name, (string)(object)defaultValue);
             if (is_reading)
             {
-                var str = Item(name, EnumViewConverter.GetEnumFileLabel(defaultValue));
-                return (T) EnumViewConverter.GetEnumValueFromFileLabel(typeof(T), str);
+                var str = Item(name, EnumViewConverter.GetEnumFileLabel((Enum)(object)defaultValue));
+                return (T)(object) EnumViewConverter.GetEnumValueFromFileLabel(typeof(T), str);
             }
-            Item(name, EnumViewConverter.GetEnumFileLabel(defaultValue));
+            Item(name, EnumViewConverter.GetEnumFileLabel((Enum)(object)defaultValue));
             return defaultValue;
         }
 

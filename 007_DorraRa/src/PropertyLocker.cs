@@ -29,6 +29,12 @@ namespace DorraRa
             GHBCalibration,
             [Description("MC Strength Calibration")]
             MCCalibration,
+            [Description("Locked")]
+            GENERIC,
+            [Description("Hidden")]
+            Hidden,
+            [Description("Unavailable")]
+            Unavailable,
         }
         /// <summary>
         /// Contains all the locks

@@ -14,6 +14,8 @@ namespace DorraRa
         NONE = 0,
         DIALOG = 1,
         INFOVIEWER = 2,
-        DATATIP = 4
+        DATATIP = 4,
+        eEditable = 8,
+        ePropTreeSimple = 16
     }
 }

@@ -35,6 +35,16 @@ namespace DorraRa
         INVERSE_PRESSURE,
     }
 
+    public enum ePressureUnits
+    {
+        eKiloPascal, ePascals
+    }
+
+    public enum eUnitConversionType
+    {
+        eFirst = 0, eSecond = 1, eThird = 2
+    }
+
     public enum LengthUnit
     {
         MM, CM, M, IN, FT

@@ -1242,6 +1242,27 @@ namespace DorraRa
             return mm2_mi5_convert(metric_MPA_value, num_dec, 1e3, 101.97162129779284, 10.442716917639256, 20.885433835278512, 20885.433835278513);
 
         }
+
+        public double convert_pressure(double metric_MPA_value)
+        {
+            return convert_pressure(metric_MPA_value, -1);
+        }
+
+        /// <summary>
+        /// The value is given in the named unit (kPa or Pa) rather than MPa.
+        /// </summary>
+        public double convert_pressure(double value, ePressureUnits sourceUnit)
+        {
+            return convert_pressure(value / (sourceUnit == ePressureUnits.ePascals ? 1e6 : 1e3), -1);
+        }
+
+        /// <summary>
+        /// The conversion type is the number of decimals kept (eFirst 0, eSecond 1, eThird 2).
+        /// </summary>
+        public double convert_pressure(double metric_MPA_value, eUnitConversionType conversionType)
+        {
+            return convert_pressure(metric_MPA_value, (int)conversionType);
+        }
         
         public double convert_unit_weight(double metric_MPA_value, int num_dec)
         {                

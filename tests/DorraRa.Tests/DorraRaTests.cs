@@ -200,7 +200,7 @@ namespace DorraRa.Tests
             Assert.Equal("Completed Calibration", eLockReason.Calibration.Description());
             Assert.Equal("Very Small Length", UnitType.VERY_SMALL_LENGTH.Description());
             var described = EnumHelper.GetAllValuesAndDescriptions(typeof(eLockReason));
-            Assert.Equal(4, described.Count());
+            Assert.Equal(7, described.Count());
             Assert.Equal(22, EnumHelper.GetAllValuesAndDescriptions(typeof(UnitType), true).Count());
             Assert.Empty(EnumHelper.GetAllValuesAndDescriptions(typeof(UnitType)));
         }
