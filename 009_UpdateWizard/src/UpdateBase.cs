@@ -113,6 +113,7 @@ namespace UpdateWizard
                 }
                 while ( chunk.Length == 65536 );
                 fls.Close();
+                rsp.Close();
                 Log.Write( "Downloaded " + url );
             }
             catch (System.Threading.ThreadAbortException ex)

@@ -336,6 +336,7 @@ namespace AlvaLio
                 {
                     if (Regex.IsMatch(address, @"^\d+\.\d+\.\d+\.\d+$")) addresses.Add(address);
                 }
+                addresses.Sort(string.CompareOrdinal);
                 return string.Join(",", addresses.ToArray());
             }
         }

@@ -81,13 +81,20 @@ static class Ui
     /// </summary>
     public static void Connect(AceForm form, string method, string target, string password = "12345")
     {
-        using (new Dialogs(Answer<OpenForm>(f =>
+        Func<Form, bool> answer = Answer<OpenForm>(f =>
         {
-            Get<ListBox>(f, "listBoxMethod").SelectedItem = method;
             if (method == "SMS") Get<ComboBox>(f, "comboBoxNumber").Text = target;
             else if (method == "UDP" || method == "TCP") Get<ComboBox>(f, "comboBoxAddress").Text = target;
             Get<TextBox>(f, "textBoxPassword").Text = password;
-        })))
+        });
+        // Ethernet is answered once the discovery thread has filled the address list
+        using (new Dialogs(f =>
+        {
+            if (!(f is OpenForm)) return false;
+            ListBox methods = Get<ListBox>(f, "listBoxMethod");
+            if ((string)methods.SelectedItem != method) methods.SelectedItem = method;
+            return (method != "Ethernet" || Get<ComboBox>(f, "comboBoxEthernetAddress").Text.StartsWith("127.")) && answer(f);
+        }))
         {
             Request(form, () => Click(form, "menuItemOpen_Click"));
         }
