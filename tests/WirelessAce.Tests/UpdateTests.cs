@@ -30,6 +30,8 @@ public class UpdateTests : IDisposable
     public void Dispose()
     {
         server.Dispose();
+        Directory.Delete(site, true);
+        Directory.Delete(local, true);
     }
 
     static string Temp()
@@ -172,6 +174,9 @@ public class UpdateTests : IDisposable
             (last ? finish : next).PerformClick();
             return last;
         };
+        // forms left from before are finalized now, not while the wizard runs (Mono then ends its modal loop)
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
         MenuItem checkUpdates = Ui.Get<MenuItem>(form, "menuItem8").MenuItems.Cast<MenuItem>().Single(m => m.Text == "Check for Updates...");
         using (new Dialogs(step))
         {
