@@ -96,6 +96,13 @@ namespace AxSHDocVw
             });
         }
 
+        // A change to the shown document's elements shows again in the control's text.
+        internal void Redraw(MSHTML.HTMLDocument doc)
+        {
+            string text = doc.body.innerText;
+            Raise(() => { if (Document == doc) view.Text = text; });
+        }
+
         string Fetch(string url, byte[] post, string headers, out string location)
         {
             var req = (HttpWebRequest)WebRequest.Create(url);
@@ -127,11 +134,18 @@ namespace AxSHDocVw
             }
         }
 
-        // Events reach the handlers on the control's UI thread once it has a handle, else on the calling thread.
+        // Events reach the handlers on the control's UI thread; before the control has a handle they wait for it.
         void Raise(Action raise)
         {
             if (IsDisposed) return;
-            if (IsHandleCreated && InvokeRequired) BeginInvoke(raise);
+            if (!IsHandleCreated)
+            {
+                int raised = 0;
+                EventHandler created = (s, e) => { if (Interlocked.Exchange(ref raised, 1) == 0) BeginInvoke(raise); };
+                HandleCreated += created;
+                if (IsHandleCreated) created(this, EventArgs.Empty);
+            }
+            else if (InvokeRequired) BeginInvoke(raise);
             else raise();
         }
     }

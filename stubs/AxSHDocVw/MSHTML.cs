@@ -132,7 +132,7 @@ namespace MSHTML
         public string action { get => Attr("action") ?? ""; set => Set("action", value); }
         public string method { get => (Attr("method") ?? "get").ToLowerInvariant(); set => Set("method", value); }
         public string tagName => Node.Name.ToUpperInvariant();
-        public string innerHTML { get => Node.InnerHtml; set => Node.InnerHtml = value; }
+        public string innerHTML { get => Node.InnerHtml; set { Node.InnerHtml = value; doc.Browser?.Redraw(doc); } }
         public string outerHTML => Node.OuterHtml;
         public IHTMLElement parentElement => Node.ParentNode?.NodeType == HtmlNodeType.Element ? doc.Wrap(Node.ParentNode) : null;
         public IHTMLFormElement form => doc.Wrap(Node.Ancestors("form").FirstOrDefault());
@@ -157,6 +157,7 @@ namespace MSHTML
             {
                 Node.RemoveAllChildren();
                 Node.AppendChild(Node.OwnerDocument.CreateTextNode(HtmlEntity.Entitize(value ?? "", true, true)));
+                doc.Browser?.Redraw(doc);
             }
         }
 
@@ -245,7 +246,11 @@ namespace MSHTML
             return a == null ? null : HtmlEntity.DeEntitize(a.Value);
         }
 
-        void Set(string attribute, string text) => Node.SetAttributeValue(attribute.ToLowerInvariant(), HtmlEntity.Entitize(text ?? "", true, true));
+        void Set(string attribute, string text)
+        {
+            Node.SetAttributeValue(attribute.ToLowerInvariant(), HtmlEntity.Entitize(text ?? "", true, true));
+            doc.Browser?.Redraw(doc);
+        }
 
         static void AppendText(HtmlNode node, StringBuilder text)
         {
