@@ -7,7 +7,7 @@ namespace WirelessAce
   /// <summary>
   /// Asks for the modem's current password and a new one (typed twice).
   /// </summary>
-  public class ChangePasswordForm : Form
+  public class ChangePasswordForm : AceDialog
   {
     private TextBox textBoxPassword = new TextBox();
     private TextBox textBoxNewPassword = new TextBox();
@@ -16,12 +16,8 @@ namespace WirelessAce
     private Button buttonCancel = new Button();
 
     public ChangePasswordForm(string[] modemSpec)
+      : base("Change Password - " + modemSpec[1], 320, 136)
     {
-      Text = "Change Password - " + modemSpec[1];
-      FormBorderStyle = FormBorderStyle.FixedDialog;
-      StartPosition = FormStartPosition.CenterParent;
-      ClientSize = new Size(320, 136);
-      MaximizeBox = MinimizeBox = false;
       AddRow("Current password:", textBoxPassword, 12);
       AddRow("New password:", textBoxNewPassword, 40);
       AddRow("Confirm:", textBoxConfirm, 68);

@@ -9,9 +9,10 @@ namespace WirelessAce
   /// <summary>
   /// Shows the program's version, where it runs from and the version of its PRL definitions.
   /// </summary>
-  public class FormAbout : Form
+  public class FormAbout : AceDialog
   {
     public FormAbout(string pathEXE)
+      : base("About JalleTro AceManager", 360, 120)
     {
       string prlVersion = "unknown";
       try
@@ -24,11 +25,6 @@ namespace WirelessAce
       catch (System.Exception)
       {
       }
-      Text = "About JalleTro AceManager";
-      FormBorderStyle = FormBorderStyle.FixedDialog;
-      StartPosition = FormStartPosition.CenterParent;
-      ClientSize = new Size(360, 120);
-      MaximizeBox = MinimizeBox = false;
       Controls.Add(new Label()
       {
         Text = "JalleTro AceManager " + Assembly.GetExecutingAssembly().GetName().Version + "\n\nPRL definitions " + prlVersion + "\nInstalled in " + pathEXE,

@@ -6,26 +6,19 @@ namespace WirelessAce
   /// <summary>
   /// Asks for the privileged mode password (Ctrl+Shift+D).
   /// </summary>
-  public class FormPrivPassword : Form
+  public class FormPrivPassword : AceDialog
   {
     private TextBox textBoxPassword = new TextBox();
 
     public FormPrivPassword()
+      : base("Privileged Mode", 280, 80)
     {
-      Text = "Privileged Mode";
-      FormBorderStyle = FormBorderStyle.FixedDialog;
-      StartPosition = FormStartPosition.CenterParent;
-      ClientSize = new Size(280, 80);
-      MaximizeBox = MinimizeBox = false;
       Controls.Add(new Label() { Text = "Password:", Location = new Point(8, 15), Size = new Size(64, 20) });
       textBoxPassword.PasswordChar = '*';
       textBoxPassword.Location = new Point(76, 12);
       textBoxPassword.Size = new Size(196, 20);
-      Button buttonOK = new Button() { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(112, 48) };
-      Button buttonCancel = new Button() { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(196, 48) };
-      Controls.AddRange(new Control[] { textBoxPassword, buttonOK, buttonCancel });
-      AcceptButton = buttonOK;
-      CancelButton = buttonCancel;
+      Controls.Add(textBoxPassword);
+      AddOKCancel();
     }
 
     public string Password

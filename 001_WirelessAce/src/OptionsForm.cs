@@ -7,19 +7,15 @@ namespace WirelessAce
   /// <summary>
   /// Edits the modem access settings kept by the AlvaLio setting manager: request timeout and retries.
   /// </summary>
-  public class OptionsForm : Form
+  public class OptionsForm : AceDialog
   {
     private AlvaLio.ISettingManager settings = new AlvaLio.SettingManagerClass();
     private NumericUpDown numericTimeout = new NumericUpDown();
     private NumericUpDown numericRetries = new NumericUpDown();
 
     public OptionsForm()
+      : base("Options", 280, 104)
     {
-      Text = "Options";
-      FormBorderStyle = FormBorderStyle.FixedDialog;
-      StartPosition = FormStartPosition.CenterParent;
-      ClientSize = new Size(280, 104);
-      MaximizeBox = MinimizeBox = false;
       Controls.Add(new Label() { Text = "Timeout (seconds):", Location = new Point(8, 15), Size = new Size(120, 20) });
       Controls.Add(new Label() { Text = "Retries:", Location = new Point(8, 43), Size = new Size(120, 20) });
       numericTimeout.Location = new Point(132, 12);
@@ -29,12 +25,8 @@ namespace WirelessAce
       numericRetries.Location = new Point(132, 40);
       numericRetries.Maximum = 10;
       numericRetries.Value = Math.Max(0, Math.Min(10, settings.Retries));
-      Button buttonOK = new Button() { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(112, 72) };
-      Button buttonCancel = new Button() { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(196, 72) };
-      buttonOK.Click += new EventHandler(buttonOK_Click);
-      Controls.AddRange(new Control[] { numericTimeout, numericRetries, buttonOK, buttonCancel });
-      AcceptButton = buttonOK;
-      CancelButton = buttonCancel;
+      Controls.AddRange(new Control[] { numericTimeout, numericRetries });
+      AddOKCancel().Click += new EventHandler(buttonOK_Click);
     }
 
     private void buttonOK_Click(object sender, EventArgs e)

@@ -11,7 +11,7 @@ namespace WirelessAce
   /// modem through the AlvaLio updater. The modem restarts after an update, so a new accessor is opened
   /// from settings and modemSpec and handed back in accessor.
   /// </summary>
-  public class UpdatePRLForm : Form
+  public class UpdatePRLForm : AceDialog
   {
     public AlvaLio.ISettingManager settings;
     public string[] modemSpec;
@@ -23,14 +23,10 @@ namespace WirelessAce
     private Button buttonUpdate = new Button();
 
     public UpdatePRLForm(AlvaLio.IModemAccessor accessor, string pathPRL, XmlDocument prlDoc)
+      : base("Update PRL", 360, 232)
     {
       this.accessor = accessor;
       this.pathPRL = pathPRL;
-      Text = "Update PRL";
-      FormBorderStyle = FormBorderStyle.FixedDialog;
-      StartPosition = FormStartPosition.CenterParent;
-      ClientSize = new Size(360, 232);
-      MaximizeBox = MinimizeBox = false;
       Controls.Add(new Label() { Text = "Current PRL: " + ((XmlElement)prlDoc.DocumentElement).GetAttribute("current"), Location = new Point(8, 8), Size = new Size(344, 20) });
       listBoxFiles.Location = new Point(8, 32);
       listBoxFiles.Size = new Size(344, 108);

@@ -1,20 +1,23 @@
+using System;
 using System.Globalization;
 using System.Windows.Controls;
 
 namespace DorraRa
 {
     /// <summary>
-    /// Checks text against a range string such as "[0, 90]" through LORRAVIAIntValidation; a bound
+    /// Checks text against a range string such as "[0, 90]" through a LORRAVIAValidation; a bound
     /// may name a property of the backing class. No range string (a DisplayProperty with a unit
     /// only) means no bounds.
     /// </summary>
-    public class IntRangedValidationRule : ValidationRule
+    public abstract class RangedValidationRule<T> : ValidationRule where T : IComparable<T>
     {
-        private readonly LORRAVIAIntValidation _validation;
+        protected const string NoBounds = "(-inf,inf)";
 
-        public IntRangedValidationRule(string rangeString, object backingClass)
+        private readonly LORRAVIAValidation<T> _validation;
+
+        protected RangedValidationRule(LORRAVIAValidation<T> validation)
         {
-            _validation = new LORRAVIAIntValidation(rangeString ?? "(-inf,inf)", backingClass);
+            _validation = validation;
         }
 
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
@@ -28,26 +31,15 @@ namespace DorraRa
         }
     }
 
-    /// <summary>
-    /// Ditto for doubles, through LORRAVIADoubleValidation.
-    /// </summary>
-    public class DoubleRangedValidationRule : ValidationRule
+    public class IntRangedValidationRule : RangedValidationRule<int>
     {
-        private readonly LORRAVIADoubleValidation _validation;
+        public IntRangedValidationRule(string rangeString, object backingClass)
+            : base(new LORRAVIAIntValidation(rangeString ?? NoBounds, backingClass)) { }
+    }
 
+    public class DoubleRangedValidationRule : RangedValidationRule<double>
+    {
         public DoubleRangedValidationRule(string rangeString, object backingClass)
-        {
-            _validation = new LORRAVIADoubleValidation(rangeString ?? "(-inf,inf)", backingClass);
-        }
-
-        public override ValidationResult Validate(object value, CultureInfo cultureInfo)
-        {
-            string errorMsg;
-            if (_validation.ParseInput(value as string ?? "", out errorMsg))
-            {
-                return ValidationResult.ValidResult;
-            }
-            return new ValidationResult(false, errorMsg);
-        }
+            : base(new LORRAVIADoubleValidation(rangeString ?? NoBounds, backingClass)) { }
     }
 }
