@@ -147,10 +147,15 @@ namespace Ebay_last_minute
                 list.Items.Add(row);
             }
             EbayBidderThread.Status s=item.getStatus();
-            bool bidding=s==EbayBidderThread.Status.Bidding || s==EbayBidderThread.Status.More_Max_amount;
             string[] cells={item.item_name, item.item_ID, "US $"+item.current_value_money.ToString("0.00"), item.TimeSpan_ToString(),
-                item.sellers_names, item.buyer_names, item.Bids_ToString(), s.ToString().Replace('_', ' '), bidding ? item.MAXAMOUNT.ToString("0.00") : ""};
+                item.sellers_names, item.buyer_names, item.Bids_ToString(), s.ToString().Replace('_', ' '), bidding(s) ? item.MAXAMOUNT.ToString("0.00") : ""};
             for (int i=0; i<cells.Length; i++) row.SubItems[i].Text=cells[i];
+        }
+
+        /// <summary>An armed last-minute bid: waiting for the close, or above its maximum already.</summary>
+        private static bool bidding(EbayBidderThread.Status s)
+        {
+            return s==EbayBidderThread.Status.Bidding || s==EbayBidderThread.Status.More_Max_amount;
         }
 
         /// <summary>Sorts by the column; a second click on the same column turns the order round.</summary>
@@ -189,9 +194,8 @@ namespace Ebay_last_minute
             Hashtable saved=new Hashtable();
             foreach (EbayBidderThread item in urltable.Values)
             {
-                EbayBidderThread.Status s=item.getStatus();
                 item_details d=new item_details();
-                d.blm=s==EbayBidderThread.Status.Bidding || s==EbayBidderThread.Status.More_Max_amount;
+                d.blm=bidding(item.getStatus());
                 d.item_id=item.item_ID; d.item_name=item.item_name; d.sellers_name=item.sellers_names; d.maxamount=item.MAXAMOUNT;
                 saved[item.URL]=d;
                 item.kill();
