@@ -1,12 +1,15 @@
-// Stand-in for the Internet Explorer WebBrowser control (AxSHDocVw/MSHTML interop), a renderer: loads file and http pages on a worker thread into an MSHTML.HTMLDocument, shows the page's text and raises the control's events; no script runs.
+// Stand-in for the Internet Explorer WebBrowser control (AxSHDocVw/MSHTML interop), a renderer: loads file and http pages on a worker thread into an MSHTML.HTMLDocument, runs its script (PageScript), shows the page's text with its input boxes and raises the control's events.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
+using HtmlAgilityPack;
 
 namespace AxSHDocVw
 {
@@ -29,8 +32,10 @@ namespace AxSHDocVw
     public partial class AxWebBrowser : Control, ISupportInitialize
     {
         readonly CookieContainer cookies = new CookieContainer();
-        readonly TextBox view = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill };
+        readonly FlowLayoutPanel view = new FlowLayoutPanel { AutoScroll = true, Dock = DockStyle.Fill, BackColor = SystemColors.Window };
         int loads; // number of the latest navigation; a load that an older navigation finishes later is dropped
+        int redraws; // 1 while a redraw waits on the UI thread
+        PageScript script;
 
         public AxWebBrowser() { Controls.Add(view); }
 
@@ -44,26 +49,30 @@ namespace AxSHDocVw
         public void BeginInit() { }
         public void EndInit() { }
 
-        public void Navigate(string url) => Open(url, null, null);
+        public void Navigate(string url) => Open(url, null);
 
         public void Navigate(string url, ref object flags, ref object targetFrameName, ref object postData, ref object headers)
         {
             byte[] post = postData as byte[] ?? (postData is string s ? Encoding.UTF8.GetBytes(s) : null);
-            Open(url, post != null && post.Length > 0 ? post : null, headers as string);
+            Open(url, post != null && post.Length > 0 ? post : null);
         }
 
-        /// <summary>Raises StatusTextChange, as a page script setting window.status would.</summary>
-        public void SetStatusText(string text) => Raise(() => StatusTextChange?.Invoke(this, new DWebBrowserEvents2_StatusTextChangeEvent(text)));
+        internal void SetStatusText(string text) => Raise(() => StatusTextChange?.Invoke(this, new DWebBrowserEvents2_StatusTextChangeEvent(text)));
 
-        internal void Open(string url, byte[] post, string headers)
+        // A javascript: address runs in the shown page's script.
+        internal void Open(string url, byte[] post)
         {
-            if (url.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase)) return;
+            if (url.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase))
+            {
+                Raise(() => script?.Run(url.Substring("javascript:".Length)));
+                return;
+            }
             int load = Interlocked.Increment(ref loads);
             SetStatusText("Opening " + url);
-            new Thread(() => Load(load, url, post, headers)) { IsBackground = true }.Start();
+            new Thread(() => Load(load, url, post)) { IsBackground = true }.Start();
         }
 
-        void Load(int load, string url, byte[] post, string headers)
+        void Load(int load, string url, byte[] post)
         {
             string html, location = url;
             try
@@ -77,33 +86,69 @@ namespace AxSHDocVw
                     html = File.ReadAllText(path);
                     location = new Uri(path).AbsoluteUri;
                 }
-                else html = Fetch(url, post, headers, out location);
+                else html = Fetch(url, post, out location);
             }
             catch (Exception e)
             {
                 html = "<html><head><title>Cannot find server</title></head><body>" + WebUtility.HtmlEncode(e.Message) + "</body></html>";
             }
             var doc = new MSHTML.HTMLDocument(html, location, this);
-            string text = doc.body.innerText;
             Raise(() =>
             {
                 if (load != loads) return;
                 Document = doc;
                 LocationURL = location;
-                view.Text = text;
+                script = new PageScript(doc, this);
+                Show(doc);
                 DocumentComplete?.Invoke(this, new DWebBrowserEvents2_DocumentCompleteEvent(this, location));
                 SetStatusText("Done");
             });
         }
 
-        // A change to the shown document's elements shows again in the control's text.
+        // Changes to the shown document's elements show again at once, after the change that caused them.
         internal void Redraw(MSHTML.HTMLDocument doc)
         {
-            string text = doc.body.innerText;
-            Raise(() => { if (Document == doc) view.Text = text; });
+            if (IsHandleCreated && Interlocked.Exchange(ref redraws, 1) == 0)
+                BeginInvoke(new Action(() => { redraws = 0; if (Document == doc) Show(doc); }));
         }
 
-        string Fetch(string url, byte[] post, string headers, out string location)
+        // A value set by the form or the script runs the element's onpropertychange handler.
+        internal void PropertyChange(MSHTML.HTMLDocument doc, string handler)
+        {
+            if (handler != null) Raise(() => { if (Document == doc) script.Run(handler); });
+        }
+
+        // The page as lines of text, with a box for each text or password input that writes what is typed into the page.
+        void Show(MSHTML.HTMLDocument doc)
+        {
+            var boxes = new List<HtmlNode>();
+            int box = 0;
+            view.SuspendLayout();
+            while (view.Controls.Count > 0) view.Controls[0].Dispose();
+            foreach (string line in MSHTML.HTMLElement.Lines(((MSHTML.HTMLElement)doc.body).Node, boxes))
+            {
+                Control last = null;
+                string[] runs = line.Split('\u0001');
+                for (int i = 0; i < runs.Length; i++)
+                {
+                    if (i > 0) view.Controls.Add(last = Box(doc, boxes[box++]));
+                    if (runs[i].Trim().Length > 0)
+                        view.Controls.Add(last = new Label { Text = runs[i].Trim(), AutoSize = true, MaximumSize = new Size(Math.Max(100, view.ClientSize.Width - 30), 0) });
+                }
+                view.SetFlowBreak(last, true);
+            }
+            view.ResumeLayout();
+        }
+
+        static TextBox Box(MSHTML.HTMLDocument doc, HtmlNode node)
+        {
+            var element = doc.Wrap(node);
+            var box = new TextBox { Text = element.value, UseSystemPasswordChar = element.type == "password", Width = 8 * node.GetAttributeValue("size", 20) };
+            box.TextChanged += (s, e) => node.SetAttributeValue("value", HtmlEntity.Entitize(box.Text, true, true));
+            return box;
+        }
+
+        string Fetch(string url, byte[] post, out string location)
         {
             var req = (HttpWebRequest)WebRequest.Create(url);
             req.CookieContainer = cookies;
@@ -111,14 +156,6 @@ namespace AxSHDocVw
             {
                 req.Method = "POST";
                 req.ContentType = "application/x-www-form-urlencoded";
-            }
-            foreach (string line in (headers ?? "").Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                int colon = line.IndexOf(':');
-                if (colon <= 0) continue;
-                string name = line.Substring(0, colon).Trim(), value = line.Substring(colon + 1).Trim();
-                if (name.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) req.ContentType = value;
-                else req.Headers[name] = value;
             }
             if (post != null)
                 using (Stream s = req.GetRequestStream()) s.Write(post, 0, post.Length);

@@ -1,4 +1,4 @@
-// Stand-in for the Internet Explorer WebBrowser control (AxSHDocVw/MSHTML interop), a renderer: the MSHTML DOM members the programs call, over an HtmlAgilityPack document; forms submit through the owning AxWebBrowser.
+// Stand-in for the Internet Explorer WebBrowser control (AxSHDocVw/MSHTML interop), a renderer: the MSHTML DOM members the programs and the page script call, over an HtmlAgilityPack document; forms submit through the owning AxWebBrowser.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,14 +12,12 @@ namespace MSHTML
     public partial interface IHTMLElement
     {
         string id { get; set; }
-        string tagName { get; }
         string innerText { get; set; }
         string innerHTML { get; set; }
         string outerHTML { get; }
         object getAttribute(string name, int flags = 0);
         void setAttribute(string name, object value, int flags = 0);
         void click();
-        IHTMLElement parentElement { get; }
     }
 
     public partial interface IHTMLInputElement
@@ -36,7 +34,6 @@ namespace MSHTML
         string action { get; set; }
         string method { get; set; }
         void submit();
-        IHTMLElementCollection elements { get; }
     }
 
     public partial interface IHTMLElementCollection : IEnumerable
@@ -45,24 +42,14 @@ namespace MSHTML
         object item(object name = null, object index = null);
     }
 
-    public partial interface IHTMLDocument2
-    {
-        IHTMLElementCollection forms { get; }
-        IHTMLElementCollection all { get; }
-        string title { get; }
-        string url { get; }
-        IHTMLElement body { get; }
-    }
-
     public partial interface IHTMLDocument3
     {
         IHTMLElement getElementById(string id);
         IHTMLElement documentElement { get; }
         IHTMLElementCollection getElementsByName(string name);
-        IHTMLElementCollection getElementsByTagName(string tag);
     }
 
-    public partial class HTMLDocument : IHTMLDocument2, IHTMLDocument3
+    public partial class HTMLDocument : IHTMLDocument3
     {
         internal readonly HtmlDocument Html = new HtmlDocument();
         internal readonly AxSHDocVw.AxWebBrowser Browser;
@@ -75,14 +62,10 @@ namespace MSHTML
         }
 
         public string url { get; }
-        public string title => Find(n => n.Name == "title").Select(n => Wrap(n).innerText).FirstOrDefault() ?? "";
         public IHTMLElement body => Wrap(Find(n => n.Name == "body").FirstOrDefault()) ?? documentElement;
         public IHTMLElement documentElement => Wrap(Find(n => n.Name == "html").FirstOrDefault() ?? Html.DocumentNode);
-        public IHTMLElementCollection all => Collect(n => true);
-        public IHTMLElementCollection forms => Collect(n => n.Name == "form");
         public IHTMLElement getElementById(string id) => Find(n => Wrap(n).id == id).Select(Wrap).FirstOrDefault();
         public IHTMLElementCollection getElementsByName(string name) => Collect(n => Wrap(n).name == name);
-        public IHTMLElementCollection getElementsByTagName(string tag) => Collect(n => tag == "*" || n.Name.Equals(tag, StringComparison.OrdinalIgnoreCase));
 
         internal HTMLElement Wrap(HtmlNode node) => node == null ? null : new HTMLElement(node, this);
         internal IHTMLElementCollection Collect(Func<HtmlNode, bool> match) => new HTMLElementCollection(Find(match).Select(Wrap));
@@ -96,6 +79,7 @@ namespace MSHTML
         public HTMLElementCollection(IEnumerable<HTMLElement> elements) { list = elements.ToList(); }
 
         public int length => list.Count;
+        public object this[int index] => At(list, index);
 
         // item(index), item(id or name) - a collection when several match -, item(name, index).
         public object item(object name = null, object index = null)
@@ -131,12 +115,9 @@ namespace MSHTML
         public string name { get => Attr("name") ?? ""; set => Set("name", value); }
         public string action { get => Attr("action") ?? ""; set => Set("action", value); }
         public string method { get => (Attr("method") ?? "get").ToLowerInvariant(); set => Set("method", value); }
-        public string tagName => Node.Name.ToUpperInvariant();
         public string innerHTML { get => Node.InnerHtml; set { Node.InnerHtml = value; doc.Browser?.Redraw(doc); } }
         public string outerHTML => Node.OuterHtml;
-        public IHTMLElement parentElement => Node.ParentNode?.NodeType == HtmlNodeType.Element ? doc.Wrap(Node.ParentNode) : null;
         public IHTMLFormElement form => doc.Wrap(Node.Ancestors("form").FirstOrDefault());
-        public IHTMLElementCollection elements => new HTMLElementCollection(Fields().Select(doc.Wrap));
 
         public string type
         {
@@ -144,15 +125,9 @@ namespace MSHTML
             set => Set("type", value);
         }
 
-        // The rendered text: no script or style, runs of white space as one space, blocks on lines of their own.
         public string innerText
         {
-            get
-            {
-                var text = new StringBuilder();
-                AppendText(Node, text);
-                return string.Join("\r\n", text.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0));
-            }
+            get => string.Join("\r\n", Lines(Node, null));
             set
             {
                 Node.RemoveAllChildren();
@@ -161,7 +136,8 @@ namespace MSHTML
             }
         }
 
-        // The current value of a field: a textarea's text, a select's chosen option, else the value attribute.
+        // The current value of a field: a textarea's text, a select's chosen option, else the value attribute. Setting
+        // it runs the element's onpropertychange handler.
         public string value
         {
             get
@@ -182,6 +158,7 @@ namespace MSHTML
                         if (OptionValue(option) == value) option.SetAttributeValue("selected", "selected");
                         else option.Attributes.Remove("selected");
                 else Set("value", value);
+                doc.Browser?.PropertyChange(doc, Attr("onpropertychange"));
             }
         }
 
@@ -198,18 +175,11 @@ namespace MSHTML
             else Set(name, Convert.ToString(value));
         }
 
-        // A link navigates, a submit button submits its form, a checkbox or radio button is (un)checked.
+        // A submit button submits its form.
         public void click()
         {
             string t = type;
-            if (Node.Name == "a" && Attr("href") != null) doc.Browser?.Open(new Uri(new Uri(doc.url), Attr("href")).AbsoluteUri, null, null);
-            else if ((Node.Name == "input" && (t == "submit" || t == "image")) || (Node.Name == "button" && t == "submit")) (form as HTMLElement)?.Submit(Node);
-            else if (Node.Name == "input" && t == "checkbox") setAttribute("checked", Node.Attributes["checked"] == null);
-            else if (Node.Name == "input" && t == "radio")
-            {
-                foreach (HTMLElement other in doc.getElementsByName(name)) other.Node.Attributes.Remove("checked");
-                setAttribute("checked", true);
-            }
+            if ((Node.Name == "input" && (t == "submit" || t == "image")) || (Node.Name == "button" && t == "submit")) (form as HTMLElement)?.Submit(Node);
         }
 
         public void submit() => Submit(null);
@@ -228,8 +198,8 @@ namespace MSHTML
             }
             string query = string.Join("&", pairs);
             var target = new Uri(new Uri(doc.url), action);
-            if (method == "post") doc.Browser?.Open(target.AbsoluteUri, Encoding.UTF8.GetBytes(query), null);
-            else doc.Browser?.Open(target.GetLeftPart(UriPartial.Path) + "?" + query, null, null);
+            if (method == "post") doc.Browser?.Open(target.AbsoluteUri, Encoding.UTF8.GetBytes(query));
+            else doc.Browser?.Open(target.GetLeftPart(UriPartial.Path) + "?" + query, null);
         }
 
         bool IsField => Node.Name == "input" || Node.Name == "textarea" || Node.Name == "select";
@@ -252,13 +222,28 @@ namespace MSHTML
             doc.Browser?.Redraw(doc);
         }
 
-        static void AppendText(HtmlNode node, StringBuilder text)
+        // The rendered text: no script or style, runs of white space as one space, blocks on lines of their own, table
+        // cells apart. With boxes, each text or password input stands in its line as '\u0001' and is added to boxes.
+        internal static IEnumerable<string> Lines(HtmlNode node, List<HtmlNode> boxes)
+        {
+            var text = new StringBuilder();
+            AppendText(node, text, boxes);
+            return text.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0);
+        }
+
+        static void AppendText(HtmlNode node, StringBuilder text, List<HtmlNode> boxes)
         {
             if (node.NodeType == HtmlNodeType.Text) text.Append(Regex.Replace(HtmlEntity.DeEntitize(node.InnerText), @"\s+", " "));
             if (node.NodeType == HtmlNodeType.Comment || node.Name == "script" || node.Name == "style") return;
-            if (node.Name == "br") text.Append('\n');
-            foreach (var child in node.ChildNodes) AppendText(child, text);
             if (Blocks.Contains(node.Name)) text.Append('\n');
+            if (boxes != null && node.Name == "input" && new[] { "text", "password" }.Contains(node.GetAttributeValue("type", "text").ToLowerInvariant()))
+            {
+                text.Append('\u0001');
+                boxes.Add(node);
+            }
+            foreach (var child in node.ChildNodes) AppendText(child, text, boxes);
+            if (Blocks.Contains(node.Name)) text.Append('\n');
+            if (node.Name == "td" || node.Name == "th") text.Append(' ');
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using WirelessAce;
@@ -37,16 +39,52 @@ public class AceFormTests
     }
 
     [Fact]
-    public void WriteFromThePageThenRefreshGroupReadsTheNewValue()
+    public void WriteTypedNewValueThenRefreshGroupReadsIt()
     {
         AceForm form = Ui.Start(new[] { "Direct UDP", "127.0.1.4", "12345" });
-        AxSHDocVw.AxWebBrowser browser = Ui.Get<AxSHDocVw.AxWebBrowser>(form, "axWebBrowser");
-        Assert.Equal("Done", Ui.Request(form, () => browser.SetStatusText("!!!><body><write><cfg id=\"1010\">apn.example</cfg></write></body>")));
+        Ui.Request(form, () => Ui.Click(form, "menuItemRefreshAll_Click"));
+        Assert.Equal("No new values to write", Ui.Request(form, () => Ui.Click(form, "menuItemWrite_Click")));
 
-        Ui.Get<MSHTML.IHTMLElement>(form, "elemGroupID").setAttribute("value", "0");
+        Ui.Box(form, "1010 ").Text = "apn.example";
+        Assert.Equal("Done", Ui.Request(form, () => Ui.Click(form, "menuItemWrite_Click")));
+        Assert.Contains("<write><cfg id=\"1010\">apn.example</cfg></write>", (string)Ui.Get<MSHTML.IHTMLElement>(form, "elemRequestArea").getAttribute("value", 0));
+
+        Ui.Box(form, "Group:").Text = "0";
         Ui.Request(form, () => Ui.Click(form, "menuItemRefreshGroup_Click"));
         Assert.Contains("<cfg id=\"1010\" name=\"APN\">apn.example</cfg>", Ui.Response(form));
         Assert.DoesNotContain("id=\"16387\"", Ui.Response(form));
+        Assert.NotNull(Ui.Box(form, "1010 APN apn.example"));
+        form.Close();
+    }
+
+    [Fact]
+    public void CopySaveClearThenLoadTemplate()
+    {
+        AceForm form = Ui.Start(new[] { "Direct UDP", "127.0.1.12", "12345" });
+        Ui.Request(form, () => Ui.Click(form, "menuItemRefreshAll_Click"));
+        Ui.Click(form, "menuItemCopyAll_Click");
+        Assert.Equal("Ace Modem", Ui.Box(form, "1001 ").Text);
+        Ui.Box(form, "1010 ").Text = "apn.saved";
+        string file = Path.Combine(Path.GetTempPath(), "WirelessAce.Tests", Guid.NewGuid() + ".xml");
+        using (new Dialogs(Ui.Prompt(file)))
+        {
+            Assert.Equal("Template saved to " + file, Ui.Request(form, () => Ui.Click(form, "menuItemSaveTemplate_Click")));
+        }
+
+        Ui.Click(form, "menuItemClearNew_Click");
+        Assert.Equal("", Ui.Box(form, "1001 ").Text);
+        using (new Dialogs(Ui.Prompt(file)))
+        {
+            Assert.Equal("Template loaded from " + file, Ui.Request(form, () => Ui.Click(form, "menuItemLoadTemplate_Click")));
+        }
+        Assert.Equal("Ace Modem", Ui.Box(form, "1001 ").Text);
+        Assert.Equal("apn.saved", Ui.Box(form, "1010 ").Text);
+
+        using (new Dialogs(Ui.Prompt(file + ".missing")))
+        {
+            Assert.Equal("Cannot read template " + file + ".missing", Ui.Request(form, () => Ui.Click(form, "menuItemLoadTemplate_Click")));
+        }
+        Assert.Equal(Color.Red, Ui.Get<TextBox>(form, "textBoxResult").ForeColor);
         form.Close();
     }
 

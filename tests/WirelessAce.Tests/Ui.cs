@@ -100,6 +100,32 @@ static class Ui
         }
     }
 
+    /// <summary>
+    /// The first input box that the browser shows after the text that starts with line, once pending redraws are shown.
+    /// </summary>
+    public static TextBox Box(AceForm form, string line)
+    {
+        Control view = Get<AxSHDocVw.AxWebBrowser>(form, "axWebBrowser").Controls[0];
+        TextBox box = null;
+        Application.DoEvents();
+        WaitFor(() => (box = view.Controls.Cast<Control>().SkipWhile(c => !(c is Label && c.Text.StartsWith(line))).OfType<TextBox>().FirstOrDefault()) != null);
+        return box;
+    }
+
+    /// <summary>
+    /// Answers the page's prompt() with text.
+    /// </summary>
+    public static Func<Form, bool> Prompt(string text)
+    {
+        return f =>
+        {
+            if (f.Text != "Explorer User Prompt") return false;
+            f.Controls.OfType<TextBox>().Single().Text = text;
+            ((Button)f.AcceptButton).PerformClick();
+            return true;
+        };
+    }
+
     public static Func<Form, bool> Answer<T>(Action<T> fill, DialogResult result = DialogResult.OK) where T : Form
     {
         return f =>
