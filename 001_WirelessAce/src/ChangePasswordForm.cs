@@ -12,8 +12,6 @@ namespace WirelessAce
     private TextBox textBoxPassword = new TextBox();
     private TextBox textBoxNewPassword = new TextBox();
     private TextBox textBoxConfirm = new TextBox();
-    private Button buttonOK = new Button();
-    private Button buttonCancel = new Button();
 
     public ChangePasswordForm(string[] modemSpec)
       : base("Change Password - " + modemSpec[1], 320, 136)
@@ -22,15 +20,10 @@ namespace WirelessAce
       AddRow("New password:", textBoxNewPassword, 40);
       AddRow("Confirm:", textBoxConfirm, 68);
       textBoxPassword.Text = modemSpec[2];
-      buttonOK.Text = "OK";
-      buttonOK.Location = new Point(152, 100);
+      // OK closes only through buttonOK_Click, which keeps the dialog open on a mismatch
+      Button buttonOK = AddOKCancel();
+      buttonOK.DialogResult = DialogResult.None;
       buttonOK.Click += new EventHandler(buttonOK_Click);
-      buttonCancel.Text = "Cancel";
-      buttonCancel.DialogResult = DialogResult.Cancel;
-      buttonCancel.Location = new Point(236, 100);
-      Controls.AddRange(new Control[] { buttonOK, buttonCancel });
-      AcceptButton = buttonOK;
-      CancelButton = buttonCancel;
     }
 
     private void AddRow(string label, TextBox box, int y)

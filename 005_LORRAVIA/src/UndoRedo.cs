@@ -664,12 +664,12 @@ namespace LORRAVIA
         protected void restoreComputeValidFlag()
         {
             bool valid = false;
-            if (_roUndoStack.Count > 0)
+            if (_undoStack.Count > 0)
             {
-                valid = _roUndoStack[_roUndoStack.Count - 1].ComputeValid;
+                valid = _undoStack[_undoStack.Count - 1].ComputeValid;
                 if (valid)
                 {
-                    valid = _computeLastSaved <= _roUndoStack.Count;
+                    valid = _computeLastSaved <= _undoStack.Count;
                 }
             }
             else

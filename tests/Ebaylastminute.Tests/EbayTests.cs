@@ -193,6 +193,7 @@ namespace Ebaylastminute.Tests
         [Fact]
         public void ALastMinuteBidSignsInBidsAndConfirmsBeforeTheEndAndWins()
         {
+            Directory.CreateDirectory(Path.Combine(dir, "rec"));
             Settings(5, 2, true);
             Auction a = site.AddAuction(10, 5, "bob", "Old camera");
             site.Bid(a.Id, "rival", 7);

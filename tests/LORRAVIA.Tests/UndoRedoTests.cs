@@ -29,13 +29,16 @@ namespace LORRAVIA.Tests
             Assert.True(undo.DoAction(a));
             Assert.True(undo.DoAction(new AddItem(list, "b")));
             Assert.False(undo.DoAction(new AddItem(list, "x", works: false)));
-            Assert.Equal(2, undo.UndoStack.Count);
             Assert.True(project.IsModified);
+            // the first undo comes before anything has read UndoStack
+            Assert.True(undo.UndoAction());
+            Assert.Equal(new[] { "a" }, list);
+            Assert.True(undo.RedoAction());
+            Assert.Equal(2, undo.UndoStack.Count);
 
             project.IsNewNoLocation = false;
             project.notifyAfterSave();
             Assert.True(undo.UndoAction());
-            Assert.Equal(new[] { "a" }, list);
             Assert.True(project.IsModified);
             Assert.True(undo.RedoAction());
             Assert.False(project.IsModified);

@@ -544,7 +544,6 @@ namespace Ebay_last_minute
                                 // contains this item ID, then fetched again.
                                 if (i.Key.ToString().IndexOf(item_ID)!=-1) URL=i.Key.ToString();
                             }
-                            ready=false;
                             makesource();
                             return;
                         }
@@ -565,7 +564,6 @@ namespace Ebay_last_minute
                                 this.kill();
                                 return;
                             }
-                            ready=false;
                             makesource();
                             return;
                         }
@@ -697,9 +695,8 @@ namespace Ebay_last_minute
         private void createReceipt()
         {
             // The receipt path must stay inside rec/ under the current directory, or nothing is
-            // written. The directory is made when missing.
+            // written. The directory must already exist.
             string receiptDir=Path.GetFullPath("rec")+Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(receiptDir);
             string receiptPath=Path.GetFullPath(Path.Combine(receiptDir, itemId+".html"));
             if (!receiptPath.StartsWith(receiptDir, StringComparison.OrdinalIgnoreCase)) return;
             System.IO.StreamWriter sw=new StreamWriter(receiptPath);
