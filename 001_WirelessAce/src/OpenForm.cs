@@ -439,13 +439,16 @@ namespace WirelessAce
                 // The scan returns one comma-separated string. Split always gives at least one
                 // element, so the list is never empty after this.
                 string[] addresses = theResults.Split(',');
-                this.comboBoxEthernetAddress.Items.Clear();
-                this.comboBoxEthernetAddress.Items.AddRange(addresses); 
-                if (comboBoxEthernetAddress.Items.Count > 0)
+                this.Invoke(new MethodInvoker(delegate
                 {
-                    this.comboBoxEthernetAddress.SelectedIndex = 0;
-                    this.comboBoxEthernetAddress.Enabled = true;
-                }
+                    this.comboBoxEthernetAddress.Items.Clear();
+                    this.comboBoxEthernetAddress.Items.AddRange(addresses); 
+                    if (comboBoxEthernetAddress.Items.Count > 0)
+                    {
+                        this.comboBoxEthernetAddress.SelectedIndex = 0;
+                        this.comboBoxEthernetAddress.Enabled = true;
+                    }
+                }));
             }
             catch (System.Exception e)
             {
