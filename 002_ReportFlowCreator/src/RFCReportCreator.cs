@@ -72,9 +72,9 @@ namespace ReportFlowCreator
 
             if (!bRead)
             {
-                // Create truncates or makes the file before the read-only check, so an existing
-                // file is emptied even when nothing gets written.
-                using (FileStream fs = Alphaleonis.Win32.Filesystem.File.Create(fileName))
+                // Open makes the file when it is missing but leaves existing contents alone, so
+                // nothing is emptied before the new report has been written.
+                using (FileStream fs = Alphaleonis.Win32.Filesystem.File.Open(fileName, FileMode.OpenOrCreate, FileAccess.Read))
                 {
                     fs.Close();
                     // File exists and it's not read-only, let's save to it.
@@ -92,7 +92,10 @@ namespace ReportFlowCreator
                         try
                         {
                             XObjectElement xDocObj = toXML(new XObjectElement("ReportCreator", typeof(RFCReportCreator)), xDoc);
-                            xDoc.Save(fileName, xDocObj, out log);
+                            string tempFileName = fileName + ".tmp";
+                            xDoc.Save(tempFileName, xDocObj, out log);
+                            File.Copy(tempFileName, fileName, true);
+                            File.Delete(tempFileName);
                             bPassed = true;
                         }
                         catch
