@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using Alphaleonis.Win32.Filesystem;
 
@@ -35,7 +36,7 @@ namespace ReportFlowCreator
         {
             bool bAdded = false;
 
-            String version_string = version.ToString(formatString);
+            String version_string = version.ToString(formatString, CultureInfo.InvariantCulture);
             if (!Metadata.ContainsKey(label))
             {
                 Metadata.Add(label, version_string);
@@ -58,7 +59,10 @@ namespace ReportFlowCreator
             {
                 try
                 {
-                    metadata_value = Convert.ToDouble(versionString);
+                    if (!Double.TryParse(versionString, NumberStyles.Float, CultureInfo.InvariantCulture, out metadata_value))
+                    {
+                        metadata_value = Convert.ToDouble(versionString);
+                    }
                 }
                 catch (Exception e)
                 {
