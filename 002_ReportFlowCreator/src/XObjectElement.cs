@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.Diagnostics;
+using System.Globalization;
 
 namespace ReportFlowCreator
 {
@@ -77,11 +78,11 @@ namespace ReportFlowCreator
                 else
                 {
                     double rtn;
-                    // Only FormatException is caught; an empty element or text like "3.5" lands
+                    // Only FormatException is caught; an empty element or non-numeric text lands
                     // here and yields default_val, while overflow escapes to the caller.
                     try
                     {
-                        rtn = Convert.ToDouble( e.Value );
+                        rtn = Convert.ToDouble( e.Value, CultureInfo.InvariantCulture );
                     }
                     catch ( FormatException )
                     {
