@@ -123,7 +123,7 @@ namespace CalraNix
         /// The display range [0,0.5) is the only bound shown here; the setter itself accepts any
         /// value.
         /// </summary>
-        [DisplayProperty("Poisson's Ratio", "[0,0.5)", eProperty_DisplayDigits.NoDecimals, "PoissonsRatio")]
+        [DisplayProperty("Poisson's Ratio", "[0,0.5)", eProperty_DisplayDigits.TripleFixedPoint, "PoissonsRatio")]
         public double PoissonsRatio
         {
             set { SetHelper(ref _poissonsRatio, value, "PoissonsRatio"); }
