@@ -184,8 +184,8 @@ namespace CalraNix
             tree.AddNodeToRoot("DilationAngle");
             tree.AddNodeToRoot("DilationOption");
             // The constant volume friction angle is listed only when DilationOption is
-            // DILATION_ONLY.
-            if(DilationOption == eDilationOption.DILATION_ONLY)
+            // ROWES.
+            if(DilationOption == eDilationOption.ROWES)
             {
                 tree.AddNodeToRoot("ConstantVolumeFrictionAngle");
             }
