@@ -132,7 +132,7 @@ namespace CalraNix
             get { return _kRefIso; }
         }
 
-        [DisplayProperty("m K", "[0,inf)", eProperty_DisplayDigits.NoDecimals, "MK")]
+        [DisplayProperty("m K", "[0,inf)", eProperty_DisplayDigits.TripleFixedPoint, "MK")]
         public double MK
         {
             set { SetHelper(ref _mK, value, "MK"); }
