@@ -253,7 +253,7 @@ namespace CalraNix
 
         /// <summary>
         /// Marked as resetting because buildTree lists ConstantVolumeFrictionAngle only for
-        /// DILATION_ONLY.
+        /// ROWES.
         /// </summary>
         [DisplayPropertyAttribute("Dilation Option", "DilationOption")]
         [ResettingPropertyAttribute]
@@ -294,9 +294,9 @@ namespace CalraNix
             tree.AddNodeToRoot("TensileStrength");
             tree.AddNodeToRoot("DilationAngle");
             tree.AddNodeToRoot("DilationOption");
-            // Under ROWES the constant-volume friction angle is hidden but still stored, copied
+            // Under DILATION_ONLY the constant-volume friction angle is hidden but still stored, copied
             // and saved.
-            if (DilationOption == eDilationOption.DILATION_ONLY)
+            if (DilationOption == eDilationOption.ROWES)
             {
                 tree.AddNodeToRoot("ConstantVolumeFrictionAngle");
             }
