@@ -43,7 +43,7 @@ namespace CalraNix
         [LORRAVIA.DisplayProperty("Define by", "UsingGSI_MI_D_Calc")]
         [LORRAVIA.ComboProperty(typeof(eDefineType))]
         [LORRAVIA.ResettingProperty]
-        public bool UsingGSI_MI_D_Calc { get => _usingGSi; set { using (new DorraRa.SuppressionHelper(this)) { _usingGSi = value; if (_usingGSi) { materialModel.OnGSICommandNoView(); } OnPropertyChanged("UsingGSI_MI_D_Calc"); } } }
+        public bool UsingGSI_MI_D_Calc { get => _usingGSi; set { using (new DorraRa.SuppressionHelper(this)) { if (value) { Set_GSI_Mi_d_from_mb_s_a(); } _usingGSi = value; if (_usingGSi) { materialModel.OnGSICommandNoView(); } OnPropertyChanged("UsingGSI_MI_D_Calc"); } } }
 
         [LORRAVIA.DisplayProperty("GSI", "(0,inf)", 0, "GSIVAL")]
         [LORRAVIA.ResettingProperty]
