@@ -90,9 +90,9 @@ namespace CalraNix
       InitialStateParameter = -0.025;
       AltitudeOfCSLAt1kpa = 1.2;
       InitialConsolidationCondition = eNorsandInitialConsolidationType.OVERCONSOLIDATION_RATIO;
-      // The default OCR passes through convert_pressure like a stress, although the OCR field is
-      // displayed as a ratio bounded at 1; its result depends on the active units.
-      OverConsolidationRatio = units.convert_pressure(0.001, 1);
+      // The default OCR is a dimensionless ratio set at its lower bound of 1; it does not depend on
+      // the active units.
+      OverConsolidationRatio = 1.0;
       InitialMeanStress = units.convert_pressure(0.1, 1);
       CapSoftening = false;
       // The default fluid bulk modulus is converted into the active pressure units, so its stored
