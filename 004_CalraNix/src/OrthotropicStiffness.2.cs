@@ -104,8 +104,8 @@ namespace CalraNix
                 UnloadingData.ShearModulusG23 = 8333.33;
                 LoadingData.Direction1 = new Vector3D(1, 0, 0);
                 UnloadingData.Direction1 = new Vector3D(1, 0, 0);
-                LoadingData.Direction2 = new Vector3D(1, 0, 0);
-                UnloadingData.Direction2 = new Vector3D(1, 0, 0);
+                LoadingData.Direction2 = new Vector3D(0, 1, 0);
+                UnloadingData.Direction2 = new Vector3D(0, 1, 0);
                 LoadingData.E1 = 20000;
                 UnloadingData.E1 = 20000;
                 LoadingData.E2 = 20000;
