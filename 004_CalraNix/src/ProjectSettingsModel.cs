@@ -96,8 +96,8 @@ namespace CalraNix
         }
 
         /// <summary>
-        /// RestoreDefaults replaces _units, so RegisterChild must run after it; otherwise the
-        /// registered object would not be the one the Units property returns.
+        /// RestoreDefaults refills _units in place, so the object registered here stays the one
+        /// the Units property returns.
         /// </summary>
         public ProjectSettingsModel()
         {
@@ -113,7 +113,7 @@ namespace CalraNix
         public void RestoreDefaults()
         {
             // Fields are set directly, so none of these assignments go through SetHelper.
-            _units = new DorraRa.Units();
+            _units.copyFrom(new DorraRa.Units());
             _toleranceType = eToleranceType.StressCalculation;
             _stressTolerance = 0.001;
             _strainTolerance = 0.001;
@@ -121,6 +121,8 @@ namespace CalraNix
             _solutionType = eSolutionType.AcceleratedInitialStiffnessType;
             _useStressIncrementRatio = false;
             _stressIncrementRatio = 1.0;
+            _initialStiffness = 0;
+            _iterationforupdateTStiffness = 0;
             _minacceleratedInitialStiffness = 0.2;
             _maxacceleratedInitialStiffness = 5.0;
         }
