@@ -33,13 +33,14 @@ namespace CalraNix
 
         protected override void PropertyCopyTo(object destination)
         {
-            SoftSoilCreepStrength dest = new SoftSoilCreepStrength(PropertyUnits);
+            SoftSoilCreepStrength dest = destination as SoftSoilCreepStrength;
             dest = plaxisBaseCloneHelper(dest) as SoftSoilCreepStrength;
             dest.Lambda = Lambda;
             dest.Kappa = Kappa;
             dest.K0NormalConsolidation = K0NormalConsolidation;
             dest.OcrStress = OcrStress;
             dest.InitialMeanStress = InitialMeanStress;
+            dest.InitialConsolidationCondition = InitialConsolidationCondition;
             dest.Mu = Mu;
         }
         /// <summary>
@@ -48,7 +49,7 @@ namespace CalraNix
         /// <returns> SoftSoilCreepStrength data object</returns>
         public override object Clone()
         {
-            SoftSoilStrength returnVal = new SoftSoilStrength(this.PropertyUnits);
+            SoftSoilCreepStrength returnVal = new SoftSoilCreepStrength(this.PropertyUnits);
 
             base.CopyTo(returnVal);
 
