@@ -480,7 +480,7 @@ namespace LORRAVIA.AppActions
                 _listeners?.PostDo?.Invoke(_timeline.Next);
                 _timeline.Advance(1);
                 _timelineChanged();
-            } else _restoreAppState(_timeline.Last.UID);
+            } else _restoreAppState(_timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString());
             return result;
         }
 
@@ -502,7 +502,7 @@ namespace LORRAVIA.AppActions
             _restoreAppState(toGUID);
             for (int i = _timeline.Pointer + 1; i <= index; ++i)
                 if (!_onRedo(_timeline.At(i))) //callback invocation
-                { _restoreAppState(_timeline.Last.UID); return; } //abort operation
+                { _restoreAppState(_timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString()); return; } //abort operation
 
             _listeners?.PostDo?.Invoke(_timeline.At(index));
             _timeline.GoTo(index);
@@ -524,7 +524,7 @@ namespace LORRAVIA.AppActions
                 _timeline.Advance(1);
                 _dispatchTimelineChanged();
             }
-            else await _restoreAppStateAsync(_timeline.Last.UID).Continue();
+            else await _restoreAppStateAsync(_timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString()).Continue();
             return result;
         }
         #endregion
