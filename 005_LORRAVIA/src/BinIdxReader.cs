@@ -225,8 +225,8 @@ namespace LORRAVIA
 
         public void Close()
         {
-            // Requires a prior successful Open; after OpenIdx the binary reader may be null.
-            bin_reader.Close();
+            // Requires a prior Open or OpenIdx; after OpenIdx alone the binary reader is null.
+            bin_reader?.Close();
             idx_reader.Close();
 
             // The temporary file is deleted here only when retention is off; otherwise
@@ -603,14 +603,16 @@ namespace LORRAVIA
 
         protected bool read_idx_signature()
         {
+            m_is_zip = false;
+            m_debug_mode = false;
             string test = idx_reader.ReadLine();
             if (test == IDX_SIGNATURE)
             {
                 return true;
             }
             
-            // Zip and debug flags are only ever set here, never cleared, so they carry over if the
-            // same instance opens another file.
+            // Zip and debug flags are only ever set here, and are cleared first, so they do not
+            // carry over if the same instance opens another file.
             if (test == ZIP_SIGNATURE)
             {
                 m_is_zip = true;
