@@ -229,9 +229,6 @@ namespace LORRAVIA
             _maxColour                  = other._maxColour;
             _minColour                  = other._minColour;
             _modeSelected               = other._modeSelected;
-            // This reassignment shares other's _selectedCustomColours instance after all,
-            // replacing the copy made above.
-            _selectedCustomColours      = other._selectedCustomColours;
             _isCustomColourTable        = other._isCustomColourTable;
             _customColourTableIndex     = other._customColourTableIndex;
         }
