@@ -407,7 +407,7 @@ namespace LORRAVIA
                 {
                     bool origVal = _enableSmoothContoursOption;
                     _enableSmoothContoursOption = value;
-                    RaisePropertyChanged("EnableSmoothContoursOption", origVal, value);
+                    RaisePropertyChanged("EnableSmoothContoursOptions", origVal, value);
                 }
             }
         }
