@@ -107,8 +107,8 @@ namespace LORRAVIA
                 //That was our one test... now we have to check to see if more than 5% of the collection has changed
                 int maxNumberOfIndividualMessages = Count + _delayedChanges.Count;
 
-                // Individual sends dequeue the changes, but the Reset branches leave the queue as
-                // it is.
+                // Individual sends dequeue the changes; the Reset branches leave the queue to be
+                // cleared after the flush.
                 if((_delayedChanges.Count / (double)maxNumberOfIndividualMessages) < 0.05)
                 {
                     //We can notify of each individual change            
@@ -121,6 +121,8 @@ namespace LORRAVIA
                     OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
                 }
             }
+
+            _delayedChanges.Clear();
 
             // Raised after the flush, even when a Reset replaced the queued changes.
             CollectionFinalized?.Invoke(this);
