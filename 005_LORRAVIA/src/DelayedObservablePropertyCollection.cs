@@ -25,7 +25,7 @@ namespace LORRAVIA
         {
             InitializeTimer(0.5);
             // Subscribes to item property changes for items added later; items given to a
-            // constructor are not subscribed.
+            // constructor are subscribed there.
             this.CollectionChanged += DelayedCollectionChangedHandler;
         }
 
@@ -49,10 +49,18 @@ namespace LORRAVIA
             }
 
             this.CollectionChanged += DelayedCollectionChangedHandler;
+            foreach (T item in Items)
+            {
+                item.PropertyChanged += DelayCollectionPropertyChangedHandler;
+            }
          }
         public DelayedObservablePropertyCollection(IEnumerable<T> otherCollection, double delayTime): base(otherCollection)
         {
             InitializeTimer(delayTime);
+            foreach (T item in Items)
+            {
+                item.PropertyChanged += DelayCollectionPropertyChangedHandler;
+            }
             this.CollectionChanged += DelayedCollectionChangedHandler;
         }
         #endregion Constructors
