@@ -41,7 +41,7 @@ namespace LORRAVIA
         public static FN2Function ReadFN2File(string fileName)
         {
             // The stream is opened through AlphaFS instead of System.IO.File.
-            using(var sr = new StreamReader(Alphaleonis.Win32.Filesystem.File.Open(fileName, FileMode.Open)))
+            using(var sr = new StreamReader(Alphaleonis.Win32.Filesystem.File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 return readFN2File(sr);
             }
