@@ -23,7 +23,7 @@ namespace LORRAVIA
             {
                 string ext = exts[i];
                 if (!string.IsNullOrEmpty(ext)) // add non-empty to tokenized string
-                { items += ((i > 0 ? ";" : "") + "*."+ext); }
+                { items += ((items.Length > 0 ? ";" : "") + "*."+ext); }
             }
             if(string.IsNullOrWhiteSpace(items))
             { return ""; }
@@ -49,8 +49,8 @@ namespace LORRAVIA
                 string filter = lab_ext[i];
                 if (!string.IsNullOrWhiteSpace(filter))
                 {
-                    // Filter pairs are joined with '|'; a blank first entry leaves a leading '|'.
-                    list += ((i > 0 ? "|" : "") + filter);
+                    // Filter pairs are joined with '|'; blank entries are skipped.
+                    list += ((list.Length > 0 ? "|" : "") + filter);
                 }
             }
 
