@@ -92,7 +92,7 @@ namespace LORRAVIA
             GetColNum(); 
             for (int i = 0; i < _fileNames.Length; i++)
             {
-                using (var file = new StreamReader ( File.Open ( _fileNames[i], FileMode.Open ) ))
+                using (var file = new StreamReader ( File.Open ( _fileNames[i], FileMode.Open, FileAccess.Read, FileShare.ReadWrite ) ))
                 {
                     while (true)
                     {
@@ -110,9 +110,9 @@ namespace LORRAVIA
                             //lazy parse..
                             if (NumColumns != -1) // using the GetColNum as a type of calibration.
                             {
-                                // A row with more fields than NumColumns overflows this array and
-                                // throws.
-                                tmp = new string[NumColumns];
+                                // Fields beyond NumColumns are dropped; shorter rows keep their
+                                // own length.
+                                tmp = new string[Math.Min ( NumColumns, data.Length )];
                             }
                             // if calibration failed, take data and parse based on available # of columns
                             else
@@ -159,6 +159,10 @@ namespace LORRAVIA
                             int j = 0;
                             foreach (string t in data)
                             {
+                                if (j >= tmp.Length)
+                                {
+                                    break;
+                                }
                                 tmp[j] = t.Trim();
                                 j++;
                             }
@@ -204,7 +208,7 @@ namespace LORRAVIA
             for (int i = 0; i < _fileNames.Length; i++)
             {
                 Headerlines.Add ( counter );
-                using (var file = new StreamReader ( File.Open ( _fileNames[i], FileMode.Open ) ))
+                using (var file = new StreamReader ( File.Open ( _fileNames[i], FileMode.Open, FileAccess.Read, FileShare.ReadWrite ) ))
                 {
                     bool is_num = true;
                     string line = file.ReadLine();
