@@ -233,7 +233,7 @@ namespace GeneralLib.Collections {
 
             // The removed items must be found before the set changes; afterwards Contains can no
             // longer tell which items were present.
-            List<T> ret = other.Where(x => this._set.Contains(x)).ToList();
+            List<T> ret = other.Where(x => this._set.Contains(x)).Distinct(((HashSet<T>)this._set).Comparer).ToList();
             ExceptWithImpl(other);
             if (ret.Any()) {
                 RaiseCollectionChanged(
@@ -245,11 +245,11 @@ namespace GeneralLib.Collections {
 
         protected virtual void IntersectWithWithNotification(IEnumerable<T> other) {
             if (other == null) { throw new ArgumentNullException(nameof(other)); }
-            if (!other.Any()) { return; }
+            if (!other.Any() && this._set.Count == 0) { return; }
 
             // Collected before the intersection for the same reason: these are the items about to
             // be dropped.
-            List<T> ret = this._set.Where(x => !other.Contains(x)).ToList();
+            List<T> ret = this._set.Where(x => !other.Contains(x, ((HashSet<T>)this._set).Comparer)).ToList();
             IntersectWithImpl(other);
             if (ret.Any()) {
                 RaiseCollectionChanged(
@@ -268,7 +268,7 @@ namespace GeneralLib.Collections {
             // first.
             List<T> add = new List<T>();
             List<T> remove = new List<T>();
-            foreach (T item in other) {
+            foreach (T item in other.Distinct(((HashSet<T>)this._set).Comparer)) {
                 if (this._set.Contains(item)) {
                     remove.Add(item);
                 } else {
@@ -292,7 +292,7 @@ namespace GeneralLib.Collections {
             if (!other.Any()) { return; }
 
             // Found before the union, because afterwards every item in other is contained.
-            List<T> ret = other.Where(x => !_set.Contains(x)).ToList();
+            List<T> ret = other.Where(x => !_set.Contains(x)).Distinct(((HashSet<T>)_set).Comparer).ToList();
             UnionWithImpl(other);
             if (ret.Any()) {
                 RaiseCollectionChanged(
