@@ -86,9 +86,8 @@ namespace GeneralLib
         /// Extends a chain by one property. An empty or null chain starts from rootType's own
         /// properties. Otherwise it uses the properties of every type assignable to the chain's
         /// last property type, so subclass-only properties are included and duplicates can appear.
-        /// The chain is copied into each result, so the input is never mutated. A null seq with no
-        /// root properties returns an empty list, but a null seq with properties throws in the List
-        /// constructor.
+        /// The chain is copied into each result, so the input is never mutated. A null seq is
+        /// treated as an empty chain.
         /// </summary>
         public static List<List<PropertyInfo>> GetAllSubpropertiesAsPropertyInfoSeqs(Type rootType, IEnumerable<PropertyInfo> seq)
         {
@@ -107,7 +106,7 @@ namespace GeneralLib
             List<List<PropertyInfo>> output = new List<List<PropertyInfo>>();
             foreach (var p in propertyInfos)
             {
-                List<PropertyInfo> s = new List<PropertyInfo>(seq) { p };
+                List<PropertyInfo> s = new List<PropertyInfo>(seq ?? Enumerable.Empty<PropertyInfo>()) { p };
                 output.Add(s);
             }
             return output;
@@ -133,7 +132,7 @@ namespace GeneralLib
                 },
                 (lastProperty, accu) =>
                 {
-                    return Tuple.Create(accu, true); // short circuit
+                    return Tuple.Create(true, true); // short circuit
                 }
             );
         }
@@ -407,8 +406,8 @@ namespace GeneralLib
         /// <summary>
         /// Maps each recorded property to the property that led to its source state. States reached
         /// directly from the root have no entry in backtraceInfo, so they get no parent and end a
-        /// backtrace. Add throws if the same PropertyInfo arrives from two different source states,
-        /// for example the same inherited property reached twice.
+        /// backtrace. Only the first parent is kept if the same PropertyInfo arrives from two
+        /// different source states, for example the same inherited property reached twice.
         /// </summary>
         private static Dictionary<PropertyInfo, PropertyInfo> MakeParentOfData(Dictionary<Tuple<Type, int>, Tuple<PropertyInfo, Tuple<Type, int>>> backtraceInfo)
         {
@@ -418,7 +417,7 @@ namespace GeneralLib
                 Tuple<PropertyInfo, Tuple<Type, int>> tuple = backtraceInfo[key];
                 PropertyInfo thisProperty = tuple.Item1;
                 Tuple<Type, int> thisTuple = tuple.Item2;
-                if (backtraceInfo.ContainsKey(thisTuple))
+                if (backtraceInfo.ContainsKey(thisTuple) && !parentOf.ContainsKey(thisProperty))
                 {
                     PropertyInfo parentProperty = backtraceInfo[thisTuple].Item1;
                     parentOf.Add(thisProperty, parentProperty);
@@ -429,15 +428,16 @@ namespace GeneralLib
 
         /// <summary>
         /// Walks parentOf from the end property back to a root-level property, building the chain
-        /// root first. With path [A, B] this yields [A, B]. The walk does not terminate if parentOf
-        /// ever contains a cycle.
+        /// root first. With path [A, B] this yields [A, B]. The walk stops before revisiting a
+        /// property, so a cycle in parentOf ends the chain.
         /// </summary>
         private static List<PropertyInfo> GetBacktrace(Dictionary<PropertyInfo, PropertyInfo> parentOf, PropertyInfo endOfPath)
         {
             LinkedList<PropertyInfo> output = new LinkedList<PropertyInfo>();
             output.AddFirst(endOfPath);
             PropertyInfo currentProperty = endOfPath;
-            while (parentOf.ContainsKey(currentProperty))
+            HashSet<PropertyInfo> visited = new HashSet<PropertyInfo> { endOfPath };
+            while (parentOf.ContainsKey(currentProperty) && visited.Add(parentOf[currentProperty]))
             {
                 currentProperty = parentOf[currentProperty];
                 output.AddFirst(currentProperty);
