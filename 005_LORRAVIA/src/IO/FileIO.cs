@@ -75,7 +75,7 @@ namespace LORRAVIA.IO
         private static async Task CreateHiddenBackupFileAsync(FileStream src, string destfile)
         {
             bool preExists = File.Exists(destfile);
-            using (FileStream dest = IOType.OverwriteOrCreateNew.Open(destfile))
+            using (FileStream dest = IOType.ReadOverwriteOrCreateNew.Open(destfile))
             {
                 // Copies from the source's current position, so the caller must not have moved it
                 // past the start first.
@@ -200,9 +200,8 @@ namespace LORRAVIA.IO
 
         public bool Has(FileAccess access)
         {
-            // Masking by the complement of Access keeps only the requested bits that are missing;
-            // this returns true only when no requested bit is missing, so every requested bit is
-            // granted.
+            // MaskBits clears the bits set in its mask, so masking by the complement of Access keeps
+            // the requested bits that Access grants; true only when every requested bit is granted.
             return ((uint)access).MaskBits(~(uint)Access) == (uint)access;
         }
         public void Assert(FileAccess access)
