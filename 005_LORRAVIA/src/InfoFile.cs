@@ -138,7 +138,7 @@ namespace LORRAVIA
                     sb.Append(temp + "<br>");
                 }
                 int len = text_to_convert.Length;
-                text_to_convert = text_to_convert.Substring(index + 1);
+                text_to_convert = text_to_convert.Substring(temp == "\n" ? index : index + 1);
                 index = text_to_convert.IndexOf("\n");
                 // An empty line would give index 0 and an empty substring. Bumping it to 1 makes
                 // the next piece "\n" itself, which takes the "<p>" branch instead.
@@ -172,13 +172,13 @@ namespace LORRAVIA
             data_string = String.Format("table {{ page-break-inside: avoid; background-color: {0}; font-family: \"{1}\"; font-size: {2}pt; border-style: solid; border-color: black; border-width: 1px }}\n", bgColor, fontName, normalFontSize);
             sb.Append(data_string);
 
-            // These lines are concatenated rather than passed to String.Format, so their braces
-            // are not collapsed the way the formatted lines above are.
-            sb.Append("th {{ text-align: center; background-color: " + thBackColor + "; color: " + thFontColor + "; font-weight: bold; padding-left: 0.1cm; padding-right: 0.1cm }}\n");
-            sb.Append("th.left {{ text-align: left; background-color: " + thBackColor + "; color: " + thFontColor + "; font-weight: bold; padding-left: 0.1cm; padding-right: 0.1cm }}\n");
-            sb.Append("td.regcellheader {{ text-align: left; color: " + thFontColor + "; background-color: " + tdBackColor + "; padding-left: 0.1cm; padding-right: 0.1cm }}\n");
-            sb.Append("td.regcell {{ text-align: left; color: " + tdFontColor + "; background-color: " + tdBackColor + "; padding-left: 0.1cm; padding-right: 0.1cm }}\n");
-            sb.Append("td.numcell {{ text-align: right; color: " + tdFontColor + "; background-color: " + tdBackColor + "; padding-left: 0.1cm; padding-right: 0.1cm }}\n");
+            // These lines are concatenated rather than passed to String.Format, so they use single
+            // braces, unlike the formatted lines above.
+            sb.Append("th { text-align: center; background-color: " + thBackColor + "; color: " + thFontColor + "; font-weight: bold; padding-left: 0.1cm; padding-right: 0.1cm }\n");
+            sb.Append("th.left { text-align: left; background-color: " + thBackColor + "; color: " + thFontColor + "; font-weight: bold; padding-left: 0.1cm; padding-right: 0.1cm }\n");
+            sb.Append("td.regcellheader { text-align: left; color: " + thFontColor + "; background-color: " + tdBackColor + "; padding-left: 0.1cm; padding-right: 0.1cm }\n");
+            sb.Append("td.regcell { text-align: left; color: " + tdFontColor + "; background-color: " + tdBackColor + "; padding-left: 0.1cm; padding-right: 0.1cm }\n");
+            sb.Append("td.numcell { text-align: right; color: " + tdFontColor + "; background-color: " + tdBackColor + "; padding-left: 0.1cm; padding-right: 0.1cm }\n");
 
             // "nob" is the borderless table class. It is picked when the border mode is
             // TABLE_INNER_OUTER_BORDERS_NONE.
@@ -189,9 +189,9 @@ namespace LORRAVIA
             // border-collapse merges the cell borders into single lines.
             data_string = String.Format("table.wb {{ page-break-inside: avoid; background-color: {0}; font-family: \"{1}\"; font-size: {2}pt; border-color: black; border-style: solid; border-width: 1px; border-collapse: collapse }}\n", bgColor, fontName, normalFontSize);
             sb.Append(data_string);
-            sb.Append("th.wb {{ text-align: center; background-color: " + thBackColor + "; color: " + thFontColor + "; font-weight: bold; border-color: black; border-style: solid; border-width: 1px; padding-left: 0.1cm; padding-right: 0.1cm }}\n");
-            sb.Append("td.wbregcell {{ text-align: left; color: " + tdFontColor + "; background-color: " + tdBackColor + "; border-color: black; border-style: solid; border-width: 1px; padding-left: 0.1cm; padding-right: 0.1cm }}\n");
-            sb.Append("td.wbnumcell {{ text-align: right; color: " + tdFontColor + "; background-color: " + tdBackColor + "; border-color: black; border-style: solid; border-width: 1px; padding-left: 0.1cm; padding-right: 0.1cm }}\n");
+            sb.Append("th.wb { text-align: center; background-color: " + thBackColor + "; color: " + thFontColor + "; font-weight: bold; border-color: black; border-style: solid; border-width: 1px; padding-left: 0.1cm; padding-right: 0.1cm }\n");
+            sb.Append("td.wbregcell { text-align: left; color: " + tdFontColor + "; background-color: " + tdBackColor + "; border-color: black; border-style: solid; border-width: 1px; padding-left: 0.1cm; padding-right: 0.1cm }\n");
+            sb.Append("td.wbnumcell { text-align: right; color: " + tdFontColor + "; background-color: " + tdBackColor + "; border-color: black; border-style: solid; border-width: 1px; padding-left: 0.1cm; padding-right: 0.1cm }\n");
             sb.Append("</style>");
 
             sb.Append("</head><html><body>");
