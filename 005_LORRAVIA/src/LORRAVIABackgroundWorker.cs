@@ -181,9 +181,12 @@ namespace LORRAVIA
         public string Report(bool show_window = false, bool total_time_only = false)
         {
 
-            // Stops first so the running event is counted; each call also records the current name
-            // again, possibly as "" with a small time.
-            Stop();
+            // Stops first so the running event is counted; an already stopped watch is not recorded
+            // again.
+            if (this.IsRunning)
+            {
+                Stop();
+            }
             string msg = "";
             if (this.event_time != null)
             {
