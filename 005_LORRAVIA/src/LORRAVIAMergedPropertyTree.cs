@@ -115,9 +115,9 @@ namespace LORRAVIA
             }
 
 
-            // A property is shared only when its count equals the number of items, e.g. 3 objects
-            // need count 3.
-            int totalProperties = items.Count();
+            // A property is shared only when its count equals the number of items with a tree, e.g. 3
+            // objects need count 3.
+            int totalProperties = trees.Count(t => t != null);
 
             // Keep only the params shared by all items
             foreach (var value in namePresent)
@@ -133,8 +133,7 @@ namespace LORRAVIA
                 return null;
             }
 
-            // The merged tree is built from the first non-null tree; with no such tree this call
-            // gets null.
+            // The merged tree is built from the first non-null tree.
             LORRAVIAMergedPropertyTree mergedTree = new LORRAVIAMergedPropertyTree(propertyTreeToTraverse, firstProperty, uniqueParams);
             mergedTree.backingClasses.AddRange(items);
             mergedTree.propertyValuePairsAllItems = uniqueParams;
