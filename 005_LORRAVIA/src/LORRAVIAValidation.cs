@@ -94,6 +94,11 @@ namespace LORRAVIA
         			}
         		}
         		
+        		if (backingProperty == null)
+        		{
+        			return;
+        		}
+
         		// Extract information about the backing property from attributes
 
         		// Check if a display name for this property is known
@@ -364,11 +369,11 @@ namespace LORRAVIA
 
             // A null string here means the bound came from a backing property, so the fixed
             // default is kept.
-            if (minValueString != null && !IsStringNegativeInf(minValueString))
+            if (!string.IsNullOrEmpty(minValueString) && !IsStringNegativeInf(minValueString))
             {
                 _minValue = Convert.ToInt32(minValueString);
             }
-            if (maxValueString != null && !IsStringInf(maxValueString))
+            if (!string.IsNullOrEmpty(maxValueString) && !IsStringInf(maxValueString))
             {
                 _maxValue = Convert.ToInt32(maxValueString);
             }
@@ -448,11 +453,11 @@ namespace LORRAVIA
         	String minValueString, maxValueString;
             CommonParseRangeString(rangeString, out minValueString, out maxValueString);
 
-            if (minValueString != null && !IsStringNegativeInf(minValueString))
+            if (!string.IsNullOrEmpty(minValueString) && !IsStringNegativeInf(minValueString))
             {
                 _minValue = Convert.ToDouble(minValueString);
             }
-            if (maxValueString != null && !IsStringInf(maxValueString))
+            if (!string.IsNullOrEmpty(maxValueString) && !IsStringInf(maxValueString))
             {
                 _maxValue = Convert.ToDouble(maxValueString);
             }
