@@ -14,7 +14,8 @@ namespace LORRAVIA
         {
             // Appends Capacity items without clearing first, so a list that already holds items
             // grows beyond its old capacity.
-            for(int loop = 0; loop < list.Capacity; ++loop)
+            int capacity = list.Capacity;
+            for(int loop = 0; loop < capacity; ++loop)
             {
                 list.Add(value);
             }
