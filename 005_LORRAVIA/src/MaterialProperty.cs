@@ -41,9 +41,9 @@ namespace LORRAVIA
         public bool isDerivedMaterial
         {
             get { return material_type == MaterialType.DERIVED_MATERIAL; }
-            // Any assignment, even false, marks the material as derived; it cannot be cleared
-            // through this setter.
-            set { material_type = MaterialType.DERIVED_MATERIAL; }
+            // Assigning true marks the material as derived; assigning false returns a derived
+            // material to a standard material.
+            set { if (value) material_type = MaterialType.DERIVED_MATERIAL; else if (material_type == MaterialType.DERIVED_MATERIAL) material_type = MaterialType.STANDARD_MATERIAL; }
         }
 
         public MaterialProperty(string name, Color colour, string propertyType, IStagedProject project) : base(name, colour, propertyType, project)
