@@ -311,14 +311,14 @@ namespace LORRAVIA
         public static int generatePoisson(double mu, Random random)
         {
             // Multiplies uniforms until the product falls below e^−mu; the count of steps is
-            // Poisson(mu). Expected steps grow with mu, and for large mu e^−mu underflows to 0.
-            double p = System.Math.Exp(-mu);
+            // Poisson(mu). Expected steps grow with mu; the product is kept as a sum of logs.
+            double p = -mu;
 
-            double rand = random.NextDouble();
+            double rand = System.Math.Log(random.NextDouble());
             int current_poisson_number = 0;
             while (rand >= p)
             {
-                rand = rand * random.NextDouble();
+                rand = rand + System.Math.Log(random.NextDouble());
                 current_poisson_number++;
             }
             return current_poisson_number;
