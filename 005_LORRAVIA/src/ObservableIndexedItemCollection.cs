@@ -69,6 +69,16 @@ namespace LORRAVIA
             }
         }
 
+        protected override void ClearItems()
+        {
+            // A Reset carries no old items, so the current contents are released here first.
+            foreach (T item in this)
+            {
+                item.PropertyChangedExtended -= OnItemChanged;
+            }
+            base.ClearItems();
+        }
+
         private void OnItemChanged(object sender, PropertyChangedExtendedEventArgs args)
         {
             if (ListItemChanged != null)
