@@ -43,7 +43,7 @@ namespace LORRAVIA
         public ObservableItemModifiableCollection(IEnumerable<T> collection) : base(collection)
         {
             InitializeHandlers();
-            foreach (T item in collection)
+            foreach (T item in this.Items)
             {
                 item.PropertyChanged += _itemPropertyChangedEventHandler;
             }
