@@ -223,6 +223,7 @@ namespace LORRAVIA
         public void SetDefaultValue (T val)
         {
             default_value = val;
+            last_used_key = null;
         }
 
         /// <summary>
@@ -318,7 +319,7 @@ namespace LORRAVIA
 
         public new bool Remove(Stage s)
         {
-            if (ContainsKey(s))
+            if (base.ContainsKey(s))
             {
                 base.Remove(s);
                 last_used_key = null;
