@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Windows.Media;
 
 using System.Runtime.CompilerServices;
@@ -49,7 +50,7 @@ namespace LORRAVIA
         public bool addVersionMetadata(string label, double version, string formatString = "F3")
         {
             bool success = false;
-            string versionStr = version.ToString(formatString);
+            string versionStr = version.ToString(formatString, CultureInfo.InvariantCulture);
             if (!Metadata.ContainsKey(label))
             {
                 Metadata.Add(label, versionStr);
@@ -65,7 +66,10 @@ namespace LORRAVIA
             {
                 try
                 {
-                    version = Convert.ToDouble(versionStr);
+                    if (!Double.TryParse(versionStr, NumberStyles.Float, CultureInfo.InvariantCulture, out version))
+                    {
+                        version = Convert.ToDouble(versionStr);
+                    }
                 }
                 catch (Exception)
                 {
@@ -110,7 +114,7 @@ namespace LORRAVIA
                         // metadata read, and then the stream is rewound so the caller reads the
                         // content from its start.
                         long currentPosition = InternalReader.BaseStream.Position;
-                        result = _shRoot.ReadObjectElement(null);
+                        result = _shRoot.ReadObjectElement(expectedLabel);
                         // Needed so the stream stands at the metadata object before loadMetadata
                         // runs.
                         result.skipToEnd();
