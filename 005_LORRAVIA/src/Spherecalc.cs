@@ -368,6 +368,7 @@ namespace LORRAVIA
             else if (shape == 2)
                 obj = ico;
 
+            sphere baseObj = obj;
             if (k)
                 FlipObject(obj); /* flips the direction of the normals for opengl */
 
@@ -409,6 +410,8 @@ namespace LORRAVIA
             }
 
             CollectVertices(obj);
+            if (k)
+                FlipObject(baseObj); /* restores the stored base solid's original winding */
         }
     }
 }
