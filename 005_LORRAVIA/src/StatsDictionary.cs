@@ -55,8 +55,8 @@ namespace LORRAVIA
                     stats.stdv = kvp.Item("stdv", stats.stdv);
                     // Entries written without rel_max hold only absolute min and max. These are
                     // turned into spreads around their midpoint. For example, min 2 and max 8 give
-                    // a midpoint of 5, so rel_min is 3 and rel_max is 3. The mean itself is not
-                    // restored here, so it stays at the 0 set by Reset.
+                    // a midpoint of 5, so rel_min is 3 and rel_max is 3. The midpoint becomes the
+                    // mean.
                     if (!kvp.HasItem("rel_max"))
                     {
                         double max = kvp.Item("max", 0);
@@ -64,11 +64,13 @@ namespace LORRAVIA
                         double mean = (max + min) / 2.0;
                         stats.set_relative_min(mean - min);
                         stats.set_relative_max(max- mean);
+                        stats.mean = mean;
                     }
                     else
                     {
                         stats.set_relative_max(kvp.Item("rel_max", stats.get_relative_max()));
                         stats.set_relative_min(kvp.Item("rel_min", stats.get_relative_min()));
+                        stats.mean = kvp.Item("max", stats.get_relative_max()) - stats.get_relative_max();
                     }
                     // isInUse must be loaded for dist to read back as anything other than
                     // STATISTICS_NONE.
