@@ -1528,7 +1528,7 @@ namespace LORRAVIA
 			old_conv = oldUnit.convert_permeability(1, sig);
 
 			// Special conversion for rounding errors.
-			return System.Math.Round((input / old_conv) * new_conv, sig);
+			return RoundDouble.RoundToSignificantDigits((input / old_conv) * new_conv, sig);
 		}
 
 		public static TimeUnits metric_permeability_units_to_time(PermeabilityUnitsMetric perm_units)
@@ -1749,11 +1749,11 @@ namespace LORRAVIA
 					break;
 
 				case TimeUnits.MONTHS:
-					oldTime = oldTime.AddMonths((int)timestamp);
+					oldTime = oldTime.AddMonths((int)timestamp).AddDays((timestamp - (int)timestamp) * 30);
 					break;
 
 				case TimeUnits.YEARS:
-					oldTime = oldTime.AddYears((int)timestamp);
+					oldTime = oldTime.AddYears((int)timestamp).AddDays((timestamp - (int)timestamp) * 365);
 					break;
 			}
 
@@ -1891,11 +1891,11 @@ namespace LORRAVIA
 			double M_tgt = getMassFactor(target.Item2, true) * targetFactors.Item2;
 
 			double T_orig = getTimeFactor(original.Item3, false) * originalFactors.Item3;
-			double T_tgt = getTimeFactor(target.Item3, false) * targetFactors.Item3;
+			double T_tgt = getTimeFactor(target.Item3, true) * targetFactors.Item3;
 
-			double L_unit_factor = System.Math.Pow(L_tgt / L_orig, exp.Item1);
-			double M_unit_factor = System.Math.Pow(M_tgt / M_orig, exp.Item2);
-			double T_unit_factor = System.Math.Pow(T_tgt / T_orig, exp.Item3);
+			double L_unit_factor = System.Math.Pow(L_tgt * L_orig, exp.Item1);
+			double M_unit_factor = System.Math.Pow(M_tgt * M_orig, exp.Item2);
+			double T_unit_factor = System.Math.Pow(T_tgt * T_orig, exp.Item3);
 
 			return L_unit_factor * M_unit_factor * T_unit_factor * input;
 		}
