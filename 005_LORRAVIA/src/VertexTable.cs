@@ -109,9 +109,9 @@ namespace LORRAVIA
                             {
                                 foreach (ObservableVertex3DText item in args.OldItems)
                                 {
-                                    // Uses the item's position in its own container, and skips the
+                                    // Uses the item's position in this table, and skips the
                                     // row if that is -1.
-                                    Int32 i = item.IndexOfItem;
+                                    Int32 i = this.IndexOf(item);
                                     if (i != -1)
                                     {
                                         this.RemoveAt(i);
