@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Xml.Linq;
 using System.Windows.Media;
 using System.Windows;
@@ -115,7 +116,7 @@ namespace LORRAVIA {
                 }
                 try
                 {
-                    return Convert.ToDouble(e.Value);
+                    return Convert.ToDouble(e.Value, CultureInfo.InvariantCulture);
                 }
                 catch (FormatException)
                 {
