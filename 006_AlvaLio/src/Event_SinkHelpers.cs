@@ -75,6 +75,7 @@ namespace AlvaLio
             try
             {
 
+                if (m_aEventSinkHelpers == null) return;
                 int numEventSinkHelpers = m_aEventSinkHelpers.Count;
 
                 for (int i = 0; i < numEventSinkHelpers; i++)
@@ -197,6 +198,7 @@ namespace AlvaLio
             try
             {
 
+                if (m_aEventSinkHelpers == null) return;
                 int numEventSinkHelpers = m_aEventSinkHelpers.Count;
 
                 for (int i = 0; i < numEventSinkHelpers; i++)
@@ -269,6 +271,7 @@ namespace AlvaLio
             try
             {
 
+                if (m_aEventSinkHelpers == null) return;
                 int numEventSinkHelpers = m_aEventSinkHelpers.Count;
 
                 for (int i = 0; i < numEventSinkHelpers; i++)
@@ -372,6 +375,7 @@ namespace AlvaLio
             try
             {
 
+                if (m_aEventSinkHelpers == null) return;
                 int numEventSinkHelpers = m_aEventSinkHelpers.Count;
 
                 for (int i = 0; i < numEventSinkHelpers; i++)
@@ -442,6 +446,7 @@ namespace AlvaLio
             try
             {
 
+                if (m_aEventSinkHelpers == null) return;
                 int numEventSinkHelpers = m_aEventSinkHelpers.Count;
 
                 for (int i = 0; i < numEventSinkHelpers; i++)
@@ -513,6 +518,7 @@ namespace AlvaLio
             try
             {
 
+                if (m_aEventSinkHelpers == null) return;
                 int numEventSinkHelpers = m_aEventSinkHelpers.Count;
 
                 for (int i = 0; i < numEventSinkHelpers; i++)
