@@ -22,13 +22,19 @@ namespace DorraRa
         }
 
         /// <summary>
-        /// Registered without a change callback, so only the CLR setter below raises
-        /// PropertyChanged for the components. Values that arrive through SetValue or a binding do
-        /// not.
+        /// Registered with a change callback, so PropertyChanged is raised for the components
+        /// however the value arrives: through the CLR setter below, SetValue or a binding.
         /// </summary>
         public static readonly DependencyProperty CoordinateProperty = DependencyProperty.Register
             (
-                "Coordinate", typeof(Vector3D), typeof(CoordinateEditor)
+                "Coordinate", typeof(Vector3D), typeof(CoordinateEditor),
+                new PropertyMetadata(default(Vector3D), (d, e) =>
+                {
+                    var editor = (CoordinateEditor)d;
+                    editor.NotifyPropertyChanged("CoordinateX");
+                    editor.NotifyPropertyChanged("CoordinateY");
+                    editor.NotifyPropertyChanged("CoordinateZ");
+                })
             );
 
         public static readonly DependencyProperty IsVectorProperty = DependencyProperty.Register
