@@ -581,9 +581,9 @@ namespace DorraRa
             }
             else
             {
-                // == on object compares references, so a boxed or separately built key never
-                // matches and the lookup yields null.
-                var foundObject = ItemProvider.SourceCollection.OfType<object>().FirstOrDefault(x => (propToAssignFrom.GetValue(x) == SelectedValue));
+                // Keys are compared as text, the form SetString stores, so a boxed or separately
+                // built key still matches.
+                var foundObject = ItemProvider.SourceCollection.OfType<object>().FirstOrDefault(x => propToAssignFrom.GetValue(x)?.ToString() == SelectedValue?.ToString());
                 return propToDisplay.GetValue(foundObject)?.ToString();
             }
         }
