@@ -33,13 +33,19 @@ namespace DorraRa
         private RFCPropertyGenerator generator;
 
         /// <summary>
-        /// Each new value builds a new generator and rows. The generator gets RegenerateGrid so it
-        /// can rebuild the rows itself.
+        /// Each non-null value builds a new generator and rows; null clears them. The generator
+        /// gets RegenerateGrid so it can rebuild the rows itself.
         /// </summary>
         private static void OnPropsListChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             PropertyGrid _this = d as PropertyGrid;
             IRFCProperty irfcProp = e.NewValue as IRFCProperty;
+            if (irfcProp == null)
+            {
+                _this.generator = null;
+                _this.dataGridDisplayProperties = null;
+                return;
+            }
             _this.generator = new RFCPropertyGenerator(irfcProp, irfcProp.PropertyUnits, _this.RegenerateGrid);
             _this.dataGridDisplayProperties = _this.generator.GenerateDataGrid(_this);
         }
