@@ -1752,7 +1752,7 @@ namespace DorraRa
             conv_val = newUnit.convert_permeability(1, sig);
             orig_val = oldUnit.convert_permeability(1, sig);
             
-            return Math.Round(input / orig_val * conv_val, sig);
+            return LORRAVIA.RoundDouble.RoundToSignificantDigits(input / orig_val * conv_val, sig);
         }
 
         public static TimeUnits metric_permeability_units_to_time(PermeabilityUnitsMetric perm_units)
@@ -1945,10 +1945,10 @@ namespace DorraRa
                     mod_date = mod_date.AddDays(timestamp);
                     break;
                 case TimeUnits.MONTHS:
-                    mod_date = mod_date.AddMonths((int)timestamp);
+                    mod_date = mod_date.AddMonths((int)timestamp).AddDays((timestamp - (int)timestamp) * 30);
                     break;
                 case TimeUnits.YEARS:
-                    mod_date = mod_date.AddYears((int)timestamp);
+                    mod_date = mod_date.AddYears((int)timestamp).AddDays((timestamp - (int)timestamp) * 365);
                     break;
             }
 
@@ -2068,10 +2068,10 @@ namespace DorraRa
             double targ_l = getLengthFactor(target.Item1, true) * targetFactors.Item1;
             double orig_m = getMassFactor(original.Item2, false) * originalFactors.Item2;
             double targ_m = getMassFactor(target.Item2, true) * targetFactors.Item2;
-            double orig_t = getTimeFactor(target.Item3, false) * originalFactors.Item3;
-            double targ_t = getTimeFactor(target.Item3, false) * targetFactors.Item3;
+            double orig_t = getTimeFactor(original.Item3, false) * originalFactors.Item3;
+            double targ_t = getTimeFactor(target.Item3, true) * targetFactors.Item3;
 
-            return Math.Pow(targ_l/orig_l, exp.Item1) * Math.Pow(targ_m / orig_m, exp.Item2) * Math.Pow(targ_t / orig_t, exp.Item3) * input;
+            return Math.Pow(targ_l * orig_l, exp.Item1) * Math.Pow(targ_m * orig_m, exp.Item2) * Math.Pow(targ_t * orig_t, exp.Item3) * input;
         }
 
         public static double getLengthFactor(LengthUnit u, bool flip)
@@ -2104,7 +2104,7 @@ namespace DorraRa
             else if (u == MassUnit.POUND)
                 rVal = 2.20462;
             else if (u == MassUnit.KPOUND)
-                rVal = 0.0020462;
+                rVal = 0.00220462;
 
             if (!flip)
                 rVal = 1 / rVal;
