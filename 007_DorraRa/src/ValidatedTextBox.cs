@@ -205,9 +205,10 @@ namespace DorraRa
 
                 if (_expr != null)
                 {
-                    // Clearing drops every rule on the binding, including the DefaultRule, and no
-                    // new rule is added here.
+                    // Clearing drops every rule on the binding, including the DefaultRule, and a
+                    // rule for the new mode is added back.
                     _expr.ValidationRules.Clear();
+                    _expr.ValidationRules.Insert(0, new DefaultRule(value));
                 }
 
             }
