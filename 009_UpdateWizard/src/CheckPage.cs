@@ -127,7 +127,10 @@ namespace UpdateWizard
 			try
 			{
                 bool updates = false;
-				labelStatus.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular);
+				Invoke( (MethodInvoker)delegate
+				{
+					labelStatus.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular);
+				} );
 				FormUpdateWizard wiz = GetWizard() as FormUpdateWizard;
 				if ( wiz != null )
 				{
@@ -136,19 +139,27 @@ namespace UpdateWizard
 					// sleep does not reflect actual time spent, but if we have an update we'll take longer
 					for ( int i = 0; i < updaters.Length; ++i )
 					{
-						labelStatus.Text = "";
-						progressBarStatus.Minimum = ( 1000 - i ) * 1000;
-						progressBarStatus.Maximum = ( 1000 + updaters.Length - i ) * 1000;
-						progressBarStatus.Value = 1000000;
+						Invoke( (MethodInvoker)delegate
+						{
+							labelStatus.Text = "";
+							progressBarStatus.Minimum = ( 1000 - i ) * 1000;
+							progressBarStatus.Maximum = ( 1000 + updaters.Length - i ) * 1000;
+							progressBarStatus.Value = 1000000;
+						} );
                         string msg = null;
 						updates |= updaters[i].CheckUpdate( labelStatus, progressBarStatus, ref msg );
                         if (msg != null)
                         {
-                            labelToDo.Text += msg + "\n";
+                            Invoke((MethodInvoker)delegate
+                            {
+                                labelToDo.Text += msg + "\n";
+                            });
                         }
                         Thread.Sleep(500);
 					}
 				}
+				Invoke( (MethodInvoker)delegate
+				{
 				labelStatus.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold);
                 if (updates)
                 {
@@ -160,6 +171,7 @@ namespace UpdateWizard
                     SetWizardButtons(WizardButtons.Finish | WizardButtons.Cancel);
                     labelStatus.Text = "No updates available for this application.";
                 }
+				} );
 			}
 			catch ( ThreadAbortException )
 			{
@@ -168,11 +180,17 @@ namespace UpdateWizard
 			catch ( Exception ex )
 			{
                 UpdateBase.Log.Write("Checking for updates failed: " + ex.Message);
-				MessageBox.Show( this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
-				SetWizardButtons( WizardButtons.Cancel );
-				labelStatus.Text = "Failed while checking for updates, wizard cannot continue.";
+				Invoke( (MethodInvoker)delegate
+				{
+					MessageBox.Show( this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
+					SetWizardButtons( WizardButtons.Cancel );
+					labelStatus.Text = "Failed while checking for updates, wizard cannot continue.";
+				} );
 			}
-			progressBarStatus.Visible = false;
+			Invoke( (MethodInvoker)delegate
+			{
+				progressBarStatus.Visible = false;
+			} );
 		}
 	}
 }
