@@ -96,6 +96,8 @@ namespace UpdateWizard
                 }
                 catch
                 {
+                    req = WebRequest.Create( url );
+                    req.Timeout = 20000;
                     req.Proxy = new WebProxy();
                     rsp = req.GetResponse();
                 }
@@ -126,6 +128,10 @@ namespace UpdateWizard
                 Log.Write("Download of " + url + " failed: " + ex.Message);
                 File.Delete(sFile);
                 throw new Exception("Cannot access CalriTra website");
+            }
+            finally
+            {
+                if (rsp != null) rsp.Close();
             }
             return sFile;
         }
