@@ -70,7 +70,11 @@ namespace UpdateWizard
                 throw new Exception("Updated PRLs are not supported.\nPlease upgrade this application.");
             }
 
-            if (String.Compare(versionMinor2, versionMinor) > 0)
+            int minorNew, minorOld;
+            bool isNewer = (Int32.TryParse(versionMinor2, out minorNew) && Int32.TryParse(versionMinor, out minorOld))
+                ? minorNew > minorOld
+                : String.Compare(versionMinor2, versionMinor) > 0;
+            if (isNewer)
             {
                 updateSet.Add(tempPRLdef, pathXML);
                 UpdateBase.Log.Write(msg = "PRLs (" + versionMinor + " to " + versionMinor2 + ")");
