@@ -227,7 +227,7 @@ namespace CalraNix
 
         /// <summary>
         /// Marked as resetting because the constant-volume friction angle is listed only for
-        /// DILATION_ONLY.
+        /// ROWES.
         /// </summary>
         [DisplayPropertyAttribute("Dilation Option", "DilationOption")]
         [ResettingPropertyAttribute]
@@ -265,7 +265,7 @@ namespace CalraNix
             tree.AddNodeToRoot("TensileStrength");
             tree.AddNodeToRoot("DilationAngle");
             tree.AddNodeToRoot("DilationOption");
-            if (DilationOption == eDilationOption.DILATION_ONLY)
+            if (DilationOption == eDilationOption.ROWES)
             {
                 tree.AddNodeToRoot("ConstantVolumeFrictionAngle");
             }
