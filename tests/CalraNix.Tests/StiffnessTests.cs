@@ -92,9 +92,15 @@ namespace CalraNix.Tests
             Assert.Equal(new object[] { 50, 0.01, true, eSolutionType.TangentialType, Units.UnitSystem.RFC_IMPERIAL_KSF },
                 new object[] { loaded.MaxIterations, loaded.StressTolerance, loaded.UseStressIncrementRatio, loaded.SolutionType, loaded.Units.Unit_System });
 
+            settings.InitialStiffness = 2;
             settings.RestoreDefaults();
-            Assert.Equal(new object[] { 500, 0.001, false, eSolutionType.AcceleratedInitialStiffnessType, Units.UnitSystem.RFC_METRIC_KPA },
-                new object[] { settings.MaxIterations, settings.StressTolerance, settings.UseStressIncrementRatio, settings.SolutionType, settings.Units.Unit_System });
+            Assert.Equal(new object[] { 500, 0.001, false, eSolutionType.AcceleratedInitialStiffnessType, Units.UnitSystem.RFC_METRIC_KPA, 0.0 },
+                new object[] { settings.MaxIterations, settings.StressTolerance, settings.UseStressIncrementRatio, settings.SolutionType, settings.Units.Unit_System, settings.InitialStiffness });
+            // The units restored are still the child whose changes reach the settings.
+            bool told = false;
+            settings.EntirePropertyChanged += (o, e) => told = true;
+            settings.Units.Unit_System = Units.UnitSystem.RFC_METRIC_MPA;
+            Assert.True(told);
         }
 
         [Fact]

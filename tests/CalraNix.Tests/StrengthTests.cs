@@ -124,5 +124,35 @@ namespace CalraNix.Tests
             Assert.Equal(10.5, p[0], 9);
             Assert.Equal(p, RoundTrip(sh, new SofteningHardeningStrength(KPa, null)).GetPlasticProperties());
         }
+
+        static bool ListsConstantVolumeAngle(DorraRa.RFCPropertyTree tree)
+        {
+            var names = new System.Collections.Generic.List<string>();
+            tree.SetRootNodeAsCurrent();
+            for (var n = tree.GetNextContentNode(); n != null; n = tree.GetNextContentNode())
+                names.Add((n as DorraRa.RFCIDNode)?.nodeValue);
+            return names.Contains("ConstantVolumeFrictionAngle");
+        }
+
+        [Fact]
+        public void RowesDilationListsTheConstantVolumeFrictionAngle()
+        {
+            var ch = new ChSoilStrength(KPa);
+            var cy = new CySoilStrength(KPa);
+            var dy = new DoubleYieldStrength(KPa);
+            Assert.False(ListsConstantVolumeAngle(ch.buildTree()) || ListsConstantVolumeAngle(cy.buildTree()) || ListsConstantVolumeAngle(dy.buildTree()));
+            ch.DilationOption = ChSoilStrength.eDilationOption.ROWES;
+            cy.DilationOption = CySoilStrength.eDilationOption.ROWES;
+            dy.DilationOption = DoubleYieldStrength.eDilationOption.ROWES;
+            Assert.True(ListsConstantVolumeAngle(ch.buildTree()) && ListsConstantVolumeAngle(cy.buildTree()) && ListsConstantVolumeAngle(dy.buildTree()));
+        }
+
+        [Fact]
+        public void SoftSoilCreepCloneKeepsItsCreepValues()
+        {
+            var creep = new SoftSoilCreepStrength(KPa) { Mu = 0.004, Lambda = 0.2 };
+            var clone = Assert.IsType<SoftSoilCreepStrength>(creep.Clone());
+            Assert.Equal(new[] { 0.004, 0.2 }, new[] { clone.Mu, clone.Lambda });
+        }
     }
 }
