@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace LORRAVIA
@@ -27,13 +28,12 @@ namespace LORRAVIA
 
         /// <summary>
         /// Adds only when the label is absent. An existing entry is kept and false is returned.
-        /// Example: 2.5 with "F3" is stored as "2.500", using the current culture's decimal
-        /// separator.
+        /// Example: 2.5 with "F3" is stored as "2.500", with '.' as the decimal separator.
         /// </summary>
         public bool addVersionMetadata(string label, double version, string formatString="F3")
         {
             bool added = false;
-            string dataString = version.ToString(formatString);
+            string dataString = version.ToString(formatString, CultureInfo.InvariantCulture);
             if (!Metadata.ContainsKey(label))
             {
                 Metadata.Add(label, dataString);
@@ -49,7 +49,10 @@ namespace LORRAVIA
             {
                 try
                 {
-                    retrieved = Convert.ToDouble(value);
+                    if (!Double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out retrieved))
+                    {
+                        retrieved = Convert.ToDouble(value);
+                    }
                 }
                 catch (Exception e)
                 {
