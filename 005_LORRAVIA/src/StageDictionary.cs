@@ -226,6 +226,7 @@ namespace LORRAVIA
         public void SetDefaultValue (T val)
         {
             default_value = val;
+            last_used_key = null;
         }
 
         public new void Add(Stage s, T stage_value)
@@ -306,7 +307,7 @@ namespace LORRAVIA
 
         public new bool Remove(Stage s)
         {
-            if (ContainsKey(s))
+            if (base.ContainsKey(s))
             {
                 base.Remove(s);
                 last_used_key = null;
