@@ -319,13 +319,13 @@ namespace DorraRa
             string minValueString, maxValueString;
 
             CommonParseRangeString(rangeString, out minValueString, out maxValueString);
-            // Only "-inf" skips conversion here. An empty or non-numeric string left after a
-            // failed property lookup reaches Convert.ToInt32 and throws.
-            if (minValueString != null && !IsStringNegativeInf(minValueString))
+            // Only "-inf" and an empty bound skip conversion here. A non-numeric string left after
+            // a failed property lookup reaches Convert.ToInt32 and throws.
+            if (!string.IsNullOrEmpty(minValueString) && !IsStringNegativeInf(minValueString))
             {
                 _minValue = Convert.ToInt32(minValueString);
             }
-            if (maxValueString != null && !IsStringInf(maxValueString))
+            if (!string.IsNullOrEmpty(maxValueString) && !IsStringInf(maxValueString))
             {
                 _maxValue = Convert.ToInt32(maxValueString);
             }
@@ -407,11 +407,11 @@ namespace DorraRa
             string minValueString, maxValueString;
 
             CommonParseRangeString(rangeString, out minValueString, out maxValueString);
-            if (minValueString != null && !IsStringNegativeInf(minValueString))
+            if (!string.IsNullOrEmpty(minValueString) && !IsStringNegativeInf(minValueString))
             {
                 _minValue = Convert.ToDouble(minValueString);
             }
-            if (maxValueString != null && !IsStringInf(maxValueString))
+            if (!string.IsNullOrEmpty(maxValueString) && !IsStringInf(maxValueString))
             {
                 _maxValue = Convert.ToDouble(maxValueString);
             }
