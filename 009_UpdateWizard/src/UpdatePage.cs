@@ -138,7 +138,10 @@ namespace UpdateWizard
 			try
 			{
 				bool success = true;
-				labelStatus.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular);
+				Invoke( (MethodInvoker)delegate
+				{
+					labelStatus.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular);
+				} );
 				FormUpdateWizard wiz = GetWizard() as FormUpdateWizard;
 				if ( wiz != null )
 				{
@@ -154,24 +157,33 @@ namespace UpdateWizard
 					// sleep does not reflect actual time spent, but if we have an update we'll take longer
 					foreach (UpdateBase ub in updaters)
 					{
-						labelStatus.Text = "";
-						progressBarStatus.Minimum = 1000000 - ( ( 1000 * prog ) / ub.UpdateWeight );
-                        progressBarStatus.Maximum = 1000000 + 1000 + ((1000 * (total - prog - ub.UpdateWeight)) / ub.UpdateWeight);
-						progressBarStatus.Value = 1000000;
+						Invoke( (MethodInvoker)delegate
+						{
+							labelStatus.Text = "";
+							progressBarStatus.Minimum = 1000000 - ( ( 1000 * prog ) / ub.UpdateWeight );
+							progressBarStatus.Maximum = 1000000 + 1000 + ((1000 * (total - prog - ub.UpdateWeight)) / ub.UpdateWeight);
+							progressBarStatus.Value = 1000000;
+						} );
                         prog += ub.UpdateWeight;
 
                         string msg = null;
                         success &= ub.ApplyUpdate(labelStatus, progressBarStatus, ref msg);
                         if (msg != null)
                         {
-                            labelDone.Text += msg + "\n";
+                            Invoke((MethodInvoker)delegate
+                            {
+                                labelDone.Text += msg + "\n";
+                            });
                         }
                         Thread.Sleep( 500 );
 					}
 				}
-				SetWizardButtons( WizardButtons.Next | WizardButtons.Cancel );
-				labelStatus.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold);
-				labelStatus.Text = "Update complete.";
+				Invoke( (MethodInvoker)delegate
+				{
+					SetWizardButtons( WizardButtons.Next | WizardButtons.Cancel );
+					labelStatus.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold);
+					labelStatus.Text = "Update complete.";
+				} );
 			}
 			catch ( ThreadAbortException )
 			{
@@ -180,11 +192,17 @@ namespace UpdateWizard
 			catch ( Exception ex )
 			{
                 UpdateBase.Log.Write("Applying updates failed: " + ex.Message);
-				MessageBox.Show( this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
-				SetWizardButtons( WizardButtons.Cancel );
-				labelStatus.Text = "Update failed, wizard cannot continue.";
+				Invoke( (MethodInvoker)delegate
+				{
+					MessageBox.Show( this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
+					SetWizardButtons( WizardButtons.Cancel );
+					labelStatus.Text = "Update failed, wizard cannot continue.";
+				} );
 			}
-			progressBarStatus.Visible = false;
+			Invoke( (MethodInvoker)delegate
+			{
+				progressBarStatus.Visible = false;
+			} );
 		}
 	}
 }
