@@ -63,7 +63,11 @@ namespace UpdateWizard
             n = xDocLocal.SelectSingleNode("//image[1]/filename");
             string fw2 = n.InnerText.Split('.')[0].Split('_')[2];
 
-            if (String.Compare(fw2, fw1) > 0)
+            int fwNew, fwOld;
+            bool isNewer = (Int32.TryParse(fw2, out fwNew) && Int32.TryParse(fw1, out fwOld))
+                ? fwNew > fwOld
+                : String.Compare(fw2, fw1) > 0;
+            if (isNewer)
             {
                 UpdateBase.Log.Write(msg = "Modem firmware (" + fw1 + " to " + fw2 + ")");
 
