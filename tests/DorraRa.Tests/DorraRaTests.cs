@@ -184,6 +184,11 @@ namespace DorraRa.Tests
             Assert.Equal(20885, psf.convert_pressure(1, 0));
             Assert.Equal(20885.434, Units.SpecialConversions(1000, kpa, psf, UnitType.PRESSURE));
             Assert.Equal(0.25, kpa.convert_to_MPA(Units.UnitSystem.RFC_METRIC_KPA, 250));
+            var none = System.Tuple.Create(1.0, 1.0, 1.0);
+            Assert.Equal(60000, Units.GeneralConvert(1, System.Tuple.Create(DorraRa.LengthUnit.M, DorraRa.MassUnit.KG, Units.TimeUnits.SECONDS), none,
+                System.Tuple.Create(DorraRa.LengthUnit.MM, DorraRa.MassUnit.KG, Units.TimeUnits.MINUTES), none, System.Tuple.Create(1, 0, -1)), 6);
+            Assert.Equal(1e-9, Units.PermeabilitySpecialConversions(1e-9, kpa, kpa), 15);
+            Assert.Equal(547.5, Units.TimeConversion(1.5, new Units { TimeUnit = Units.TimeUnits.YEARS }, new Units { TimeUnit = Units.TimeUnits.DAYS }), 6);
 
             var written = psf.toXML(new XObjectElement("Units", typeof(Units)), new XDocumentWithMetadata());
             Assert.Contains("ImperialPSF", written.ToString());

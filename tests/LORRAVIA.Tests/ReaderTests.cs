@@ -119,9 +119,36 @@ namespace LORRAVIA.Tests
             reader.Read(out b);
             Assert.True(b);
             reader.Close();
+            // The same reader then opens a plain pair, and an index opened alone closes.
+            Assert.True(reader.Open(path, "idx", "bin"));
+            reader.Close();
+            var indexOnly = new BinIdxReader();
+            Assert.True(indexOnly.OpenIdx(path, "idx"));
+            indexOnly.Close();
 
             File.WriteAllText(FileIn("model.bin"), "not the signature");
             Assert.False(new BinIdxReader().Open(path, "idx", "bin"));
+        }
+
+        [Fact]
+        public void DelimitedRowsWiderThanTheTableAreCut()
+        {
+            var path = FileIn("table.txt");
+            File.WriteAllLines(path, new[] { "Title", "1 2", "3 4", "5 6 7" });
+            var data = new ParseDelimiterSeparatedData(new[] { path }, 2, new[] { ' ' }, false);
+            Assert.Equal(new[] { "1", "3", "5" }, data.Datagrid.Select(r => r[0]));
+        }
+
+        [Fact]
+        public void InfoFileKeepsTheLinesAfterBlankOnes()
+        {
+            var path = FileIn("info.html");
+            var info = new InfoFile();
+            info.ConvertPlainTextToHTML(path, "a\n\nb\n\n");
+            info.Write();
+            var html = File.ReadAllText(path);
+            Assert.Contains("<p>b<br>", html);
+            Assert.DoesNotContain("{{", html);
         }
     }
 }

@@ -67,9 +67,10 @@ namespace LORRAVIA.Tests
             public Guid UID { get; } = Guid.NewGuid();
             public string Name { get; set; }
             public int Undone, Redone;
+            public bool FailRedo;
             public bool Do() => true;
             public bool OnUndo() { Undone++; return true; }
-            public bool OnRedo() { Redone++; return true; }
+            public bool OnRedo() { Redone++; return !FailRedo; }
         }
 
         [Fact]
@@ -99,6 +100,12 @@ namespace LORRAVIA.Tests
             manager.RedoUntil(two.UID.ToString());
             Assert.Equal("two", manager.Timeline.Last?.Name);
             Assert.Throws<AppActionException>(() => manager.UndoUntil(Guid.NewGuid().ToString()));
+
+            // A redo that fails from the start of the timeline goes back to the base state.
+            manager.UndoUntil(one.UID.ToString());
+            one.FailRedo = true;
+            Assert.False(manager.Redo());
+            Assert.Equal("restore base", db.Log.Last());
         }
     }
 }

@@ -32,6 +32,9 @@ namespace LORRAVIA.Tests
             Assert.Equal("ksf", units.pressure());
             Assert.Equal(41.771, units.convert_pressure(2, 3));
             Assert.Equal(32.808, units.convert_length(10, 3));
+            var none = System.Tuple.Create(1.0, 1.0, 1.0);
+            Assert.Equal(0.005, GeneralConvert(5, System.Tuple.Create(LengthUnit.MM, MassUnit.KG, TimeUnits.SECONDS), none,
+                System.Tuple.Create(LengthUnit.M, MassUnit.KG, TimeUnits.SECONDS), none, System.Tuple.Create(1, 0, 0)), 12);
         }
 
         [Fact]

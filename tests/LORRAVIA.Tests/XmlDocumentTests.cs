@@ -53,5 +53,23 @@ namespace LORRAVIA.Tests
             Assert.Null(doc.Load(path, out log));
             File.Delete(path);
         }
+
+        [Fact]
+        public void NumbersWrittenWithAPointReadTheSameUnderACommaCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(2.5, new XObjectElement(System.Xml.Linq.XElement.Parse("<r><v>2.5</v></r>")).Item("v", 0.0));
+                var doc = new XDocumentWithMetadata();
+                doc.Metadata["version"] = "2.007";
+                Assert.Equal(2.007, doc.getVersionMetadata("version"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }

@@ -70,6 +70,16 @@ public class UpdateTests : IDisposable
         Assert.Equal("1", Attribute(Path.Combine(local, "XSL", "prldef.xml"), "/body/version/@minor"));
     }
 
+    [Fact]
+    public void PrlMinorVersionsCompareAsNumbers()
+    {
+        string localDef = Path.Combine(local, "XSL", "prldef.xml");
+        File.WriteAllText(localDef, File.ReadAllText(localDef).Replace("minor=\"0\"", "minor=\"9\""));
+        File.WriteAllText(ServerFile("XSL/prldef.xml"), File.ReadAllText(ServerFile("XSL/prldef.xml")).Replace("minor=\"1\"", "minor=\"10\""));
+        Assert.True(Prl().CheckUpdate(status, progress, ref msg));
+        Assert.Equal("PRLs (9 to 10)", msg);
+    }
+
     [Theory]
     [InlineData("1", "0", "PRLs 0 are up-to-date")]
     [InlineData("2", "1", "Updated PRLs are not supported.\nPlease upgrade this application.")]
