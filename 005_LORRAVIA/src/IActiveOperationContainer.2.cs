@@ -1,5 +1,0 @@
-using LORRAVIA.Serialization;
-
-namespace LORRAVIA
-{
-}
