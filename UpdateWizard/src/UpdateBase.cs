@@ -71,6 +71,18 @@ namespace UpdateWizard
 		public abstract bool ApplyUpdate( Label status, ProgressBar progress, ref string msg );
 
         /// <summary>
+        /// Makes a change to a status control on the control's own thread, as the wizard's pages
+        /// call the updaters from their worker threads.
+        /// </summary>
+        protected static void OnControlThread(Control control, MethodInvoker change)
+        {
+            if (control.InvokeRequired)
+                control.Invoke(change);
+            else
+                change();
+        }
+
+        /// <summary>
         /// Downloads a URL to a local temp file
         /// </summary>
         /// <param name="url">source</param>

@@ -49,7 +49,7 @@ namespace UpdateWizard
         /// <returns></returns>
         public override bool CheckUpdate(Label status, ProgressBar progress, ref string msg)
         {
-            status.Text = "Downloading firmware manifest...";
+            OnControlThread(status, delegate { status.Text = "Downloading firmware manifest..."; });
             tempManifest = DownloadFile( url_base + "manifest.xml" );
 
             // Load local manifest.xml and read image file name
@@ -108,8 +108,8 @@ namespace UpdateWizard
                 {
                     throw new Exception("Invalid firmware file name in manifest: " + image);
                 }
-                status.Text = "Downloading " + image + "...";
-                progress.Value = 1000000 + i * 800 / l.Count;
+                OnControlThread(status, delegate { status.Text = "Downloading " + image + "..."; });
+                OnControlThread(progress, delegate { progress.Value = 1000000 + i * 800 / l.Count; });
                 if (!sd.ContainsValue(path + @"\" + image))
                 {
                     string tmp = DownloadFile(url_base + image );
@@ -124,8 +124,8 @@ namespace UpdateWizard
             foreach (string tmp in sd.Keys)
             {
                 string fn = sd[tmp];
-                UpdateBase.Log.Write(status.Text = "Installing " + fn.Split('\\')[fn.Split('\\').Length - 1] + "...");
-                progress.Value =  1000800 + p++ * 100 / sd.Count;
+                OnControlThread(status, delegate { UpdateBase.Log.Write(status.Text = "Installing " + fn.Split('\\')[fn.Split('\\').Length - 1] + "..."); });
+                OnControlThread(progress, delegate { progress.Value =  1000800 + p++ * 100 / sd.Count; });
                 if (File.Exists(fn))
                 {
                     File.Delete(fn);
@@ -137,7 +137,7 @@ namespace UpdateWizard
             xDocLocal.Load(path + @"\manifest.xml");
 
             // Update manifest.xml
-            UpdateBase.Log.Write(status.Text = "Replacing manifest.xml...");
+            OnControlThread(status, delegate { UpdateBase.Log.Write(status.Text = "Replacing manifest.xml..."); });
             File.Delete(path + @"\manifest.xml");
             File.Move(tempManifest, path + @"\manifest.xml");
 
@@ -150,8 +150,8 @@ namespace UpdateWizard
                 {
                     continue;
                 }
-                UpdateBase.Log.Write(status.Text = "Removing " + image + "...");
-                progress.Value = 1000900 + i * 100 / l.Count;
+                OnControlThread(status, delegate { UpdateBase.Log.Write(status.Text = "Removing " + image + "..."); });
+                OnControlThread(progress, delegate { progress.Value = 1000900 + i * 100 / l.Count; });
                 File.Delete( path + @"\" + image );
             }
 

@@ -51,7 +51,7 @@ namespace UpdateWizard
         /// <returns>true if an update is available, false otherwise</returns>
         public override bool CheckUpdate(Label status, ProgressBar progress, ref string msg)
         {
-            status.Text = "Downloading PRL definition...";
+            OnControlThread(status, delegate { status.Text = "Downloading PRL definition..."; });
             tempPRLdef = DownloadFile( url_base + "XSL/prldef.xml" );
 
             // Load local prl_mdn.xml and process version
@@ -114,8 +114,8 @@ namespace UpdateWizard
                 {
                     throw new Exception("Invalid PRL file name in definition: " + prlFile);
                 }
-                status.Text = "Downloading " + prlFile + "...";
-                progress.Value = 1000000 + i * 900 / prlDef.Count;
+                OnControlThread(status, delegate { status.Text = "Downloading " + prlFile + "..."; });
+                OnControlThread(progress, delegate { progress.Value = 1000000 + i * 900 / prlDef.Count; });
                 if (!updateSet.ContainsValue(pathPRL + @"\" + prlFile))
                 {
                     string tempPRL = DownloadFile(url_base + "prl/" + prlFile );
@@ -130,8 +130,8 @@ namespace UpdateWizard
             foreach (string tmp in updateSet.Keys)
             {
                 string fn = updateSet[tmp];
-                UpdateBase.Log.Write(status.Text = "Installing " + fn.Split('\\')[fn.Split('\\').Length - 1] + "...");
-                progress.Value =  1000900 + p++ * 100 / updateSet.Count;
+                OnControlThread(status, delegate { UpdateBase.Log.Write(status.Text = "Installing " + fn.Split('\\')[fn.Split('\\').Length - 1] + "..."); });
+                OnControlThread(progress, delegate { progress.Value =  1000900 + p++ * 100 / updateSet.Count; });
                 if (File.Exists(fn))
                 {
                     File.Delete(fn);

@@ -49,7 +49,7 @@ namespace UpdateWizard
         /// <returns>true if a new version was found, false otherwise</returns>
         public override bool CheckUpdate(Label status, ProgressBar progress, ref string msg)
         {
-            status.Text = "Downloading XML configurations...";
+            OnControlThread(status, delegate { status.Text = "Downloading XML configurations..."; });
             tempFile = DownloadFile(url_base + ServerXMLMap.ServerFileName(ns));
             Application.DoEvents();
 
@@ -142,7 +142,7 @@ namespace UpdateWizard
         /// <returns>false on failure, true if success</returns>
         public override bool ApplyUpdate(Label status, ProgressBar progress, ref string msg)
         {
-            status.Text = "Applying downloaded update...";
+            OnControlThread(status, delegate { status.Text = "Applying downloaded update..."; });
             UpdateBase.Log.Write("XML tempfile at: " + tempFile);
             UpdateBase.Log.Write("Updating file:   " + path);
             string backupPath = Path.GetTempFileName();
