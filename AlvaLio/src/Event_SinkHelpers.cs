@@ -27,7 +27,7 @@ namespace AlvaLio
             UCOMIConnectionPoint tmp = null;
             Guid tmp2 = new Guid(new byte[] { 0xa3, 0xd3, 0x5f, 0xda, 0xda, 0x49, 0xfa, 0x41, 0xac, 0xf7, 0x12, 0x34, 0x19, 0xe5, 0x73, 0xd0 });
             m_ConnectionPointContainer.FindConnectionPoint(ref tmp2 /* _IModemAsyncAccessorEvents */, out tmp);
-            m_ConnectionPoint = (UCOMIConnectionPoint)tmp;
+            m_ConnectionPoint = tmp;
             m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -156,7 +156,7 @@ namespace AlvaLio
             UCOMIConnectionPoint tmp = null;
             Guid tmp2 = new Guid(new byte[] { 0xae, 0x1e, 0xf6, 0xe3, 0x6b, 0x60, 0x23, 0x43, 0x99, 0x48, 0x38, 0x48, 0x57, 0x24, 0x31, 0x33 });
             m_ConnectionPointContainer.FindConnectionPoint(ref tmp2 /* _IModemAccessorEvents */, out tmp);
-            m_ConnectionPoint = (UCOMIConnectionPoint)tmp;
+            m_ConnectionPoint = tmp;
             m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -334,7 +334,7 @@ namespace AlvaLio
             UCOMIConnectionPoint tmp = null;
             Guid tmp2 = new Guid(new byte[] { 0x28, 0x4d, 0xe5, 0xf0, 0x8d, 0x1f, 0x15, 0x49, 0xa1, 0x24, 0x07, 0x60, 0x10, 0xd4, 0x13, 0x3b });
             m_ConnectionPointContainer.FindConnectionPoint(ref tmp2 /* _IModemUpdaterEvents */, out tmp);
-            m_ConnectionPoint = (UCOMIConnectionPoint)tmp;
+            m_ConnectionPoint = tmp;
             m_aEventSinkHelpers = new ArrayList();
         }
 

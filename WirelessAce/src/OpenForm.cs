@@ -149,46 +149,46 @@ namespace WirelessAce
         /// </summary>
         public string[] GetModem()
         {
-            string address;
-            string port;
+            string tag;
+            string target;
             if (listBoxMethod.SelectedItem.ToString() == "UDP")
             {
-                address = "Direct UDP";
-                port = comboBoxAddress.Text;
+                tag = "Direct UDP";
+                target = comboBoxAddress.Text;
             }
             else if (listBoxMethod.SelectedItem.ToString() == "TCP")
             {
-                address = "Direct HTTP";
-                port = comboBoxAddress.Text;
+                tag = "Direct HTTP";
+                target = comboBoxAddress.Text;
             }
             else if (listBoxMethod.SelectedItem.ToString() == "SMS")
             {
                 // The carrier list is a DropDownList with index 0 selected by default, so
                 // SelectedItem is set whenever a carrier was supplied.
-                address = "SMS: " + 
+                tag = "SMS: " + 
                   comboBoxCarrier.SelectedItem.ToString();
-                port = comboBoxNumber.Text;
+                target = comboBoxNumber.Text;
             }
             else if (listBoxMethod.SelectedItem.ToString() == "PPP")
             {
-                address = "Direct PPP (" + comboBoxPort.SelectedItem.ToString() + ")";
+                tag = "Direct PPP (" + comboBoxPort.SelectedItem.ToString() + ")";
                 if (checkBoxUseSOS.Checked)
                 {
-                    address += " SOS";
+                    tag += " SOS";
                 }
-                port = "10.0.0.1";
+                target = "10.0.0.1";
             }
             else if (listBoxMethod.SelectedItem.ToString() == "Ethernet")
             {
-                address = "Direct UDP";
-                port = comboBoxEthernetAddress.Text;
+                tag = "Direct UDP";
+                target = comboBoxEthernetAddress.Text;
             }
             else
             {
-                address = "Direct UDP";
-                port = "10.0.0.1";
+                tag = "Direct UDP";
+                target = "10.0.0.1";
             }
-            return new string[] { address, port, textBoxPassword.Text };
+            return new string[] { tag, target, textBoxPassword.Text };
         }
 
         protected override void Dispose(bool disposing)
@@ -399,10 +399,8 @@ namespace WirelessAce
                 // A DropDownList shows only its items, so the waiting text has to be an item and
                 // selected to appear.
                 this.comboBoxEthernetAddress.SelectedIndex = 0;
-                System.Threading.Thread UDPDiscoverThread = 
-                  new System.Threading.Thread(
-                  new System.Threading.ThreadStart(EthernetDiscoverThread));
-                UDPDiscoverThread.Start();
+                new System.Threading.Thread(
+                  new System.Threading.ThreadStart(EthernetDiscoverThread)).Start();
             }
             else if (method == "SMS")
             {
@@ -435,10 +433,9 @@ namespace WirelessAce
                 AlvaLio.ModemUtility modemUtility = 
                   new AlvaLio.ModemUtilityClass();
                 modemUtility.GetSMSCarrierList();
-                string theResults = modemUtility.EthernetDiscover();
                 // The scan returns one comma-separated string. Split always gives at least one
                 // element, so the list is never empty after this.
-                string[] addresses = theResults.Split(',');
+                string[] addresses = modemUtility.EthernetDiscover().Split(',');
                 this.Invoke(new MethodInvoker(delegate
                 {
                     this.comboBoxEthernetAddress.Items.Clear();

@@ -27,7 +27,7 @@ namespace WirelessAce
     {
       this.accessor = accessor;
       this.pathPRL = pathPRL;
-      Controls.Add(new Label() { Text = "Current PRL: " + ((XmlElement)prlDoc.DocumentElement).GetAttribute("current"), Location = new Point(8, 8), Size = new Size(344, 20) });
+      Controls.Add(new Label() { Text = "Current PRL: " + prlDoc.DocumentElement.GetAttribute("current"), Location = new Point(8, 8), Size = new Size(344, 20) });
       listBoxFiles.Location = new Point(8, 32);
       listBoxFiles.Size = new Size(344, 108);
       foreach (XmlElement file in prlDoc.SelectNodes("/prl/file"))
