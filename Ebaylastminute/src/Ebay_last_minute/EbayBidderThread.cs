@@ -41,7 +41,7 @@ namespace Ebay_last_minute
 			More_Max_amount = 4
 		}
 
-		private Mainmenu conteiner=null;
+		private Mainmenu container=null;
 		 public bool ready=false;
 		private string mySource;
 		private string myURL;
@@ -49,7 +49,7 @@ namespace Ebay_last_minute
 
 		private AxWebBrowser WebBrowser;
 
-		private itembrowser f1;
+		private itembrowser browserForm;
 		private string lastURL=null;
 		private bool blm=false;
 		private bool blm_stop=true;
@@ -65,8 +65,8 @@ namespace Ebay_last_minute
 		
 		
 
-		private Thread t1=null;
-		private Thread t2=null;
+		private Thread bidThread=null;
+		private Thread confirmThread=null;
 
 		private event System.EventHandler confirmation_event;
 
@@ -79,7 +79,7 @@ namespace Ebay_last_minute
 
 		public EbayBidderThread(string URL, Mainmenu container, bool blm) 
 		{
-			conteiner=container;
+			this.container=container;
 			this.blm=blm; one_blm=false;
 			this.URL=URL; originalURL=URL;
 
@@ -92,7 +92,7 @@ namespace Ebay_last_minute
 
 		public EbayBidderThread(string URL, Mainmenu container) 
 		{
-			conteiner=container;
+			this.container=container;
 			blm=false; one_blm=false;
 			this.URL=URL; originalURL=URL;
 			// ready starts true here, so makesource skips page validation and does not add the
@@ -108,7 +108,7 @@ namespace Ebay_last_minute
 
 		public EbayBidderThread(string URL, Mainmenu container, item_details item) 
 		{
-			conteiner=container;
+			this.container=container;
 			blm=item.blm; one_blm=false;
 			itemId=item.item_id;
 			itemName=item.item_name;
@@ -165,12 +165,12 @@ namespace Ebay_last_minute
 		#region User Passes
 		public string USER
 		{
-			get{ return conteiner.config.user_name;}
+			get{ return container.config.user_name;}
 		}
 
 		public string PASS
 		{
-			get{ return conteiner.config.password;}
+			get{ return container.config.password;}
 		}
 
 		#endregion
@@ -179,18 +179,18 @@ namespace Ebay_last_minute
 
 		public double STARTBID
 		{
-			get{return conteiner.config.start_bid;}
+			get{return container.config.start_bid;}
 		}
 
 
 		public double PLACEBID
 		{
-			get{return conteiner.config.confirm_bid;}
+			get{return container.config.confirm_bid;}
 		}
 
 		public double REFRESH_INTERVAL_MIN
 		{
-			get {return conteiner.config.bid_refresh_rate;}
+			get {return container.config.bid_refresh_rate;}
 		}
 
 		#endregion
@@ -198,8 +198,7 @@ namespace Ebay_last_minute
 		#region getting and Setting
 		public string TimeSpan_ToString()
 		{
-			System.TimeSpan current=this.current_time_left;
-			return (timespan_to_Ebay_String(current));
+			return timespan_to_Ebay_String(this.current_time_left);
 		}
 
 		public string Bids_ToString()
@@ -237,8 +236,7 @@ namespace Ebay_last_minute
                 // "US $" pieces come first, then an "Approximately" converted price, then any "$"
                 // piece. -1 means no price found.
                 char[] delim={'>','<',')','\'','('};
-                string tmp=source.Replace("&nbsp;"," ");
-                string[] split=tmp.Split(delim);
+                string[] split=source.Replace("&nbsp;"," ").Split(delim);
                 for (int i=0; i<split.Length; i++)
                 {
                     if (split[i].IndexOf("US $")!=-1)
@@ -248,9 +246,7 @@ namespace Ebay_last_minute
                     }
                     if (split[i].IndexOf("Approximately")!=-1)
                     {
-                        string st=split[i].Replace("ApproximatelyUS$","");
-                        double ret=double.Parse(st);
-                        return ret;
+                        return double.Parse(split[i].Replace("ApproximatelyUS$",""));
                     }
                 }
                 for (int i=0; i<split.Length; i++)
@@ -309,8 +305,7 @@ namespace Ebay_last_minute
                             i=i+1;
                             while (split[i]!="/h1")
                             {
-                                string tmp=split[i];
-                                itemName=itemName+tmp.Replace("&nbsp;"," ");
+                                itemName=itemName+split[i].Replace("&nbsp;"," ");
                                 i++;
                             }
                             return itemName;
@@ -434,7 +429,7 @@ namespace Ebay_last_minute
         {		
             // Winning means the leading bidder equals the configured user name.
             if (is_bid_ended)
-                if (buyer_names.Equals(conteiner.config.user_name))
+                if (buyer_names.Equals(container.config.user_name))
                     return Status.I_Won;
                 else return Status.Finish;
             else
@@ -460,9 +455,9 @@ namespace Ebay_last_minute
             if(blm && !blm_stop)
             {
                 blm=false; 
-                if (t2!=null) t2.Abort();
-                t2= new Thread(new ThreadStart(timer));
-                t2.Start();
+                if (confirmThread!=null) confirmThread.Abort();
+                confirmThread= new Thread(new ThreadStart(timer));
+                confirmThread.Start();
                 place_bid();
                 place_bid_flag=true;
             }
@@ -479,16 +474,15 @@ namespace Ebay_last_minute
                 }
                 if (insert_amount && !blm_stop) 
                 {
-                    bool can_insert=bidamount(MAXAMOUNT);
-                    if (can_insert) confirm=true;
+                    if (bidamount(MAXAMOUNT)) confirm=true;
                     insert_amount=false;
                 }
                 else
                     if (fin)
                     {
                         refreshToList();
-                        f1.Close();
-                        f1=null;
+                        browserForm.Close();
+                        browserForm=null;
                     }
             }
         }
@@ -501,7 +495,7 @@ namespace Ebay_last_minute
                 confirm=false;
                 // The receipt is written before confirmbid, so it holds the page the browser shows
                 // at that moment.
-                if (conteiner.config.save_receipts) createReceipt();
+                if (container.config.save_receipts) createReceipt();
 
                 confirmbid();
                 // Clearing one_blm makes getStatus fall back from Bidding to Monitor.
@@ -532,12 +526,12 @@ namespace Ebay_last_minute
                         ready=true;
                         if (mySource.IndexOf("<HTML><HEAD><TITLE>Invalid Item")==0) 
                         {
-                            conteiner.invalid_page(this);
+                            container.invalid_page(this);
                             return;
                         }
                         if (mySource.IndexOf("<HTML><HEAD><TITLE>Invalid syntax")==0) 
                         {
-                            IDictionaryEnumerator i=conteiner.urltable.GetEnumerator();
+                            IDictionaryEnumerator i=container.urltable.GetEnumerator();
                             while (i.MoveNext())
                             {
                                 // The full URL is taken from the container's table entry whose key
@@ -551,7 +545,7 @@ namespace Ebay_last_minute
                         {
                             // This return and the others inside the try skip setting refreshdone.
                             // A waiting constructor then stops only when isOnline reports offline.
-                            conteiner.isOnline();
+                            container.isOnline();
                             return;
                         }
 
@@ -568,7 +562,7 @@ namespace Ebay_last_minute
                             return;
                         }
 
-                        conteiner.add_item_to_Monitor_list(this,blm,MAXAMOUNT);
+                        container.add_item_to_Monitor_list(this,blm,MAXAMOUNT);
                     }
                 }
                 catch (Exception e) 
@@ -606,16 +600,16 @@ namespace Ebay_last_minute
             // When a bid is already armed, only the maximum changes; no second browser or thread
             // is started.
             if (one_blm) return;
-            if (f1!=null) f1.Dispose();
-            f1=new itembrowser();
-            f1.Activate();
+            if (browserForm!=null) browserForm.Dispose();
+            browserForm=new itembrowser();
+            browserForm.Activate();
             
-            this.WebBrowser=f1.WebBrowser;
+            this.WebBrowser=browserForm.WebBrowser;
             this.WebBrowser.DocumentComplete+=new AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEventHandler(doc_complete);
             blm=true; one_blm=true;
             blm_stop=false;
-            t1=new Thread(new ThreadStart(bid_last_min1));
-            t1.Start();
+            bidThread=new Thread(new ThreadStart(bid_last_min1));
+            bidThread.Start();
         }
 
         private void bid_last_min0()
@@ -654,8 +648,8 @@ namespace Ebay_last_minute
 
         public void kill()
         {
-            if (t1!=null) t1.Abort();
-            if (t2!=null) t2.Abort();
+            if (bidThread!=null) bidThread.Abort();
+            if (confirmThread!=null) confirmThread.Abort();
         }
 
         public void bid_last_min_stop() 
@@ -663,9 +657,9 @@ namespace Ebay_last_minute
             ready=true; 
             blm_stop=true;
             blm=false; one_blm=false; 
-            if(t1!=null) {t1.Abort(); t1=null;}
-            if(t2!=null) {t2.Abort(); t2=null;}
-            f1=null;
+            if(bidThread!=null) {bidThread.Abort(); bidThread=null;}
+            if(confirmThread!=null) {confirmThread.Abort(); confirmThread=null;}
+            browserForm=null;
         }
 
         private double minimum_to_bid() 
@@ -702,8 +696,7 @@ namespace Ebay_last_minute
             System.IO.StreamWriter sw=new StreamWriter(receiptPath);
             // This saves the browser's live document, not the fetched source.
             MSHTML.HTMLDocument doc=(MSHTML.HTMLDocument)WebBrowser.Document;
-            string mysource=doc.documentElement.outerHTML;
-            sw.Write(mysource);
+            sw.Write(doc.documentElement.outerHTML);
             sw.Close();
         }
 
@@ -780,8 +773,7 @@ namespace Ebay_last_minute
                     }
                 }
                 
-                System.TimeSpan ret=new System.TimeSpan(days, hours, mins, secs);
-                return ret;
+                return new System.TimeSpan(days, hours, mins, secs);
             }
             catch
             {

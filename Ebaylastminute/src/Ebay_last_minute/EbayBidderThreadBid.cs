@@ -7,7 +7,7 @@ namespace Ebay_last_minute
     public partial class EbayBidderThread
     {
         /// <summary>
-        /// Runs on t1: fetches the item page again and sets backcounter to its time left. Until STARTBID seconds before
+        /// Runs on bidThread: fetches the item page again and sets backcounter to its time left. Until STARTBID seconds before
         /// the close it waits in bid_last_min2; then the browser opens the item page and doc_complete takes the bid on.
         /// With PLACEBID seconds or less left there is no time for the confirmation, so nothing is started.
         /// </summary>
