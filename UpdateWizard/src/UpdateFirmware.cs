@@ -55,13 +55,13 @@ namespace UpdateWizard
             // Load local manifest.xml and read image file name
             XmlDocument xDocLocal = new XmlDocument();
             xDocLocal.Load(path + @"\manifest.xml");
-            XmlNode n = xDocLocal.SelectSingleNode("//image[1]/filename");
-            string fw1 = n.InnerText.Split('.')[0].Split('_')[2];
+            XmlNode filename = xDocLocal.SelectSingleNode("//image[1]/filename");
+            string fw1 = filename.InnerText.Split('.')[0].Split('_')[2];
 
             // Load downloaded manifest.xml and read image file name
             xDocLocal.Load(tempManifest);
-            n = xDocLocal.SelectSingleNode("//image[1]/filename");
-            string fw2 = n.InnerText.Split('.')[0].Split('_')[2];
+            filename = xDocLocal.SelectSingleNode("//image[1]/filename");
+            string fw2 = filename.InnerText.Split('.')[0].Split('_')[2];
 
             int fwNew, fwOld;
             bool isNewer = (Int32.TryParse(fw2, out fwNew) && Int32.TryParse(fw1, out fwOld))
@@ -99,33 +99,33 @@ namespace UpdateWizard
             XmlDocument xDocLocal = new XmlDocument();
             xDocLocal.Load(tempManifest);
 
-            StringDictionary sd = new StringDictionary();
-            XmlNodeList l = xDocLocal.SelectNodes("//image/filename");
-            for (int i = 0; i < l.Count; i++)
+            StringDictionary updateSet = new StringDictionary();
+            XmlNodeList images = xDocLocal.SelectNodes("//image/filename");
+            for (int i = 0; i < images.Count; i++)
             {
-                string image = l[i].InnerText;
+                string image = images[i].InnerText;
                 if (!IsInFolder(image))
                 {
                     throw new Exception("Invalid firmware file name in manifest: " + image);
                 }
                 OnControlThread(status, delegate { status.Text = "Downloading " + image + "..."; });
-                OnControlThread(progress, delegate { progress.Value = 1000000 + i * 800 / l.Count; });
-                if (!sd.ContainsValue(path + @"\" + image))
+                OnControlThread(progress, delegate { progress.Value = 1000000 + i * 800 / images.Count; });
+                if (!updateSet.ContainsValue(path + @"\" + image))
                 {
                     string tmp = DownloadFile(url_base + image );
                     if (tmp != null)
                     {
-                        sd.Add(tmp, path + @"\" + image);
+                        updateSet.Add(tmp, path + @"\" + image);
                     }
                 }
             }
 
             int p = 0;
-            foreach (string tmp in sd.Keys)
+            foreach (string tmp in updateSet.Keys)
             {
-                string fn = sd[tmp];
+                string fn = updateSet[tmp];
                 OnControlThread(status, delegate { UpdateBase.Log.Write(status.Text = "Installing " + fn.Split('\\')[fn.Split('\\').Length - 1] + "..."); });
-                OnControlThread(progress, delegate { progress.Value =  1000800 + p++ * 100 / sd.Count; });
+                OnControlThread(progress, delegate { progress.Value =  1000800 + p++ * 100 / updateSet.Count; });
                 if (File.Exists(fn))
                 {
                     File.Delete(fn);
@@ -142,16 +142,16 @@ namespace UpdateWizard
             File.Move(tempManifest, path + @"\manifest.xml");
 
             // Delete unused files
-            l = xDocLocal.SelectNodes("//image/filename");
-            for (int i = 0; i < l.Count; i++)
+            images = xDocLocal.SelectNodes("//image/filename");
+            for (int i = 0; i < images.Count; i++)
             {
-                string image = l[i].InnerText;
-                if (sd.ContainsValue(path + @"\" + image) || !IsInFolder(image))
+                string image = images[i].InnerText;
+                if (updateSet.ContainsValue(path + @"\" + image) || !IsInFolder(image))
                 {
                     continue;
                 }
                 OnControlThread(status, delegate { UpdateBase.Log.Write(status.Text = "Removing " + image + "..."); });
-                OnControlThread(progress, delegate { progress.Value = 1000900 + i * 100 / l.Count; });
+                OnControlThread(progress, delegate { progress.Value = 1000900 + i * 100 / images.Count; });
                 File.Delete( path + @"\" + image );
             }
 

@@ -103,19 +103,19 @@ namespace UpdateWizard
             }
 
             // Load PRLdef tempFile and prl file list
-            XmlDocument xDocLocal = new XmlDocument();
-            xDocLocal.Load(tempPRLdef);
+            XmlDocument prlDefDoc = new XmlDocument();
+            prlDefDoc.Load(tempPRLdef);
 
-            XmlNodeList prlDef = xDocLocal.SelectNodes("//prlFile");
-            for (int i = 0; i < prlDef.Count; i++)
+            XmlNodeList prlFiles = prlDefDoc.SelectNodes("//prlFile");
+            for (int i = 0; i < prlFiles.Count; i++)
             {
-                string prlFile = prlDef[i].InnerText;
+                string prlFile = prlFiles[i].InnerText;
                 if (!IsInFolder(prlFile))
                 {
                     throw new Exception("Invalid PRL file name in definition: " + prlFile);
                 }
                 OnControlThread(status, delegate { status.Text = "Downloading " + prlFile + "..."; });
-                OnControlThread(progress, delegate { progress.Value = 1000000 + i * 900 / prlDef.Count; });
+                OnControlThread(progress, delegate { progress.Value = 1000000 + i * 900 / prlFiles.Count; });
                 if (!updateSet.ContainsValue(pathPRL + @"\" + prlFile))
                 {
                     string tempPRL = DownloadFile(url_base + "prl/" + prlFile );
