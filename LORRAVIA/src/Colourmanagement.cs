@@ -244,8 +244,7 @@ namespace LORRAVIA
         #region "Averaging colours"
         public static Color GetAverageColor(IEnumerable<Color> colors)
         {
-            int colorIndex = 0;
-            int R = colorIndex, G = colorIndex, B = colorIndex;
+            int R = 0, G = 0, B = 0;
             int numColors = 0;
             foreach (Color c in colors)
             {
@@ -266,8 +265,7 @@ namespace LORRAVIA
 
         public static Color GetRMSAverageColor(IEnumerable<Color> colors)
         {
-            double colorIndex = 0;
-            double R = colorIndex, G = colorIndex, B = colorIndex;
+            double R = 0, G = 0, B = 0;
             int numColors = 0;
             foreach (Color c in colors)
             {

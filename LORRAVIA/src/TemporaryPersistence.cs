@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Path = Alphaleonis.Win32.Filesystem.Path;
 using File = Alphaleonis.Win32.Filesystem.File;
-using RFCD = Alphaleonis.Win32.Filesystem.Directory;
+using Directory = Alphaleonis.Win32.Filesystem.Directory;
 using System.Reflection;
 
 namespace LORRAVIA
@@ -35,9 +35,9 @@ namespace LORRAVIA
             // Folder name is the temp path plus "DallatixTemp" plus the entry assembly title, or
             // "RFC" if reading the title throws.
             string tempFolder = Path.GetTempPath() + "DallatixTemp" + proc;
-            if (!RFCD.Exists(tempFolder))
+            if (!Directory.Exists(tempFolder))
             {
-                RFCD.CreateDirectory(tempFolder);
+                Directory.CreateDirectory(tempFolder);
             }
 
             return tempFolder;

@@ -713,12 +713,12 @@ namespace LORRAVIA
             // The handler keeps this instance reachable from the parent; every parent notification
             // is re-raised here by name.
             this._parentUndoRedoManager.PropertyChanged +=
-                proeprtyChangedPasser;
+                propertyChangedPasser;
         }
 
         // This is really bad, as we exposed the parent to all the children of this manager
         // Change is required, for background worker parent access
-        private void proeprtyChangedPasser(object sender, PropertyChangedEventArgs e)
+        private void propertyChangedPasser(object sender, PropertyChangedEventArgs e)
         {
             this.RaisePropertyChanged(e.PropertyName);
         }

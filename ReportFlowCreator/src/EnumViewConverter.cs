@@ -14,8 +14,7 @@ namespace ReportFlowCreator
     {
         public static Array GetDisplayValues(Type enumeration)
         {
-            Array values = GetDisplayValues(enumeration, 0);
-            return values;
+            return GetDisplayValues(enumeration, 0);
         }
 
         public static Array GetDisplayValues(Type enumeration, int skipBottom)
@@ -154,14 +153,14 @@ namespace ReportFlowCreator
 
             // If the enumeration file label is a number, then it follows old versioning, where only numbers were used..
             // This way we retain backwards compatability, at least with the zero case..
-            int sake;
+            int value;
             // A numeric label is matched against the underlying integer first, so "0" resolves to
             // the zero value even without any label.
-            if (Int32.TryParse(file_label, out sake))
+            if (Int32.TryParse(file_label, out value))
             {
                 foreach (Enum currentEnum in enumValues)
                 {
-                    if (sake == Convert.ToInt32(currentEnum))
+                    if (value == Convert.ToInt32(currentEnum))
                     {
                         return currentEnum;
                     }
