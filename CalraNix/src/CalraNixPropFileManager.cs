@@ -16,7 +16,7 @@ namespace CalraNix
         {
             OpenFileDialog dlg = new OpenFileDialog();
             CalraNixPropFile result = null;
-            dlg.Filter = "CalraNixProp Project File (*.rsdataprop)|*.rsdataprop";
+            dlg.Filter = FileFilter;
             if (dlg.ShowDialog().GetValueOrDefault())
             {
                 string fileName = dlg.FileName;

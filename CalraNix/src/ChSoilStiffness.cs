@@ -47,10 +47,10 @@ namespace CalraNix
             // GRef and KRef are plain numbers and are not converted for units. Only
             // ReferencePressure goes through convert_pressure, with 100 as the input and 1 as the
             // second argument.
-            GRef = (double)1000;
-            NG = (double)0.5;
-            KRef = (double)3000;
-            MK = (double)0.5;
+            GRef = 1000;
+            NG = 0.5;
+            KRef = 3000;
+            MK = 0.5;
             // Uses the property setters, so each default raises a change notification when it
             // differs.
             ReferencePressure = units.convert_pressure(100, 1);

@@ -172,8 +172,8 @@ namespace CalraNix
         /// </summary>
         override public void ConvertToUnit(Units oldUnit, Units newUnit)
         {
-            InitialE = (double)DorraRa.Units.SpecialConversions(_initialE, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
-            Pref = (double)DorraRa.Units.SpecialConversions(_pref, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
+            InitialE = DorraRa.Units.SpecialConversions(_initialE, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
+            Pref = DorraRa.Units.SpecialConversions(_pref, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
         }
         #endregion
 
@@ -370,8 +370,8 @@ namespace CalraNix
         /// </summary>
         override public void ConvertToUnit(Units oldUnit, Units newUnit)
         {
-            InitialE = (double)DorraRa.Units.SpecialConversions(_initialE, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
-            Pref = (double)DorraRa.Units.SpecialConversions(_pref, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
+            InitialE = DorraRa.Units.SpecialConversions(_initialE, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
+            Pref = DorraRa.Units.SpecialConversions(_pref, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
         }
         #endregion
 
@@ -590,8 +590,8 @@ namespace CalraNix
         /// </summary>
         override public void ConvertToUnit(Units oldUnit, Units newUnit)
         {
-            GMax = (double)DorraRa.Units.SpecialConversions(_gMax, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
-            TaoY = (double)DorraRa.Units.SpecialConversions(_taoY, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
+            GMax = DorraRa.Units.SpecialConversions(_gMax, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
+            TaoY = DorraRa.Units.SpecialConversions(_taoY, oldUnit, newUnit, DorraRa.UnitType.PRESSURE, 3);
         }
         #endregion
 

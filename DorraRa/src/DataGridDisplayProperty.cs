@@ -449,8 +449,7 @@ namespace DorraRa
                 // Null means the text matched no field, and the source is then left unchanged.
                 if (boolean != null)
                 {
-                    bool boolva = (bool)boolean;
-                    _property.SetValue(base.PropertyClass, boolva);
+                    _property.SetValue(base.PropertyClass, (bool)boolean);
                     CommonPostProcessValueChanged();
                 }
             }

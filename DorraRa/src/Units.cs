@@ -1232,8 +1232,7 @@ namespace DorraRa
         
         public double convert_shear_strength(double metric_MPA_value, int num_dec)
         {
-            double temp = convert_pressure(metric_MPA_value, num_dec);
-            return temp;
+            return convert_pressure(metric_MPA_value, num_dec);
             
         }
 

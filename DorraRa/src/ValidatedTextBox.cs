@@ -307,10 +307,9 @@ namespace DorraRa
             newExpr.UpdateSourceTrigger = _expr.UpdateSourceTrigger;
 
             SetBinding(TextBox.TextProperty, newExpr);
-            var _rules = newExpr.ValidationRules;
             // The rule is added after SetBinding, but WPF seals a binding once it is in use, so
             // this insert may throw.
-            _rules.Insert(0, new DefaultRule(this.ValidationMode));
+            newExpr.ValidationRules.Insert(0, new DefaultRule(this.ValidationMode));
 
         }
 
@@ -354,8 +353,7 @@ namespace DorraRa
             binding_.UpdateSourceTrigger = UpdateSourceTrigger;
             binding_.IsAsync = IsAsync;
 
-            var _rules = binding_.ValidationRules;
-            _rules.Insert(0, new DefaultRule(this.ValidationMode));
+            binding_.ValidationRules.Insert(0, new DefaultRule(this.ValidationMode));
             return binding_;
         }
 

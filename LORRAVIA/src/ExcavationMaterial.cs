@@ -10,7 +10,7 @@ namespace LORRAVIA
         /// is fixed after the last stage.
         /// </summary>
         public ExcavationMaterial(IStagedProject project = null) : 
-            base("No Material", Color.FromArgb(255, 255, 255, 255), "ExcavationMaterial",project)
+            base(NO_MATERIAL_NAME, Color.FromArgb(255, 255, 255, 255), "ExcavationMaterial",project)
         {
             Stage = Stage.AFTER_LAST;
         }

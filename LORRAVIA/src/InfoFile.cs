@@ -878,8 +878,7 @@ namespace LORRAVIA
         {
             // Each step from level 3 adds or removes 2pt. With the normal 10pt base, levels -1, 1,
             // 2, 3, 4 and 5 give 18, 14, 12, 10, 8 and 6pt.
-            int fontSize = (int)normalFontSize + ((3 - (int)level) * 2);
-            return fontSize;
+            return normalFontSize + ((3 - level) * 2);
         }
 
         /// <summary>

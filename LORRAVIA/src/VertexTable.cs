@@ -85,7 +85,7 @@ namespace LORRAVIA
                                     // The item is placed as if it were appended after earlier rows
                                     // of the same batch. It then moves back over trailing rows
                                     // that are not fully numeric.
-                                    int index = this.Count + (int)args.NewItems.IndexOf(item);
+                                    int index = this.Count + args.NewItems.IndexOf(item);
                                     Int32 lastDataRow = this.FindLastNonEmptyData(index);
                                     if(index == lastDataRow)
                                     {

@@ -17,9 +17,9 @@ namespace LORRAVIA
         {
             float scale = _color.ScA;
 
-            float red = (float)scale * _color.R / 256.0f;
-            float green = (float)scale * _color.G / 256.0f;
-            float blue = (float)scale * _color.B / 256.0f;
+            float red = scale * _color.R / 256.0f;
+            float green = scale * _color.G / 256.0f;
+            float blue = scale * _color.B / 256.0f;
 
             return new float[] { red, green, blue, 1f };
         }

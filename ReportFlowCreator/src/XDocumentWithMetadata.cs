@@ -184,8 +184,8 @@ namespace ReportFlowCreator
             // Load VersionedXDoc Metadata
             foreach (XObjectElement element in xoMetadata.ObjectElements())
             {
-                String MetadataName = (String)element.Item("MetadataName", "");
-                String MetadataValue = (String)element.Item("MetadataValue", "");
+                String MetadataName = element.Item("MetadataName", "");
+                String MetadataValue = element.Item("MetadataValue", "");
                 // Dictionary.Add throws on a duplicate name, and loading into an instance that
                 // already holds that name also throws.
                 Metadata.Add(MetadataName, MetadataValue);

@@ -368,8 +368,7 @@ namespace ReportFlowCreator
             XElement element = Element( name );
             if ( element == null )
                 return null;
-            XObjectElement xme = new XObjectElement(element);
-            return xme;
+            return new XObjectElement(element);
         }
 
         public static bool hadIssue = false;

@@ -11,8 +11,7 @@ namespace BelnoRel.GSI
 		/// </summary>
 		public static double computeMB(double mi, double gsi, double d)
 		{
-			var return_value = mi * Math.Exp((gsi - 100.0) / (28.0 - 14.0 * d));
-			return return_value;
+			return mi * Math.Exp((gsi - 100.0) / (28.0 - 14.0 * d));
 		}
 
         /// <summary>
@@ -21,8 +20,7 @@ namespace BelnoRel.GSI
         /// </summary>
         public static double computeS(double mi, double gsi, double d)
 		{
-			var return_value = Math.Exp((gsi - 100.0) / (9.0 - 3.0 * d));
-			return return_value;
+			return Math.Exp((gsi - 100.0) / (9.0 - 3.0 * d));
 		}
 
         /// <summary>
@@ -31,8 +29,7 @@ namespace BelnoRel.GSI
         /// </summary>
         public static double computeA(double mi, double gsi, double d)
 		{
-			var return_value = 0.5 + 1.0 / 6.0 * (Math.Exp(-gsi / 15.0) - Math.Exp(-20.0 / 3.0));
-			return return_value;
+			return 0.5 + 1.0 / 6.0 * (Math.Exp(-gsi / 15.0) - Math.Exp(-20.0 / 3.0));
 		}
 	}
 
