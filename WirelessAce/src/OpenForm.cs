@@ -450,8 +450,11 @@ namespace WirelessAce
             catch (System.Exception e)
             {
                 // On failure the list keeps the placeholder and stays disabled.
-                MessageBox.Show(this, e.Message, "Error", 
-                  MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.Invoke(new MethodInvoker(delegate
+                {
+                    MessageBox.Show(this, e.Message, "Error", 
+                      MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }));
             }
         }
     }
