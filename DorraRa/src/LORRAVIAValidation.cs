@@ -169,7 +169,7 @@ namespace DorraRa
             int maxValueFullSearchResult = rangeString.LastIndexOf(',');
 
             // With no comma, both strings stay empty and both bounds stay exclusive. Empty strings
-            // later fail int and double parsing.
+            // later leave the bounds at their defaults.
             if (maxValueFullSearchResult < 0)
             {
                 return;
