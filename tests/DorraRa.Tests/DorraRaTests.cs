@@ -78,6 +78,8 @@ namespace DorraRa.Tests
             Assert.False(open.ParseInput("0", out err));
             Assert.Equal("Input must be greater than 0", err);
             Assert.True(open.ParseInput(".5", out _) && open.ParseInput("1e300", out _));
+            // An empty bound leaves that side open.
+            Assert.True(new LORRAVIADoubleValidation("[0,]", null).ParseInput("1e300", out _));
 
             var layer = new Layer();
             var named = new LORRAVIAIntValidation("[1, Count)", layer);

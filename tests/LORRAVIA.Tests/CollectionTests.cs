@@ -56,6 +56,10 @@ namespace LORRAVIA.Tests
             set.SymmetricExceptWith(new[] { 1, 5 });
             Assert.Equal(NotifyCollectionChangedAction.Replace, events.Last().Action);
             Assert.Equal(new[] { 2, 3, 4, 5 }, set.OrderBy(i => i));
+            // Intersecting with nothing empties the set.
+            set.IntersectWith(new int[0]);
+            Assert.Empty(set);
+            Assert.Equal(NotifyCollectionChangedAction.Remove, events.Last().Action);
         }
 
         [Fact]

@@ -82,5 +82,12 @@ namespace LORRAVIA.Tests
             Assert.Equal("ab_", "ab ".ReplaceTrailingSpaceWithUnderscore());
             Assert.Equal(0b1010u, 0b1111u.MaskBits(0b0101u));
         }
+
+        [Fact]
+        public void RangesWithEmptyBoundsLeaveThemOpen()
+        {
+            Assert.Equal(int.MinValue, new LORRAVIAIntValidation("", new object()).getMinValue());
+            Assert.Equal(double.MaxValue, new LORRAVIADoubleValidation("[0,]", null).getMaxValue());
+        }
     }
 }

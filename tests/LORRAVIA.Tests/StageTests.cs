@@ -68,6 +68,13 @@ namespace LORRAVIA.Tests
             copy.RemoveAfter(s[2]);
             Assert.Equal(1, copy[s[4]].Value);
             Assert.Equal(3, loads[s[4]].Value);
+
+            // A new default answers the stages before the first key, even right after a lookup.
+            var later = new StageDictionary<Load>(project, new Load { Value = -1 });
+            later.Add(s[3], new Load { Value = 3 });
+            Assert.Equal(-1, later[s[0]].Value);
+            later.SetDefaultValue(new Load { Value = -2 });
+            Assert.Equal(-2, later[s[1]].Value);
         }
     }
 }
