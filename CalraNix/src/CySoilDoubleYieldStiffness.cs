@@ -154,7 +154,7 @@ namespace CalraNix
         }
 
         /// <summary>
-        /// Unlike CamClayStiffness, Poisson's ratio here is shown with three decimals.
+        /// As in CamClayStiffness, Poisson's ratio is shown with three decimals.
         /// </summary>
         [DisplayProperty("Poisson's Ratio", "[0,0.5)", eProperty_DisplayDigits.TripleFixedPoint, "PoissonsRatio")]
         public double PoissonsRatio
