@@ -219,6 +219,11 @@ namespace LORRAVIA.AppActions
 
         readonly ActionTimeline _timeline = new ActionTimeline();
 
+        /// <summary>
+        /// The saved state of the last applied action, or the base state when none is applied.
+        /// </summary>
+        string LastAppState => _timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString();
+
         public bool AnyToUndo => !_timeline.AtStart;
         public bool AnyToRedo => !_timeline.AtEnd;
         public IReadOnlyTimeline<AppActionInfo> Timeline => _timeline;
@@ -360,7 +365,7 @@ namespace LORRAVIA.AppActions
         {
             // Captured before the action runs, so that a failed or rejected do can roll back to
             // the state as it was before the action.
-            var lastAppState = _timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString();
+            var lastAppState = LastAppState;
             
             bool result = action.Do();
             if (result)
@@ -381,7 +386,7 @@ namespace LORRAVIA.AppActions
 
         public async System.Threading.Tasks.Task<bool> DoAsync(IAsyncAppAction action)
         {
-            var lastAppState = _timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString();
+            var lastAppState = LastAppState;
 
             bool result = await action.DoAsync().Continue();
             if (result)
@@ -480,7 +485,7 @@ namespace LORRAVIA.AppActions
                 _listeners?.PostDo?.Invoke(_timeline.Next);
                 _timeline.Advance(1);
                 _timelineChanged();
-            } else _restoreAppState(_timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString());
+            } else _restoreAppState(LastAppState);
             return result;
         }
 
@@ -502,7 +507,7 @@ namespace LORRAVIA.AppActions
             _restoreAppState(toGUID);
             for (int i = _timeline.Pointer + 1; i <= index; ++i)
                 if (!_onRedo(_timeline.At(i))) //callback invocation
-                { _restoreAppState(_timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString()); return; } //abort operation
+                { _restoreAppState(LastAppState); return; } //abort operation
 
             _listeners?.PostDo?.Invoke(_timeline.At(index));
             _timeline.GoTo(index);
@@ -524,7 +529,7 @@ namespace LORRAVIA.AppActions
                 _timeline.Advance(1);
                 _dispatchTimelineChanged();
             }
-            else await _restoreAppStateAsync(_timeline.AtStart ? _appStateDatabase?.BaseState : _timeline.Last.UID.ToString()).Continue();
+            else await _restoreAppStateAsync(LastAppState).Continue();
             return result;
         }
         #endregion

@@ -25,6 +25,8 @@ namespace GeneralLib.Collections {
         private int _blockReentrancyCount;
 
         public int Count => _set.Count;
+        // _set is always a HashSet, made by the constructors below.
+        private IEqualityComparer<T> Comparer => ((HashSet<T>)_set).Comparer;
         public bool IsReadOnly => _set.IsReadOnly;
         // writeable interface is explicitly implemented, since it's a modifying operation
 
@@ -233,7 +235,7 @@ namespace GeneralLib.Collections {
 
             // The removed items must be found before the set changes; afterwards Contains can no
             // longer tell which items were present.
-            List<T> ret = other.Where(x => this._set.Contains(x)).Distinct(((HashSet<T>)this._set).Comparer).ToList();
+            List<T> ret = other.Where(x => this._set.Contains(x)).Distinct(Comparer).ToList();
             ExceptWithImpl(other);
             if (ret.Any()) {
                 RaiseCollectionChanged(
@@ -249,7 +251,7 @@ namespace GeneralLib.Collections {
 
             // Collected before the intersection for the same reason: these are the items about to
             // be dropped.
-            List<T> ret = this._set.Where(x => !other.Contains(x, ((HashSet<T>)this._set).Comparer)).ToList();
+            List<T> ret = this._set.Where(x => !other.Contains(x, Comparer)).ToList();
             IntersectWithImpl(other);
             if (ret.Any()) {
                 RaiseCollectionChanged(
@@ -268,7 +270,7 @@ namespace GeneralLib.Collections {
             // first.
             List<T> add = new List<T>();
             List<T> remove = new List<T>();
-            foreach (T item in other.Distinct(((HashSet<T>)this._set).Comparer)) {
+            foreach (T item in other.Distinct(Comparer)) {
                 if (this._set.Contains(item)) {
                     remove.Add(item);
                 } else {
@@ -292,7 +294,7 @@ namespace GeneralLib.Collections {
             if (!other.Any()) { return; }
 
             // Found before the union, because afterwards every item in other is contained.
-            List<T> ret = other.Where(x => !_set.Contains(x)).Distinct(((HashSet<T>)_set).Comparer).ToList();
+            List<T> ret = other.Where(x => !_set.Contains(x)).Distinct(Comparer).ToList();
             UnionWithImpl(other);
             if (ret.Any()) {
                 RaiseCollectionChanged(
