@@ -71,6 +71,18 @@ namespace UpdateWizard
 		public abstract bool ApplyUpdate( Label status, ProgressBar progress, ref string msg );
 
         /// <summary>
+        /// Whole numbers are compared as numbers, so 10 is newer than 9; other text is compared
+        /// as strings.
+        /// </summary>
+        protected static bool IsNewer(string version, string than)
+        {
+            int versionNumber, thanNumber;
+            return (Int32.TryParse(version, out versionNumber) && Int32.TryParse(than, out thanNumber))
+                ? versionNumber > thanNumber
+                : String.Compare(version, than) > 0;
+        }
+
+        /// <summary>
         /// Makes a change to a status control on the control's own thread, as the wizard's pages
         /// call the updaters from their worker threads.
         /// </summary>

@@ -63,11 +63,7 @@ namespace UpdateWizard
             filename = xDocLocal.SelectSingleNode("//image[1]/filename");
             string fw2 = filename.InnerText.Split('.')[0].Split('_')[2];
 
-            int fwNew, fwOld;
-            bool isNewer = (Int32.TryParse(fw2, out fwNew) && Int32.TryParse(fw1, out fwOld))
-                ? fwNew > fwOld
-                : String.Compare(fw2, fw1) > 0;
-            if (isNewer)
+            if (IsNewer(fw2, fw1))
             {
                 UpdateBase.Log.Write(msg = "Modem firmware (" + fw1 + " to " + fw2 + ")");
 

@@ -70,11 +70,7 @@ namespace UpdateWizard
                 throw new Exception("Updated PRLs are not supported.\nPlease upgrade this application.");
             }
 
-            int minorNew, minorOld;
-            bool isNewer = (Int32.TryParse(versionMinor2, out minorNew) && Int32.TryParse(versionMinor, out minorOld))
-                ? minorNew > minorOld
-                : String.Compare(versionMinor2, versionMinor) > 0;
-            if (isNewer)
+            if (IsNewer(versionMinor2, versionMinor))
             {
                 updateSet.Add(tempPRLdef, pathXML);
                 UpdateBase.Log.Write(msg = "PRLs (" + versionMinor + " to " + versionMinor2 + ")");
