@@ -240,8 +240,8 @@ namespace CalraNix
         }
 
         /// <summary>
-        /// Direction vectors are not read here, so after loading they keep their current values.
-        /// Each call passes the current value as the fallback for a missing element.
+        /// Each call passes the current value as the fallback for a missing element, so a file
+        /// without direction components keeps the current directions.
         /// </summary>
         public override void fromXML(LORRAVIA.XObjectElement xElement, LORRAVIA.XDocumentWithMetadata xDoc)
         {
@@ -257,11 +257,13 @@ namespace CalraNix
             _v12 = xElement.Item("v12", _v12);
             _v13 = xElement.Item("v13", _v13);
             _v23 = xElement.Item("v23", _v23);
+
+            _direction1 = new Vector3D(xElement.Item("Direction1X", _direction1.X), xElement.Item("Direction1Y", _direction1.Y), xElement.Item("Direction1Z", _direction1.Z));
+            _direction2 = new Vector3D(xElement.Item("Direction2X", _direction2.X), xElement.Item("Direction2Y", _direction2.Y), xElement.Item("Direction2Z", _direction2.Z));
         }
 
         /// <summary>
-        /// Only the scalar values are written; the direction vectors are not part of the saved
-        /// element.
+        /// The direction vectors are written as their X, Y and Z components.
         /// </summary>
         public override LORRAVIA.XObjectElement toXML(LORRAVIA.XObjectElement xStiffness, LORRAVIA.XDocumentWithMetadata xDoc)
         {
@@ -276,6 +278,13 @@ namespace CalraNix
             xStiffness.Item("v12", _v12);
             xStiffness.Item("v13", _v13);
             xStiffness.Item("v23", _v23);
+
+            xStiffness.Item("Direction1X", _direction1.X);
+            xStiffness.Item("Direction1Y", _direction1.Y);
+            xStiffness.Item("Direction1Z", _direction1.Z);
+            xStiffness.Item("Direction2X", _direction2.X);
+            xStiffness.Item("Direction2Y", _direction2.Y);
+            xStiffness.Item("Direction2Z", _direction2.Z);
             return xStiffness;
         }
 

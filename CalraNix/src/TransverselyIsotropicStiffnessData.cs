@@ -166,8 +166,7 @@ namespace CalraNix
         }
 
         /// <summary>
-        /// The normal to the plane of isotropy is not read here, so a loaded object keeps whatever
-        /// normal it already had.
+        /// A file without the normal's components keeps the current normal.
         /// </summary>
         public override void fromXML(LORRAVIA.XObjectElement xElement, LORRAVIA.XDocumentWithMetadata xDoc)
         {
@@ -176,10 +175,11 @@ namespace CalraNix
             _poissonsRatiov13 = xElement.Item("PoissonsRatioV13", _poissonsRatiov13);
             _youngsModulusE1 = xElement.Item("YoungsModulusE1", _youngsModulusE1);
             _youngsModulusE2 = xElement.Item("YoungsModulusE2", _youngsModulusE2);
+            _normalToIsotropy = new Vector3D(xElement.Item("NormalToIsotropyX", _normalToIsotropy.X), xElement.Item("NormalToIsotropyY", _normalToIsotropy.Y), xElement.Item("NormalToIsotropyZ", _normalToIsotropy.Z));
         }
 
         /// <summary>
-        /// Only the five scalars are written; the normal is not among them.
+        /// The five scalars, then the normal as its X, Y and Z components.
         /// </summary>
         public override LORRAVIA.XObjectElement toXML(LORRAVIA.XObjectElement xStiffness, LORRAVIA.XDocumentWithMetadata xDoc)
         {
@@ -188,6 +188,9 @@ namespace CalraNix
             xStiffness.Item("PoissonsRatioV13", _poissonsRatiov13);
             xStiffness.Item("YoungsModulusE1", _youngsModulusE1);
             xStiffness.Item("YoungsModulusE2", _youngsModulusE2);
+            xStiffness.Item("NormalToIsotropyX", _normalToIsotropy.X);
+            xStiffness.Item("NormalToIsotropyY", _normalToIsotropy.Y);
+            xStiffness.Item("NormalToIsotropyZ", _normalToIsotropy.Z);
 
             return xStiffness;
         }

@@ -220,11 +220,11 @@ namespace DorraRa
                     TestTriangle.VerticalAlignment = VerticalAlignment.Center;
                     int Xadjust = 2;
                     PointCollection myPointCollection = new PointCollection();
-                    // A 13-wide base at y 0 with the apex at y 13; WPF y grows downward, so this
-                    // one points down on screen.
-                    myPointCollection.Add(new Point(Xadjust, 0));
-                    myPointCollection.Add(new Point(13 + Xadjust, 0));
-                    myPointCollection.Add(new Point(6 + Xadjust, 13));
+                    // A 13-wide base at y 13 with the apex at y 0; WPF y grows downward, so this
+                    // one points up on screen.
+                    myPointCollection.Add(new Point(Xadjust, 13));
+                    myPointCollection.Add(new Point(13 + Xadjust, 13));
+                    myPointCollection.Add(new Point(6 + Xadjust, 0));
                     TestTriangle.Points = myPointCollection;
                     return new ObservableCollection<Shape>() { TestTriangle as Shape };
                 }
@@ -238,11 +238,11 @@ namespace DorraRa
                     TestInvertedTriangle.VerticalAlignment = VerticalAlignment.Center;
                     int Xadjust = 2;
                     PointCollection myPointCollection = new PointCollection();
-                    // The apex at y 0 sits above the base at y 13, so this one points up on
+                    // The apex at y 13 sits below the base at y 0, so this one points down on
                     // screen.
-                    myPointCollection.Add(new Point(6 + Xadjust, 0));
-                    myPointCollection.Add(new Point(13 + Xadjust, 13));
-                    myPointCollection.Add(new Point(Xadjust, 13));
+                    myPointCollection.Add(new Point(6 + Xadjust, 13));
+                    myPointCollection.Add(new Point(13 + Xadjust, 0));
+                    myPointCollection.Add(new Point(Xadjust, 0));
                     TestInvertedTriangle.Points = myPointCollection;
                     return new ObservableCollection<Shape>() { TestInvertedTriangle as Shape };
                 }

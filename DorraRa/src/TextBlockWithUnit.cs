@@ -17,7 +17,8 @@ namespace DorraRa
         }
 
         /// <summary>
-        /// Detaches from the Units object so an unloaded block is not kept alive or updated by it.
+        /// Detaches from the Units object so an unloaded block is not kept alive or updated by it;
+        /// Loaded attaches again.
         /// </summary>
         private void TextBlockWithUnit_Unloaded(object sender, RoutedEventArgs e)
         {
@@ -39,6 +40,11 @@ namespace DorraRa
             if (original_text == "")
             {
                 original_text = this.Text;
+            }
+            if (Unit != null)
+            {
+                Unit.PropertyChanged -= OnUnitsPropChanged;
+                Unit.PropertyChanged += OnUnitsPropChanged;
             }
             ObtainUnit();
         }
@@ -84,8 +90,10 @@ namespace DorraRa
             }
 
             Units new_ = e.NewValue as Units;
-            // Assumes the new value is not null; clearing Unit to null would throw here.
-            new_.PropertyChanged += block.OnUnitsPropChanged;
+            if (new_ != null)
+            {
+                new_.PropertyChanged += block.OnUnitsPropChanged;
+            }
             // Before Loaded has captured the original text there is nothing to substitute into, so
             // the refresh waits for Loaded.
             if (block.original_text != string.Empty)

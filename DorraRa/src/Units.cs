@@ -1944,10 +1944,11 @@ namespace DorraRa
                     mod_date = mod_date.AddDays(timestamp);
                     break;
                 case TimeUnits.MONTHS:
-                    mod_date = mod_date.AddMonths((int)timestamp).AddDays((timestamp - (int)timestamp) * 30);
+                    // 30-day months and 365-day years, the lengths the conversion back uses.
+                    mod_date = mod_date.AddDays(timestamp * 30);
                     break;
                 case TimeUnits.YEARS:
-                    mod_date = mod_date.AddYears((int)timestamp).AddDays((timestamp - (int)timestamp) * 365);
+                    mod_date = mod_date.AddDays(timestamp * 365);
                     break;
             }
 

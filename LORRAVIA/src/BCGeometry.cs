@@ -39,6 +39,11 @@ namespace LORRAVIA
             {
                 perimeter += polyline[i].DistanceTo(polyline[i + 1]);
             }
+            // The closing edge; a first point repeated at the end adds nothing here.
+            if (isPolygon && upperBound > 0)
+            {
+                perimeter += polyline[upperBound].DistanceTo(polyline[0]);
+            }
 
             return (perimeter);
         }
@@ -1541,8 +1546,9 @@ namespace LORRAVIA
                 Point end = boundary[i + 1];
 
                 // Segments entirely to the right of the point, or entirely to its left, are
-                // skipped with a 1e-5 tolerance; only segments spanning the point's X vote.
-                if (start.X - point.X > 0.00001 && end.X - point.X > -0.00001)
+                // skipped with a 1e-5 tolerance; only segments spanning or reaching the point's X
+                // vote.
+                if (start.X - point.X > 0.00001 && end.X - point.X > 0.00001)
                     continue;
 
                 if (point.X - start.X > 0.00001 && point.X - end.X > 0.00001)
@@ -1710,10 +1716,9 @@ namespace LORRAVIA
             if (upperbound < 1)
                 return false;
 
-            // The search starts from (0,0), so when every point has negative X, or X of zero and Y
-            // not above zero, no start is found and the method fails.
-            LORRAVIA2DPoint max_pt = new LORRAVIA2DPoint();
-            int max_index = -1;
+            // The search starts from the first point and keeps the largest X, then the largest Y.
+            LORRAVIA2DPoint max_pt = input_pts[0];
+            int max_index = 0;
             for (int i = 0; i <= upperbound; ++i)
             {
                 bool t1 = input_pts[i].X > max_pt.X;
@@ -2090,13 +2095,12 @@ namespace LORRAVIA
                 }
                 if (0 == num_common_pts)
                 {
-                    // Collinear distinct points: the output is straight-line interpolation. Half
-                    // the segment count is used per leg but with the full-count step p, so each
-                    // leg covers only half of its chord. Example: 48 segments gives 24 steps of
-                    // 1/48 per leg.
-                    p = 1.0 / ((double)(m_NumArcSegments));
+                    // Collinear distinct points: the output is straight-line interpolation, half
+                    // the segment count per leg, each leg ending on its end point. Example: 48
+                    // segments gives 24 steps of 1/24 per leg.
+                    p = 1.0 / ((double)(m_NumArcSegments / 2));
                     arArcPoints.Add(new LORRAVIA2DPoint(m_ArcPts[0]));
-                    for (j = 1; j <= m_NumArcSegments / 2; ++j)
+                    for (j = 1; j < m_NumArcSegments / 2; ++j)
                         arArcPoints.Add(new LORRAVIA2DPoint(x[0] * (1.0 - j * p) + j * p * x[1],
                             y[0] * (1.0 - j * p) + j * p * y[1]));
 

@@ -111,10 +111,8 @@ namespace LORRAVIA
             }
             else
             {
-                // Greys return h=1 and l=1 rather than their actual lightness, so any grey maps
-                // back to white in hslToRGB.
+                // Greys return h=1, which hslToRGB folds back to 0, and keep their lightness.
                 h = 1;
-                l = 1;
                 return;
             }
 

@@ -144,10 +144,10 @@ namespace LORRAVIA
     }
 
     /// <summary>
-    /// This hides HashSet.Clear but is protected, so callers of the base type still reach the
-    /// unnotified base Clear.
+    /// This hides HashSet.Clear, so callers of this type get the Reset notification; callers of
+    /// the base type still reach the unnotified base Clear.
     /// </summary>
-    protected new void Clear()
+    public new void Clear()
     {
       if (Count != 0)
       {

@@ -45,12 +45,12 @@ namespace LORRAVIA
 
         #endregion
 
-        #region Protected Hiding Functions
+        #region Public Hiding Functions
         /// <summary>
-        /// Because this is 'new' and protected, callers that use Clear through HashSet or this
-        /// type's public surface get the unnotified base Clear.
+        /// Because this is 'new', callers that use Clear through HashSet get the unnotified base
+        /// Clear.
         /// </summary>
-        protected new void Clear()
+        public new void Clear()
         {
             if (Count == 0)
                 return;

@@ -64,9 +64,8 @@ namespace LORRAVIA
     {
       base.CopyAssign(from);
       LORRAVIA2DPolyline pline = (LORRAVIA2DPolyline)from;
-      // Shares the source's list rather than copying it, so later edits through either object
-      // affect both.
-      _points = pline._points;
+      // Deep-clones the source's points, so later edits through either object leave the other alone.
+      _points = CollectionUtil.DeepClone(pline._points);
     }
 
     #endregion

@@ -218,9 +218,8 @@ namespace LORRAVIA
 
         protected void ProcessAction(NotifyCollectionChangedEventArgs args, Action collectionAction)
         {
-            // The change runs before the event so handlers see the updated collection.
+            // The base method makes the change and raises the event for it.
             collectionAction();
-            PushChangeToStack(args);
         }
 
         protected void PushChangeToStack(NotifyCollectionChangedEventArgs args)

@@ -375,7 +375,19 @@ namespace LORRAVIA
 
             private bool TryAcquireFreeList(int millisecondsTimeout)
             {
-                return SpinWait.SpinUntil(_tryAcquireFreeList, TimeSpan.FromMilliseconds(millisecondsTimeout));
+                // Spins on this heap's own flag: a delegate to _tryAcquireFreeList would box a
+                // copy of the struct and take the copy's flag instead.
+                var sw = new SpinWait();
+                var elapsed = Stopwatch.StartNew();
+                while (!_tryAcquireFreeList())
+                {
+                    if (elapsed.ElapsedMilliseconds >= millisecondsTimeout)
+                    {
+                        return false;
+                    }
+                    sw.SpinOnce();
+                }
+                return true;
             }
 
             private void ReleaseFreeList()

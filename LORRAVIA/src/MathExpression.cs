@@ -22,11 +22,11 @@ namespace LORRAVIA
             bool success = true;
             errorString = "";
             string modExpression = this.removeWhiteSpaceInFunctionCall(expression);
-            // Every "pi" substring becomes "_pi", including inside longer names, so that
-            // muParser's built-in pi does not take its place. For example, "spin" becomes "s_pin".
+            // Every "pi" standing as a name of its own becomes muParser's built-in "_pi"; longer
+            // names that hold it, such as "spin", stay as they are.
             if (modExpression.Contains("pi"))      // if they are not using parenthesis, between an execution results can be wrong (ex. "4 * pi - 1" = "4 * pi_ - 1")
             {
-                modExpression = modExpression.Replace("pi", "_pi"); // muParser has built in 'pi', in caes they use python math.pi
+                modExpression = System.Text.RegularExpressions.Regex.Replace(modExpression, @"\bpi\b", "_pi"); // muParser has built in 'pi', in caes they use python math.pi
             }
             _muExpr.SetExpr(modExpression);
 

@@ -238,14 +238,13 @@ namespace LORRAVIA
         protected void loadMetadata()
         {
             var metadataObj = _shRoot.ReadObjectElement(null);
-            // The count comes before the pairs. A duplicate key, or metadata already present,
-            // makes Add throw.
+            // The count comes before the pairs. A key already present takes the read value.
             int numMetadata = metadataObj.ReadInt32();
             for (int i = 0; i < numMetadata; ++i)
             {
                 string key = metadataObj.ReadString();
                 string val = metadataObj.ReadString();
-                Metadata.Add(key, val);
+                Metadata[key] = val;
             }
         }
         protected void saveMetadata()

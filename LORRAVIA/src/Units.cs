@@ -1749,11 +1749,12 @@ namespace LORRAVIA
 					break;
 
 				case TimeUnits.MONTHS:
-					oldTime = oldTime.AddMonths((int)timestamp).AddDays((timestamp - (int)timestamp) * 30);
+					// 30-day months and 365-day years, the lengths the conversion back uses.
+					oldTime = oldTime.AddDays(timestamp * 30);
 					break;
 
 				case TimeUnits.YEARS:
-					oldTime = oldTime.AddYears((int)timestamp).AddDays((timestamp - (int)timestamp) * 365);
+					oldTime = oldTime.AddDays(timestamp * 365);
 					break;
 			}
 

@@ -69,7 +69,7 @@ namespace LORRAVIA
         /// Returns null when the file cannot be loaded (log then holds the message), when the root
         /// or the Metadata element is missing, when there is no content element, or when there is
         /// more than one. FilePath is set even when loading fails. Metadata entries are added to
-        /// the existing dictionary.
+        /// the existing dictionary, replacing entries of the same name.
         /// </summary>
         public XObjectElement Load(string filePath, out string log)
         {
@@ -173,8 +173,8 @@ namespace LORRAVIA
         protected XDocument InternalXDocument { get; set; }
 
         /// <summary>
-        /// A missing name or value reads as an empty string. Dictionary.Add throws on a name that
-        /// is already present, including one left from an earlier load into the same instance.
+        /// A missing name or value reads as an empty string. A name that is already present,
+        /// including one left from an earlier load into the same instance, takes the read value.
         /// </summary>
         protected void loadMetadata(XObjectElement xoMetadata)
         {
@@ -182,7 +182,7 @@ namespace LORRAVIA
             {
                 string mname = xoMetaEntry.Item("MetadataName", "");
                 string mval = xoMetaEntry.Item("MetadataValue", "");
-                Metadata.Add(mname, mval);
+                Metadata[mname] = mval;
             }
         }
 

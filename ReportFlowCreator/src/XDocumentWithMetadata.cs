@@ -186,9 +186,8 @@ namespace ReportFlowCreator
             {
                 String MetadataName = element.Item("MetadataName", "");
                 String MetadataValue = element.Item("MetadataValue", "");
-                // Dictionary.Add throws on a duplicate name, and loading into an instance that
-                // already holds that name also throws.
-                Metadata.Add(MetadataName, MetadataValue);
+                // A name already present, from the file or an earlier load, takes the read value.
+                Metadata[MetadataName] = MetadataValue;
             }
         }
 

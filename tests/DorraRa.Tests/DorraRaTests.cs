@@ -191,6 +191,7 @@ namespace DorraRa.Tests
                 System.Tuple.Create(DorraRa.LengthUnit.MM, DorraRa.MassUnit.KG, Units.TimeUnits.MINUTES), none, System.Tuple.Create(1, 0, -1)), 6);
             Assert.Equal(1e-9, Units.PermeabilitySpecialConversions(1e-9, kpa, kpa), 15);
             Assert.Equal(547.5, Units.TimeConversion(1.5, new Units { TimeUnit = Units.TimeUnits.YEARS }, new Units { TimeUnit = Units.TimeUnits.DAYS }), 6);
+            Assert.Equal(1, Units.TimeConversion(1, new Units { TimeUnit = Units.TimeUnits.MONTHS }, new Units { TimeUnit = Units.TimeUnits.MONTHS }), 9);
 
             var written = psf.toXML(new XObjectElement("Units", typeof(Units)), new XDocumentWithMetadata());
             Assert.Contains("ImperialPSF", written.ToString());

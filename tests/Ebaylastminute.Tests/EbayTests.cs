@@ -165,6 +165,15 @@ namespace Ebaylastminute.Tests
             Assert.Equal(0, On(m, () => m.list.Items.Count));
             Assert.Empty(m.urltable);
             Close(m);
+
+            // An armed item that has gone from the site by the next start: the start goes on and arms nothing.
+            System.Collections.Hashtable saved = new System.Collections.Hashtable();
+            saved[site.ItemUrl("998")] = new item_details { blm = true, item_id = "998", maxamount = 9 };
+            using (FileStream f = File.Create("blsitems.gen")) new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(f, saved);
+            m = Start();
+            Until(() => On(m, () => m.status.Text).StartsWith("Invalid item page"));
+            Assert.Empty(m.urltable);
+            Close(m);
         }
 
         [Fact]

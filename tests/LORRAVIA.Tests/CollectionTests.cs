@@ -63,6 +63,31 @@ namespace LORRAVIA.Tests
         }
 
         [Fact]
+        public void NotifyingCollectionsReportEachChangeOnceAndAClearAsAReset()
+        {
+            var events = new List<NotifyCollectionChangedAction>();
+            var finalizable = new FinalizableHashSet<int> { 1 };
+            finalizable.CollectionChanged += (s, e) => events.Add(e.Action);
+            finalizable.Clear();
+            Assert.Equal(NotifyCollectionChangedAction.Reset, Assert.Single(events));
+
+            events.Clear();
+            var delayed = new DelayedObservableHashSet<int> { 1 };
+            delayed.ForceNotification();
+            delayed.CollectionChanged += (s, e) => events.Add(e.Action);
+            delayed.Clear();
+            delayed.ForceNotification();
+            Assert.Equal(NotifyCollectionChangedAction.Reset, Assert.Single(events));
+
+            events.Clear();
+            var list = new LORRAVIAObservableCollection<int>();
+            list.CollectionChanged += (s, e) => events.Add(e.Action);
+            list.Add(1);
+            list.Clear();
+            Assert.Equal("Add Reset", string.Join(" ", events));
+        }
+
+        [Fact]
         public void IndexedCollectionsRelayChangesToTheirListeners()
         {
             var source = new ObservableCollectionWithIndexedEvents<ObservableVertex2D>();

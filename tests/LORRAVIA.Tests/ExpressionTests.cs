@@ -22,6 +22,11 @@ namespace LORRAVIA.Tests
             Assert.True(circle.setExpression("2*pi", out _));
             Assert.Empty(circle.getVarNames());
             Assert.Equal(2 * Math.PI, circle.eval(), 12);
+            // A name that holds the letters pi is a name of its own.
+            var spin = new MathExpression();
+            Assert.True(spin.setExpression("spin * pi", out _));
+            spin.setVarValue("spin", 2);
+            Assert.Equal(2 * Math.PI, spin.eval(), 12);
         }
 
         [Fact]

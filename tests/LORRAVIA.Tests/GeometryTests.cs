@@ -50,6 +50,11 @@ namespace LORRAVIA.Tests
                 Assert.True(InsidePolygon(onEdge, square, eBCEdgeFlags.POINT_INSIDE_IF_ON_EDGE, 1e-9));
                 Assert.False(InsidePolygon(onEdge, square, eBCEdgeFlags.POINT_OUTSIDE_IF_ON_EDGE, 1e-9));
             }
+            // Between two spikes whose tips lie at the point's X, reached from the right.
+            var spikes = new[] { new System.Windows.Point(4, -3), new System.Windows.Point(1, -2), new System.Windows.Point(4, -1),
+                new System.Windows.Point(4, 1), new System.Windows.Point(1, 2), new System.Windows.Point(4, 3), new System.Windows.Point(4, -3) };
+            Assert.Equal(-1, IsPointInRegion(new System.Windows.Point(1, 0), spikes));
+            Assert.Equal(1, IsPointInRegion(new System.Windows.Point(3, 2), spikes));
         }
 
         [Fact]
@@ -59,6 +64,9 @@ namespace LORRAVIA.Tests
             var hull = new List<int>();
             Assert.True(CreateConvexHull(pts, hull));
             Assert.Equal(new[] { 3, 4, 0, 1 }, hull); // starts at the largest X, then counter-clockwise
+            var left = pts.Select(p => P(p.X - 10, p.Y)).ToList();
+            Assert.True(CreateConvexHull(left, hull));
+            Assert.Equal(new[] { 3, 4, 0, 1 }, hull);
         }
 
         [Fact]
@@ -100,6 +108,11 @@ namespace LORRAVIA.Tests
             Assert.Equal(5, arc.Count);
             Assert.All(arc, a => Assert.Equal(2, a.DistanceTo(P(0, 0)), 9));
             Assert.Equal(-2, arc.Last().X, 9);
+
+            // Three points in a line give a straight line from the first to the last.
+            arc.Clear();
+            GenerateArcFrom3Points(new[] { P(0, 0), P(1, 0), P(2, 0) }, 4, arc);
+            Assert.Equal(new[] { 0, 0.5, 1, 1.5, 2 }, arc.Select(a => a.X));
         }
 
         [Fact]
@@ -111,6 +124,8 @@ namespace LORRAVIA.Tests
             Assert.Same(closed.First(), closed.Last());
             Assert.Equal(6, tri.GetArea(), 9);
             Assert.Equal(12, tri.GetLength(), 9);
+            Assert.Equal(12, Perimeter(new[] { P(0, 0), P(4, 0), P(4, 3) }, true), 9);
+            Assert.Equal(12, Perimeter(tri), 9);
             Assert.False(tri.IsCrossingSelf());
             Assert.True(new LORRAVIA2DPolyline(new[] { P(0, 0), P(4, 4), P(4, 0), P(0, 4) }, true).IsCrossingSelf());
 
@@ -122,6 +137,12 @@ namespace LORRAVIA.Tests
             var square = new LORRAVIA2DPolyline(new[] { P(0, 0), P(2, 0), P(4, 0), P(4, 4), P(0, 4) }, true);
             Assert.True(GetSimplifiedPolyline(square, simple));
             Assert.Equal(4, simple.Count);
+
+            // A copy keeps its own points.
+            var copy = new LORRAVIA2DPolyline(false);
+            copy.CopyAssign(withMid);
+            copy.Translate(new LORRAVIA2DVector(1, 0));
+            Assert.Equal(0.0, withMid.Points[0].X);
         }
     }
 }

@@ -35,6 +35,11 @@ namespace LORRAVIA.Tests
             var none = System.Tuple.Create(1.0, 1.0, 1.0);
             Assert.Equal(0.005, GeneralConvert(5, System.Tuple.Create(LengthUnit.MM, MassUnit.KG, TimeUnits.SECONDS), none,
                 System.Tuple.Create(LengthUnit.M, MassUnit.KG, TimeUnits.SECONDS), none, System.Tuple.Create(1, 0, 0)), 12);
+            // Months are 30 days and years 365 both ways, whatever the calendar.
+            var months = new Units { TimeUnit = TimeUnits.MONTHS };
+            var years = new Units { TimeUnit = TimeUnits.YEARS };
+            Assert.Equal(45, TimeConversion(1.5, months, new Units { TimeUnit = TimeUnits.DAYS }), 9);
+            Assert.Equal(3, TimeConversion(3, years, years), 9);
         }
 
         [Fact]

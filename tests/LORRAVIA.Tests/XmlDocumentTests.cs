@@ -26,6 +26,8 @@ namespace LORRAVIA.Tests
             Assert.True(doc.Save(path, content, out string log), log);
 
             var loaded = new XDocumentWithMetadata();
+            Assert.NotNull(loaded.Load(path, out log));
+            // Loading again into the same document reads the same metadata over the old.
             var model = loaded.Load(path, out log);
             File.Delete(path);
             Assert.Null(log);

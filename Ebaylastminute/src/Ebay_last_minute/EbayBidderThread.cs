@@ -122,7 +122,8 @@ namespace Ebay_last_minute
 			t.Start();
 
 			// The bid is armed only after the first fetch has finished, polling once a second, and
-			// only while the auction runs. If the container goes offline first, it gives up.
+			// only while the auction runs on a page that passed the checks. If the container goes
+			// offline first, it gives up.
 			if (item.blm)
 			{
 				bool id_ok=true;
@@ -135,7 +136,7 @@ namespace Ebay_last_minute
 						break;
 					}
 				}
-				if (id_ok && source!=null && current_time_left!=new System.TimeSpan(0)) bid_last_min(item.maxamount);
+				if (id_ok && ready && source!=null && current_time_left!=new System.TimeSpan(0)) bid_last_min(item.maxamount);
 			}
 		}
 		#endregion
@@ -527,6 +528,7 @@ namespace Ebay_last_minute
                         if (mySource.IndexOf("<HTML><HEAD><TITLE>Invalid Item")==0) 
                         {
                             container.invalid_page(this);
+                            ready=false;
                             return;
                         }
                         if (mySource.IndexOf("<HTML><HEAD><TITLE>Invalid syntax")==0) 
@@ -543,9 +545,10 @@ namespace Ebay_last_minute
                         }
                         if (mySource.IndexOf("<HTML><HEAD><TITLE>Cannot find server")==0 || mySource.IndexOf("<HTML><HEAD><TITLE>No page to display")==0) 
                         {
-                            // This return and the others inside the try skip setting refreshdone.
-                            // A waiting constructor then stops only when isOnline reports offline.
+                            // A page that fails the checks leaves ready false, so a waiting
+                            // constructor arms no bid on it.
                             container.isOnline();
+                            ready=false;
                             return;
                         }
 
@@ -556,6 +559,7 @@ namespace Ebay_last_minute
                             if (item_ID==null) 
                             {
                                 this.kill();
+                                ready=false;
                                 return;
                             }
                             makesource();
@@ -569,9 +573,11 @@ namespace Ebay_last_minute
                 {
 
                 }
-
-                // Exceptions are swallowed, so refreshdone is set even when the fetch failed.
-                refreshdone=true;			
+                finally
+                {
+                    // Set on every way out, failed fetches and rejected pages too.
+                    refreshdone=true;
+                }
             }
         }
 
