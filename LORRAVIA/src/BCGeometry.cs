@@ -1729,8 +1729,6 @@ namespace LORRAVIA
                     max_index = i;
                 }
             }
-            if (-1 == max_index)
-                return false;
 
             // A vertex on the hull is marked so the wrap search does not pick it again.
             List<bool> hull_mark = new List<bool>(upperbound + 1);

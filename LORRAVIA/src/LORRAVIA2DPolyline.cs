@@ -65,7 +65,7 @@ namespace LORRAVIA
       base.CopyAssign(from);
       LORRAVIA2DPolyline pline = (LORRAVIA2DPolyline)from;
       // Deep-clones the source's points, so later edits through either object leave the other alone.
-      _points = CollectionUtil.DeepClone(pline._points);
+      copyGeometry(pline);
     }
 
     #endregion
