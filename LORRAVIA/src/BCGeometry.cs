@@ -621,7 +621,7 @@ namespace LORRAVIA
                     sqNormalDistance = Math.Pow(projection.X - point.X, 2) + Math.Pow(projection.Y - point.Y, 2);
 
                 if (sqProjectionDistance != null)
-                    sqProjectionDistance = Math.Pow(lorigin.X - point.X, 2) + Math.Pow(lorigin.Y - point.Y, 2);
+                    sqProjectionDistance = Math.Pow(lorigin.X - projection.X, 2) + Math.Pow(lorigin.Y - projection.Y, 2);
             }
 
         }

@@ -91,6 +91,12 @@ namespace LORRAVIA.Tests
             Assert.Equal(1, sq, 9);
             Assert.Equal(3, proj.Y, 9);
 
+            double? sqNormal = 0, sqAlong = 0;
+            ProjectionToLine(new LORRAVIA2DValuePoint(3, 1), new LORRAVIA2DValuePoint(0, 0), new LORRAVIA2DValueVector(1, 1), out var foot2, ref sqNormal, ref sqAlong);
+            Assert.Equal(2, foot2.X, 9);
+            Assert.Equal(2, sqNormal.Value, 9);
+            Assert.Equal(8, sqAlong.Value, 9);
+
             Assert.True(IntersectLineCircle(P(-5, 0), P(5, 0), P(0, 0), 2, out var hits));
             Assert.Equal(new[] { -2.0, 2.0 }, hits.Select(h => System.Math.Round(h.X, 9)));
         }

@@ -62,10 +62,32 @@ public class UpdateTests : IDisposable
     [Fact]
     public void PrlCheckThenApplyInstallsTheListedFiles()
     {
+        // as in the wizard, the status controls are shown on a window's thread and the updater runs on another
+        Form window = null;
+        var shown = new System.Threading.ManualResetEvent(false);
+        var ui = new System.Threading.Thread(() =>
+        {
+            window = new Form();
+            window.Controls.AddRange(new Control[] { status, progress });
+            window.Shown += delegate { shown.Set(); };
+            Application.Run(window);
+        });
+        ui.Start();
+        Assert.True(shown.WaitOne(20000));
+        Control.CheckForIllegalCrossThreadCalls = true;
         UpdatePRL prl = Prl();
-        Assert.True(prl.CheckUpdate(status, progress, ref msg));
-        Assert.Equal("PRLs (0 to 1)", msg);
-        Assert.True(prl.ApplyUpdate(status, progress, ref msg));
+        try
+        {
+            Assert.True(prl.CheckUpdate(status, progress, ref msg));
+            Assert.Equal("PRLs (0 to 1)", msg);
+            Assert.True(prl.ApplyUpdate(status, progress, ref msg));
+        }
+        finally
+        {
+            Control.CheckForIllegalCrossThreadCalls = false;
+            window.Invoke((MethodInvoker)window.Close);
+            ui.Join();
+        }
         Assert.Equal(File.ReadAllBytes(ServerFile("prl/prl_10001.prl")), File.ReadAllBytes(Path.Combine(local, "prl", "prl_10001.prl")));
         Assert.Equal("1", Attribute(Path.Combine(local, "XSL", "prldef.xml"), "/body/version/@minor"));
     }
